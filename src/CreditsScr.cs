@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class CreditsScr :UIScreen {
+    public RectTransform Root;
+    Vector3 position;
+    public Vector3 startPosition;
+    bool exit;
+    public Transform Reference;
+    public bool startScroll;
+    bool Start;
+	// Use this for initialization
+	protected override void Awake () {
+        base.Awake();
+	}
+
+    public override void OnShownEnter()
+    {
+        base.OnShownEnter();
+        Start = true;
+        // Z is zeroed so the pinned position only takes x and y from the reference.
+        startPosition = Reference.transform.position;
+        startPosition.z = 0f;
+    }
+	
+    public void PressExit()
+    {
+        exit = true;
+        position = Root.transform.position;
+        position.z = 0f;
+        ScreenMgr.LoadScreen("MainMenu");
+    }
+
+    protected void LateUpdate()
+    {
+        // Pins the credits to the reference position until scrolling starts, and after exit
+        // freezes them where they were when exit was pressed.
+        if(!startScroll && !exit && Start)
+        {
+            Root.transform.position = startPosition;
+        }else if(exit)
+        {
+            Root.transform.position = position;
+        }
+    }
+
+    public void StartScroll()
+    {
+        startScroll = true;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FieldHelper : MonoBehaviour {
+
+    public Field field;
+    public CameraMgr cameramgr;
+}

@@ -1,0 +1,97 @@
+using UnityEngine;
+
+public class ImageFunctions
+{
+    private Texture2D img;
+
+    /// <summary>
+    /// Source image; must be set before any size or pad call.
+    /// </summary>
+    public void setImage(Texture2D imgIn)
+    {
+        img = imgIn;
+    }
+
+    public Size getBMPSize()
+    {
+        Size Out = new Size(img.width, img.height);
+        return Out;
+    }
+
+    /// <summary>
+    /// img1 must already be wider than the source by pw. The source is centred horizontally, with
+    /// black bars filling the sides.
+    /// </summary>
+    public void padWidth(Texture2D img1)
+    {
+
+        int pw;
+
+        int i, j;
+
+        // Get new width so it is divisible by 16
+        pw = 16 - (img.width % 16); // pw = pad width
+
+        // Copy over old image to new image
+        for (i = 0; i < img.width; i++)
+        {
+            for (j = 0; j < img.height; j++)
+            {
+                img1.SetPixel((int)(pw / 2) + i, j, img.GetPixel(i, j));
+            }
+        }
+
+        // Write remaining black pixels
+        for (i = 0; i < img1.height; i++)
+        {
+            for (j = 0; j < (int)(pw / 2); j++)
+            {
+                img1.SetPixel(j, i, Color.black);
+            }
+
+            // Starts one column earlier than pw/2 would, so the last source column is blacked out
+            // too.
+            for (j = img1.width - (int)(pw / 2) - 1; j < img1.width; j++)
+            {
+                img1.SetPixel(j, i, Color.black);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Same as padWidth but vertical; img1 must be taller than the source by ph.
+    /// </summary>
+    public void padHeight(Texture2D img1)
+    {
+
+        int ph;
+
+        int i, j;
+
+        // Get new height so it is divisible by 16
+        ph = 16 - (img.height % 16); // ph = pad height
+
+        // Copy over old image to new image
+        for (i = 0; i < img.width; i++)
+        {
+            for (j = 0; j < img.height; j++)
+            {
+                img1.SetPixel(i, (int)(ph / 2) + j, img.GetPixel(i, j));
+            }
+        }
+
+        // Write remaining black pixels
+        for (i = 0; i < img1.width; i++)
+        {
+            for (j = 0; j < (int)(ph / 2); j++)
+            {
+                img1.SetPixel(i, j, Color.black);
+            }
+
+            for (j = img1.height - (int)(ph / 2) - 1; j < img1.height; j++)
+            {
+                img1.SetPixel(i, j, Color.black);
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.Analytics;
+
+public class LivesMgr : MonoBehaviour
+{
+	public Text Timmming;
+	public Text Lives;
+	public Button BuyLivesButton;
+	public ScreenManager mgr;
+	public Button button;
+	private LocalizationMgr localization;
+	public MessageBox SceneMail;
+	public Image img;
+
+	/// <summary>
+	/// Minutes needed to regain one life; LivesData also uses it.
+	/// </summary>
+	public static int numMinutsperLive = 240;
+
+	void Awake ()
+	{
+	}
+	// Use this for initialization
+	void Start ()
+	{
+		BaseScene baseScene = FindObjectOfType<BaseScene> ();
+		SceneMail = baseScene.Mail;
+
+		localization = FindObjectOfType<LocalizationMgr> ();
+	}
+
+	void OnDestroy ()
+	{
+	}
+
+	public static void RemoveOneLive ()
+	{
+	}
+
+	public static void IncreaseOneLive ()
+	{
+		LivesData data = StoryModeData.Singleton.livesData;
+		data.nLives++;
+		
+		// Keeps lives within 0..MaxLives even if already full.
+		data.nLives = Mathf.Clamp (data.nLives, 0, StoryModeData.MaxLives);
+		
+		if (data.nLives == StoryModeData.MaxLives) {
+			// At full lives the refill timer is cleared so no more lives accrue.
+			data.LastLostLive = null;
+		}
+		
+		StoryModeData.Singleton.livesData = data;
+		
+		StoryModeData.Singleton.Save ();
+	}
+
+	public static void IncreaseAllLive ()
+	{
+		LivesData data = StoryModeData.Singleton.livesData;
+		data.nLives = StoryModeData.MaxLives;
+		
+		data.nLives = Mathf.Clamp (data.nLives, 0, StoryModeData.MaxLives);
+		
+		if (data.nLives == StoryModeData.MaxLives) {
+			data.LastLostLive = null;
+		}
+		
+		StoryModeData.Singleton.livesData = data;
+		
+		StoryModeData.Singleton.Save ();
+	}
+
+	public void OnPressBuy ()
+	{
+		// Clearing selection and toggling the button resets its highlighted state before leaving
+		// the screen.
+		EventSystem.current.SetSelectedGameObject (null);
+		button.enabled = false;
+		button.enabled = true;
+		if (mgr != null)
+			mgr.LoadScreen ("BuyLives");
+	}
+}
