@@ -124,7 +124,7 @@ public class ArrowsMgr : MonoBehaviour {
                 {
                     Color c = colors[t];
 					// Bot-controlled players show a white arrow instead of their color.
-					dict2 [t].color = dict [t].control == HumanPlayer.CONTROL.BOT ? Color.white : c;
+					dict2 [t].color = dict [t].control == HumanPlayer.CONTROL_TYPE.IA ? Color.white : c;
                     t.gameObject.SetActive(true);
 
                     Vector3 viewPos = camera.WorldToViewportPoint(dict[t].Pelvis.transform.position);

@@ -292,11 +292,11 @@ public class BaseGame : SceneMailer
 		// first hits something that is not the floor or at the end of bullet time.
 		Ball.GetComponent<ColliderCallbacks>().OnCollisionEnterEvt += OnBallCollide;
         Ball.triggerCallbacks.OnEnterEvt += OnBallInTrigger;
-        if (player.MyTeam.TeamControl == FieldTeam.TEAM_CONTROL.FIRST_DEVICE_CONTROL)
+        if (player.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
             Ball.SetMode (FieldBall.MODE.SUPER_SHOOT);
         else
             Ball.ActivateTrail();
-        if (player.MyTeam.TeamControl == FieldTeam.TEAM_CONTROL.FIRST_DEVICE_CONTROL && !player.isANetNPJ)
+        if (player.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER && !player.isANetNPJ)
         {
             //Disable interface
             UIController.Show(false);
@@ -347,7 +347,7 @@ public class BaseGame : SceneMailer
     {
         
         SceneMail.SendSMS (new EnumSMS (transform, ENUMSMS_TYPE.BULLET_TIME_ENTER));
-        SceneMail.SendSMS(new EnumSMS(transform, player.MyTeam.TeamControl == FieldTeam.TEAM_CONTROL.FIRST_DEVICE_CONTROL? ENUMSMS_TYPE.SUPER_SHOOT_MY_TEAM_ENTER : ENUMSMS_TYPE.SUPER_SHOOT_OPPS_TEAM_ENTER));
+        SceneMail.SendSMS(new EnumSMS(transform, player.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER? ENUMSMS_TYPE.SUPER_SHOOT_MY_TEAM_ENTER : ENUMSMS_TYPE.SUPER_SHOOT_OPPS_TEAM_ENTER));
 		cameraMgr.BulletTimeActivated = true;
 		bool LaunchedBall = false;
         float value = Time.timeScale;
@@ -436,7 +436,7 @@ public class BaseGame : SceneMailer
         BulletTimeCoroutine.Stop();
         BulletTimeCoroutine = null;
         SceneMail.SendSMS (new EnumSMS (transform, ENUMSMS_TYPE.BULLET_TIME_EXIT));
-		SceneMail.SendSMS (new EnumSMS (transform,player.MyTeam.TeamControl==FieldTeam.TEAM_CONTROL.FIRST_DEVICE_CONTROL? ENUMSMS_TYPE.SUPER_SHOOT_MY_TEAM_EXIT : ENUMSMS_TYPE.SUPER_SHOOT_OPPS_TEAM_EXIT));
+		SceneMail.SendSMS (new EnumSMS (transform,player.MyTeam.TeamControl==Team.TEAM_CONTROL.TC_USER? ENUMSMS_TYPE.SUPER_SHOOT_MY_TEAM_EXIT : ENUMSMS_TYPE.SUPER_SHOOT_OPPS_TEAM_EXIT));
     }
     
     protected virtual void OnFinishBulletTime()

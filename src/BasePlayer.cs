@@ -22,7 +22,7 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
 
     public bool Invencible = false;
 
-    public PlayerDataJSON.CATEGORY Category = PlayerDataJSON.CATEGORY.C;
+    public PlayerDataJSON.CATEGORY Category = PlayerDataJSON.CATEGORY.DEFENSE;
 
     public float Performance = 1;
 
@@ -706,7 +706,7 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
     {
         if (Animator != null)
         {
-            Animator.ResetAnimator("Run");
+            Animator.ResetAnimator("Run", 0);
             Animator.Update(0.01f);
         }
     }
@@ -761,7 +761,7 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
     private void Uncheck(BasePlayer player, ref Vector3 Position, PassToTarget.PASS_TYPE passType, int depth = 0)
     {
         IAPlayer thisPlayer = this as IAPlayer;
-        if (thisPlayer != null && thisPlayer.control == Team.TEAM_CONTROL.TC_IA && thisPlayer.IsControlledByPlayer()  )
+        if (thisPlayer != null && thisPlayer.control == HumanPlayer.CONTROL_TYPE.IA && thisPlayer.IsControlledByPlayer()  )
         {
             Vector3 dir = Position - this.transform.position;
             RaycastHit[] hits = Physics.SphereCastAll(new Ray(transform.position, dir), RadiusRayToPass * 1.0f, dir.magnitude, 1 << LayerMask.NameToLayer("Player"));

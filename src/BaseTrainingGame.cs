@@ -188,8 +188,8 @@ public abstract class BaseTrainingGame : BaseGame
             {
                 // With overrideShirt set and no color given, both the outfield and keeper shirts
                 // are built black.
-                MyTeam.ShirtColor1 = color.HasValue ? color.Value : Color.black;
-                MyTeam.ShirtGKColor1 = color.HasValue ? color.Value : Color.black;
+                MyTeam.ShirtColor1 = color.HasValue ? color.Value : (Color32)Color.black;
+                MyTeam.ShirtGKColor1 = color.HasValue ? color.Value : (Color32)Color.black;
             }
 
             TeamUtils.GenerateTeamEquipation(smr, MyTeam, p, ref bundles);
@@ -351,8 +351,8 @@ public abstract class BaseTrainingGame : BaseGame
             Color32 savedColor2 = MyTeam.ShirtGKColor1;
             if (overrideShirt)
             {
-                MyTeam.ShirtColor1 = color.HasValue ? color.Value : Color.black;
-                MyTeam.ShirtGKColor1 = color.HasValue ? color.Value : Color.black;
+                MyTeam.ShirtColor1 = color.HasValue ? color.Value : (Color32)Color.black;
+                MyTeam.ShirtGKColor1 = color.HasValue ? color.Value : (Color32)Color.black;
             }
 
             TeamUtils.GenerateTeamEquipation(smr, MyTeam, localData, ref bundles);

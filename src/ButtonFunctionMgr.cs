@@ -221,7 +221,7 @@ public class ButtonFunctionMgr : SceneMailer
 
         foreach(Team t in teams)
         {
-            if(t.TeamControl == INPUT_METHOD.USER)
+            if(t.TeamControl == Team.TEAM_CONTROL.TC_USER)
             {
                 playerTeam = t;
                 break;
@@ -242,7 +242,7 @@ public class ButtonFunctionMgr : SceneMailer
         }
 
         HumanGoalKeeper gk = playerTeam.GoalKeeper as HumanGoalKeeper;
-        if (gk != null && gk.control == INPUT_METHOD.USER && gk.IsInPenaltyState())
+        if (gk != null && gk.control == HumanPlayer.CONTROL_TYPE.USER && gk.IsInPenaltyState())
         {
             return true;
         }

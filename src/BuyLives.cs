@@ -42,12 +42,12 @@ public class BuyLives : UIScreen
             inventory.VirtualMoney -= total;
             if (value == 1)
             {
-                Singletons.LogEvent("Market", "Bought:1 Live", "Price:" + total.ToString());
+                Singletons.LogEvent("Market", "Bought:1 Live", "Price:" + total.ToString(), 1);
                 LivesMgr.IncreaseOneLive();
             }
             else
             {
-                Singletons.LogEvent("Market", "Bought:Full Lives", "Price:" + total.ToString());
+                Singletons.LogEvent("Market", "Bought:Full Lives", "Price:" + total.ToString(), 1);
                 LivesMgr.IncreaseAllLive();
             }
 

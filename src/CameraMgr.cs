@@ -156,7 +156,7 @@ public class CameraMgr : SceneMailer
 
                 {
                     sended = true;
-                    this.SceneMail.SendSMS(new CameraMgrSMS(transform));
+                    this.SceneMail.SendSMS(new CameraMgrSMS(transform, null));
                 }
 
                 this.Activated = true;
@@ -330,7 +330,7 @@ public class CameraMgr : SceneMailer
         }
 
         // In single mode the ball is always the target, ignoring owner and anotherTarget.
-        if(Game.Game_Mode==GAME_MODE.SINGLE)
+        if(Game.Game_Mode==Game.Game_Modes.SINGLE)
         {
             target = this.targetBall.transform;
         }

@@ -46,7 +46,7 @@ public class CheckSessionMgr : MonoBehaviour
             {
                 waiting = true;
                 currentTimer = waitTime;
-                CloudPHPServerMgr.CheckMac(this,api.data.user, new CloudPHPServerMgr.OnCheckMac(OnCheckMac), new CloudPHPServerMgr.OnConnectionError(OnConnectionError));
+                CloudPHPServerMgr.CheckMac(this,api.data.user, new CloudPHPServerMgr.OnCheckMac(OnCheckMac), new CloudPHPServerMgr.OnConnectionError(OnConnectionError), null);
             }
         }
         if (!waiting && currentTimer > 0)

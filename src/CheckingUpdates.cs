@@ -49,7 +49,7 @@ public class CheckingUpdates : MonoBehaviour {
 				SelectedPath=SelectedPath.Remove (0, 1);
 			}
 
-			string full = setup.GetServerURL ()+SelectedPath;
+			string full = setup.GetServerURL (setup.local)+SelectedPath;
 			Server = full;
 		}
     }

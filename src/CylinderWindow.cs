@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 #endif
-using Assets.Scripts.Infrastructure;
 
 public class CylinderWindow : SystemWindow {
 	public bool OnAwake;

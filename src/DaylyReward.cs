@@ -43,7 +43,7 @@ public class DaylyReward : SystemWindow {
 	/// </summary>
 	public static void OnReward() {
 		UnityShop shop = FindObjectOfType<UnityShop> ();
-		ShopItem i = shop.MyShopInventary.HasSomeOne (new ShopItem("DaylyReward",ShopInventary.DATA_FIELDS.APPLICATION_SETTING.ToString(),0,"","",0,false));
+		ShopItem i = shop.MyShopInventary.HasSomeOne (new ShopItem("DaylyReward",ShopItem.ITEM_TYPE.APPLICATION_SETTING.ToString(),0,"","",0,false));
 		Dictionary<string,string> dic = new Dictionary<string, string>();
 		dic.Add("[nGadires]",i.Number.ToString());
 		if (Dayly != null) {
@@ -66,7 +66,7 @@ public class DaylyReward : SystemWindow {
 		// Stops a double press from adding the coins twice; the guard clears after five seconds.
 		if (!pressed) {
 			pressed = true;
-			ShopItem i = shop.MyShopInventary.HasSomeOne (new ShopItem("DaylyReward",ShopInventary.DATA_FIELDS.APPLICATION_SETTING.ToString(),0,"","",0,false));
+			ShopItem i = shop.MyShopInventary.HasSomeOne (new ShopItem("DaylyReward",ShopItem.ITEM_TYPE.APPLICATION_SETTING.ToString(),0,"","",0,false));
 			UserInventory.Singleton.InventoryData.VirtualMoney += i.Number;
 			UserInventory.Singleton.Save ();
 			Invoke ("ResetPressed", 5);

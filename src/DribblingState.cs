@@ -160,7 +160,7 @@ public class DribblingState : BaseState<IAPlayer>
     float previousAngle = Vision.visionAngle;
     Vision.visionAngle = !force ? Owner.AngleToShoot : 360;
     Vector3 correctShootTarget = Vector3.zero;
-    if (Owner.CanShoot() && Owner.MyTeam.CanShootToGoal(Owner.MyTeam.OpponentTeam.MyGoal.transform.position, Owner, out correctShootTarget, Owner.RadiusRayToShoot))
+    if (Owner.CanShoot() && Owner.MyTeam.CanShootToGoal(Owner.MyTeam.OpponentTeam.MyGoal.transform.position, Owner, ref correctShootTarget, Owner.RadiusRayToShoot))
     {
       float up = (Owner.Ball.Collider as SphereCollider).radius + Random.Range(Owner.MinYForce, Owner.MaxYForce);
       // Super shots get a higher minimum force of 18 instead of 14.
@@ -175,11 +175,11 @@ public class DribblingState : BaseState<IAPlayer>
       shootVel.z = Mathf.Round(shootVel.z * 100) / 100;
 
       int superShootIndex = 0;
-      SuperShootData superShootRnd = Owner.GetRandomSuperShoot(out superShootIndex);
+      SuperShootData superShootRnd = Owner.GetRandomSuperShoot(ref superShootIndex);
 
       if (Owner.IsNetPlayer())
       {
-        Owner.NetPlayer.CallCmdShoot(shootVel, Owner.MyTeam.NextIsSuperShoot, superShootIndex);
+        Owner.NetPlayer.CmdShoot(shootVel, Owner.MyTeam.NextIsSuperShoot, superShootIndex);
 
       }
       else
@@ -205,7 +205,7 @@ public class DribblingState : BaseState<IAPlayer>
     float previousAngle = Vision.visionAngle;
     Vision.visionAngle = !force ? Owner.AngleToShoot : 360;
     Vector3 correctShootTarget = Vector3.zero;
-    if (Owner.CanShoot() && Owner.MyTeam.CanShootToGoal(Owner.MyTeam.OpponentTeam.MyGoal.transform.position, Owner, out correctShootTarget, Owner.RadiusRayToShoot))
+    if (Owner.CanShoot() && Owner.MyTeam.CanShootToGoal(Owner.MyTeam.OpponentTeam.MyGoal.transform.position, Owner, ref correctShootTarget, Owner.RadiusRayToShoot))
     {
       itShooted = true;
     }

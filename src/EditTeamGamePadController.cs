@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class EditTeamGamePadController : SceneMailer
 {
     public GameObject SelectGO;
-    public override void OnReceiveEnuSMS(FullGame.MessageBox mail, ENUMSMS_TYPE type)
+    public override void OnReceiveEnuSMS(MessageBox mail, ENUMSMS_TYPE type)
     {
         base.OnReceiveEnuSMS(mail, type);
 

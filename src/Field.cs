@@ -168,8 +168,8 @@ public class Field : BaseGame {
 		StandaloneInputModule inputModule = FindObjectOfType<StandaloneInputModule>();
 		if ( inputModule != null )
 		{
-			inputModule.submitButton = MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.PASS ];
-			inputModule.cancelButton = MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.SWITCH ];
+			inputModule.submitButton = MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_SHOOT ];
+			inputModule.cancelButton = MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_PASS ];
 		}
 		enabled = false;
 		UIController.Show (false);
@@ -452,8 +452,8 @@ public class Field : BaseGame {
 	}
 	void PrepareCelebration(BasePlayer playerWhoScore,bool ownGoal)
 	{
-		playerWhoScore.MyTeam.SetTacticAndGotoHome ();
-		playerWhoScore.MyTeam.OpponentTeam.SetTacticAndGotoHome ();
+		playerWhoScore.MyTeam.SetTacticAndGotoHome (null);
+		playerWhoScore.MyTeam.OpponentTeam.SetTacticAndGotoHome (null);
 		FinishPowerUps(false);
 		// The abort flag must be reset before both coroutines start. Otherwise a skip from the
 		// previous goal would end this celebration at once.
@@ -485,7 +485,7 @@ public class Field : BaseGame {
 		{
 			// Any click, pass or switch input skips the celebration, except a mouse click that
 			// lands on a UI element such as the pause button.
-			if ( (Input.GetMouseButton(0) || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.PASS ]) != 0.0f || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.SWITCH ]) != 0.0f ) )
+			if ( (Input.GetMouseButton(0) || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_SHOOT ]) != 0.0f || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_PASS ]) != 0.0f ) )
 			{
 				bool isMouse = Input.GetMouseButton(0);
 				if ( ( isMouse && !IsPointerOverUIObject() ) || !isMouse )
@@ -685,7 +685,7 @@ public class Field : BaseGame {
 			}
 			Ball.Body.isKinematic = true;
 			Ball.enabled = false;
-			if ( ( Input.GetMouseButton(0) || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.PASS ]) != 0.0f || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.InputMap.InputValues.SWITCH ]) != 0.0f ) )
+			if ( ( Input.GetMouseButton(0) || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_SHOOT ]) != 0.0f || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_PASS ]) != 0.0f ) )
 			{
 				bool isMouse = Input.GetMouseButton(0);
 				if ( ( isMouse && !IsPointerOverUIObject() ) || !isMouse )
@@ -765,7 +765,7 @@ public class Field : BaseGame {
 		GameOn = false;
 		for ( int i=0;i < Teams.Length; i++ )
 		{
-			Teams[i].SetTacticAndGotoHome();
+			Teams[i].SetTacticAndGotoHome(null);
 		}
 		fademgr.DoFade( new FadeMgr.FadeData( 1, 0.5f, OnScreenDarkAfterGoal ) );
 	}
@@ -834,7 +834,7 @@ public class Field : BaseGame {
 		}
 		for( int i=0;i < Teams.Length; i++ )
 		{
-			Teams[i].TransportToTactic();
+			Teams[i].TransportToTactic(null);
 		}
 		PrepareKickOff (true);
 		cameraMgr.SetAtTarget();
@@ -945,7 +945,7 @@ public class Field : BaseGame {
 		{
 			Goals[i].KickOff();
 		}
-		SendTeamsSMS(new KickOffSMS(transform) );
+		SendTeamsSMS(new KickOffSMS(transform, null) );
 		if ( blockPhysics )
 		{
 			ActivatePlayers(false);
@@ -1370,7 +1370,7 @@ public class Field : BaseGame {
 		// example directly in the editor.
 		LoadDefaultParameters();
 		GameMode = gameSetup.data.MatchInfo.gameMode;
-		Singletons.LogEvent( "Game Mode",GameSetup.GameMode.ToString() , GameMode.ToString() );
+		Singletons.LogEvent( "Game Mode",GameSetup.GameMode.ToString() , GameMode.ToString() , 1);
 		MatchTimeInMinuts = gameSetup.data.MatchInfo.GameTime;
 		GameStateMachine = new StateMachine<Field>( this );
 		GameStateMachine.onChangeState += GameStateMachine_onChangeState;
@@ -1445,7 +1445,7 @@ public class Field : BaseGame {
     {
     	cameraMgr.FovFactor=fovFactor;
         GameOn = true;
-        SendTeamsSMS(new StartGameSms(transform) );
+        SendTeamsSMS(new StartGameSms(transform, null) );
     }
     public void SendTeamsSMS(Message sms)
     {

@@ -68,7 +68,7 @@ public class GK_InterceptTheBallState : BaseState<IAPlayer>
     {
       // The dot product is negative only when the ball moves toward this goal; the line is then
       // crossed with a horizontal line through the goal centre.
-      if(dotBall < 0 && Vision.Intersect(Owner.Ball.transform.position, target, goalPosition, goalPosition + Vector3.right, out goalPoint))
+      if(dotBall < 0 && Vision.Intersect(Owner.Ball.transform.position, target, goalPosition, goalPosition + Vector3.right, ref goalPoint))
       {
         Shooted = true;
 

@@ -29,7 +29,7 @@ public class GK_PutBallInPlayState : BaseState<IAPlayer>
     initial = Owner.transform.rotation;
     time = 0;
     // A null receiver here would throw on the next line.
-    toPassPlayer = Owner.GetBestPlayerForGoalKeeper(out toPassPosition, Owner.PassPrediction, Owner.PassCheckRadius);
+    toPassPlayer = Owner.GetBestPlayerForGoalKeeper(ref toPassPosition, Owner.PassPrediction, Owner.PassCheckRadius);
     Vector3 dir = toPassPlayer.transform.position - Owner.transform.position;
     dir.y = 0;
 
@@ -56,7 +56,7 @@ public class GK_PutBallInPlayState : BaseState<IAPlayer>
     time += 2 * Time.deltaTime;
     if (time > 1 && Owner.CanPass() && toPassPlayer != null)
     {
-      BasePlayer passPlayer = Owner.GetBestPlayerForGoalKeeper(out toPassPosition, Owner.PassPrediction, Owner.PassCheckRadius);
+      BasePlayer passPlayer = Owner.GetBestPlayerForGoalKeeper(ref toPassPosition, Owner.PassPrediction, Owner.PassCheckRadius);
       // A new best receiver restarts the turn and the timer.
       if (passPlayer != toPassPlayer)
       {
@@ -65,7 +65,7 @@ public class GK_PutBallInPlayState : BaseState<IAPlayer>
       else
       {
         // Squared distance over 200, about 14.1 units, uses a lofted pass.
-        PassToTarget.PASS_TYPE passType = (toPassPosition - Owner.transform.position).sqrMagnitude > 200 ? PassToTarget.PASS_TYPE.PT_FLY : PassToTarget.PASS_TYPE.PT_GROUND;
+        PassToTarget.PASS_TYPE passType = (toPassPosition - Owner.transform.position).sqrMagnitude > 200 ? PassToTarget.PASS_TYPE.HIGH : PassToTarget.PASS_TYPE.LOW;
         Owner.PassTo(toPassPlayer, toPassPosition, passType);
         toPassPlayer = null;
 

@@ -4,7 +4,7 @@ public static class Game {
 
     public enum Game_Modes
     {
-        PLAY,END,PAUSE,RECORD,REPLAY,Slider,Exit, Waiting, WaitingToReplay, Starting
+        PLAY,END,PAUSE,RECORD,REPLAY,Slider,Exit, Waiting, WaitingToReplay, Starting, MainMenu, NotInGame, SINGLE
     };
 
     /// <summary>

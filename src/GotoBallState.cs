@@ -156,7 +156,7 @@ public class GotoBallState : BaseState<IAPlayer>
 
                 if (Owner.IsNetPlayer())
                 {
-                  Owner.NetPlayer.CallCmdSlide(Owner.ForceToAttackToEnemies, Owner.Ball.GetPlanarFuturePosition(Owner.PredictionToAttackToEnemies));
+                  Owner.NetPlayer.CmdSlide(Owner.ForceToAttackToEnemies, Owner.Ball.GetPlanarFuturePosition(Owner.PredictionToAttackToEnemies));
                 }
                 else
                 {
@@ -175,7 +175,7 @@ public class GotoBallState : BaseState<IAPlayer>
 
               if (Owner.IsNetPlayer())
               {
-                 Owner.NetPlayer.CallCmdSlide(Owner.ForceToAttackToEnemies, Owner.Ball.GetPlanarFuturePosition(Owner.PredictionToAttackToEnemies));
+                 Owner.NetPlayer.CmdSlide(Owner.ForceToAttackToEnemies, Owner.Ball.GetPlanarFuturePosition(Owner.PredictionToAttackToEnemies));
               }
               else
               {

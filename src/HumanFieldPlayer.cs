@@ -1,7 +1,5 @@
 using System;
-using Utilities;
 using UnityEngine;
-using com.ootii.Messages;
 
 public class HumanFieldPlayer : IAFieldPlayer
 {
@@ -348,7 +346,7 @@ public class HumanFieldPlayer : IAFieldPlayer
             bool isPenaltyTime = MyTeam != null && MyTeam.Field != null && MyTeam.Field.GameStateMachine.IsState(MyTeam.Field.penaltyState);
 
             if (isPenaltyTime && NetPlayer)
-                NetPlayer.CallCmdStartPenalty();
+                NetPlayer.CmdStartPenalty();
 
             float penalti_extra_height = 1;
             float penalti_extra_force = 1;
@@ -383,7 +381,7 @@ public class HumanFieldPlayer : IAFieldPlayer
             int superShootIndex = 0;
             SuperShootData superShootData = GetRandomSuperShoot(ref superShootIndex);
             if (IsNetPlayer())
-                NetPlayer.CallCmdShoot(AimAndForce, MyTeam.NextIsSuperShoot, superShootIndex);
+                NetPlayer.CmdShoot(AimAndForce, MyTeam.NextIsSuperShoot, superShootIndex);
             else
                 Shoot(AimAndForce, superShootIndex);
         }
@@ -394,7 +392,7 @@ public class HumanFieldPlayer : IAFieldPlayer
                 intensity = 0.6f;
 
             if (IsNetPlayer())
-                NetPlayer.CallCmdSlide(10 + ForceToAttackToEnemies, Ball.GetPlanarFuturePosition(0.1f));
+                NetPlayer.CmdSlide(10 + ForceToAttackToEnemies, Ball.GetPlanarFuturePosition(0.1f));
             else
                 Slide(10 + ForceToAttackToEnemies, Ball.GetPlanarFuturePosition(0.1f));
         }
@@ -434,13 +432,13 @@ public class HumanFieldPlayer : IAFieldPlayer
 
                 // Passes longer than about 14.1 units (a squared distance over 200) use the path
                 // pass; shorter ones stay on the feet.
-                PassToTarget.PASS_TYPE passTypo = (passToPlayer.transform.position - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.PATH_FLAT_HEUN : PassToTarget.PASS_TYPE.FLAT_FEET_HEUN;
+                PassToTarget.PASS_TYPE passTypo = (passToPlayer.transform.position - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.HIGH : PassToTarget.PASS_TYPE.LOW;
 
                 if (IsNetPlayer())
                 {
                     // At kick-off the pass targets where the receiver stands now, not the
                     // predicted spot.
-                    NetPlayer.CallCmdPassTo(passToPlayer.NetWorkIdentity.netId, kickOff ? passToPlayer.transform.position : passToPlayer.WhereIWillStay(intensity, this), passTypo, false);
+                    NetPlayer.CmdPassTo(passToPlayer.NetWorkIdentity.netId, kickOff ? passToPlayer.transform.position : passToPlayer.WhereIWillStay(intensity, this), passTypo, false);
                 }
                 else
                     PassTo(passToPlayer, kickOff ? passToPlayer.transform.position : passToPlayer.WhereIWillStay(intensity, this), passTypo, false);
@@ -499,7 +497,7 @@ public class HumanFieldPlayer : IAFieldPlayer
                 if (NetPlayer == null)
                     MyTeam.PowerUpMgr.UsePowerUp(this, powerUp, powerUpUIMgr.OnFinishToUsePowerUp);
                 else
-                    NetPlayer.CallCmdUsePowerUp(powerUpName, intensity);
+                    NetPlayer.CmdUsePowerUp(powerUpName, intensity);
             }
         }
     }
@@ -534,7 +532,7 @@ public class HumanFieldPlayer : IAFieldPlayer
             IsVisible = VisibleObject.isVisible;
             // When the controlled player leaves the camera view, control moves to the nearest
             // visible teammate.
-            if (!IsVisible && CanChangeOfPlayer() && !IA_ST_Machine.Enabled && control == CONTROL_TYPE.NPJ)
+            if (!IsVisible && CanChangeOfPlayer() && !IA_ST_Machine.Enabled && control == CONTROL_TYPE.USER)
             {
                 HumanPlayer playerChanged = GetPlayerNearFromBallAndVisible();
                 if (playerChanged != null)
@@ -547,7 +545,7 @@ public class HumanFieldPlayer : IAFieldPlayer
             // The renderer is looked up lazily; on the first lookup a human team's player is also
             // registered with the arrows manager.
             VisibleObject = GetComponentInChildren<SkinnedMeshRenderer>();
-            if(MyTeam != null && MyTeam.TeamControl == TEAM_CONTROL.HUMAN)
+            if(MyTeam != null && MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
             {
                 ArrowsMgr a = GameObject.FindObjectOfType<ArrowsMgr>();
                 if(a != null)

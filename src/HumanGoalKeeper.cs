@@ -1,7 +1,4 @@
 using UnityEngine;
-using InControl;
-using com.ootii.Messages;
-using PlayerData;
 
 /// <summary>
 /// Esta clase controla al jugador humano que tiene el id de goalkeper, basicamente es un IAPlayer con la diferencia que sigue la trayectoria del balon con el cual toca ctrl de el
@@ -199,11 +196,11 @@ public class HumanGoalKeeper : IAGoalKeeper
                 BasePlayer changePlayer;
                 Vector3 finalPosition = Vector3.zero;
                 changePlayer = GetBestPlayerForGoalKeeper(ref finalPosition, PassPrediction, PassCheckRadius);
-                PassToTarget.PASS_TYPE passTypo = (finalPosition - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.PATH_FLAT_HEUN : PassToTarget.PASS_TYPE.FLAT_FEET_HEUN;
+                PassToTarget.PASS_TYPE passTypo = (finalPosition - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.HIGH : PassToTarget.PASS_TYPE.LOW;
 
                 if (IsNetPlayer())
                 {
-                    NetPlayer.CallCmdPassTo(changePlayer.NetWorkIdentity.netId, finalPosition, passTypo, false);
+                    NetPlayer.CmdPassTo(changePlayer.NetWorkIdentity.netId, finalPosition, passTypo, false);
                 }
                 else
                     PassTo(changePlayer, finalPosition, passTypo, false);
@@ -243,7 +240,7 @@ public class HumanGoalKeeper : IAGoalKeeper
                     DoTackle();
                 }
                 else
-                    NetPlayer.CallCmdDoTackle();
+                    NetPlayer.CmdDoTackle();
             }
         }
         else

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Gnosis;
 using UnityEngine;
 
 public partial class HumanPlayer : BasePlayer
@@ -277,7 +276,7 @@ public partial class HumanPlayer : BasePlayer
 			// Receiver logic runs in two cases. One is the team's intended receiver while the team
 			// has full control, the ball is free and Performance is above 0.01. The other is the
 			// ball owner while the ball is in its linking state.
-			if (this.MyTeam != null && ((this == this.MyTeam.ReceivingPlayer && this.MyTeam.TeamControl == Team.CONTROL.FULL && this.Ball.Owner == null && this.Performance > 0.01f) || (this.Ball != null && this == this.Ball.Owner && this.Ball.BallSTMachine.IsState(this.Ball.LinkingState))))
+			if (this.MyTeam != null && ((this == this.MyTeam.ReceivingPlayer && this.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER && this.Ball.Owner == null && this.Performance > 0.01f) || (this.Ball != null && this == this.Ball.Owner && this.Ball.BallSTMachine.IsState(this.Ball.LinkingState))))
 			{
 				this.ReceiverUpdate();
 			}
@@ -291,6 +290,19 @@ public partial class HumanPlayer : BasePlayer
 			this.SetHealthIndicator(this.Performance);
 		}
 		base.Update();
+	}
+
+	/// <summary>
+	/// The receiver of a pass, or the owner while the ball comes to its feet, turns to the ball as
+	/// the waiting IA players do. The intercept state does the moving, and a user who is steering
+	/// keeps the direction.
+	/// </summary>
+	private void ReceiverUpdate()
+	{
+		if (this.BasePlayerStateMachine.IsState(null) && (this.control == HumanPlayer.CONTROL_TYPE.IA || this.movement.sqrMagnitude == 0f))
+		{
+			this.LookAtBall(5f * Time.deltaTime);
+		}
 	}
 
 	public void SetHealthIndicator(float value)
@@ -332,7 +344,7 @@ public partial class HumanPlayer : BasePlayer
 		}
 		// An AI teammate that gains the ball under full team control takes user control, and the
 		// previous ball owner goes back to IA.
-		if (this.Ball.Owner == this && this.MyTeam != null && this.MyTeam.TeamControl == Team.CONTROL.FULL)
+		if (this.Ball.Owner == this && this.MyTeam != null && this.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
 		{
 			if (this.MyTeam.UserCanChangeOfPlayer)
 			{
@@ -503,7 +515,7 @@ public partial class HumanPlayer : BasePlayer
 				{
 					if (this.NetPlayer != null)
 					{
-						this.NetPlayer.CallCmdSendPrepareForRecord();
+						this.NetPlayer.CmdSendPrepareForRecord();
 					}
 					else
 					{

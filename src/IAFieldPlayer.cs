@@ -1,6 +1,4 @@
-using Utilities;
 using UnityEngine;
-using com.ootii.Messages;
 
 public class IAFieldPlayer : IAPlayer
 {
@@ -42,7 +40,7 @@ public class IAFieldPlayer : IAPlayer
         }
 
         // Only human-controlled teams forward messages to the base handler.
-        if (MyTeam.TeamControl == TEAM_CONTROL.HUMAN)
+        if (MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
             base.OnReceiveSMS(mail, sms);
 
         if (!IA_ST_Machine.Enabled)
@@ -73,13 +71,13 @@ public class IAFieldPlayer : IAPlayer
             PassMeSMS pass = sms as PassMeSMS;
             BasePlayer player = pass.Data as BasePlayer;
             Vector3 to = player.transform.position;
-            PassToTarget.PASS_TYPE passTypo = (to - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.PATH_FLAT_HEUN : PassToTarget.PASS_TYPE.FLAT_FEET_HEUN;
+            PassToTarget.PASS_TYPE passTypo = (to - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.HIGH : PassToTarget.PASS_TYPE.LOW;
             // The pass aims at where the requester will be; the lead factor runs from 1.5 at
             // Control 0 down to 1.0 at Control 1.
             to = player.WhereIWillStay(1.5f - 0.5f * Control, this);
 
             if (IsNetPlayer())
-                NetPlayer.CallCmdPassTo(player.NetWorkIdentity.netId, to, passTypo, false);
+                NetPlayer.CmdPassTo(player.NetWorkIdentity.netId, to, passTypo, false);
             else
                 PassTo(player, to, passTypo, false);
             // After passing, the team's supporting player is cleared.

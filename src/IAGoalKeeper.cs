@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.UI;
 using UnityEngine;
-using DG.Tweening;
 
 public class IAGoalKeeper: HumanFieldPlayer
 {
@@ -419,7 +418,7 @@ public class IAGoalKeeper: HumanFieldPlayer
 
                 if (IsNetPlayer())
                 {
-                    NetPlayer.CallCmdSlide(ForceToAttackToEnemies, localFuturePosition.z >= 0 ? desiredPosition : Ball.transform.position);
+                    NetPlayer.CmdSlide(ForceToAttackToEnemies, localFuturePosition.z >= 0 ? desiredPosition : Ball.transform.position);
                 }
                 else
                 {

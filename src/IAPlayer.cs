@@ -51,7 +51,7 @@ public class IAPlayer : HumanPlayer
 	{
 		Control = value;
 
-		if(Category == PlayerCategory.Field)
+		if(Category != PlayerDataJSON.CATEGORY.GOALKEEPER)
 		{
 			
 			SphereCollider[] colliders = GetComponentsInChildren<SphereCollider>();
@@ -308,9 +308,9 @@ public class IAPlayer : HumanPlayer
 		if(player != null)
 		{
 			if(IsNetPlayer())
-				NetPlayer.CallCmdPassTo(player.NetWorkIdentity.netId, player.transform.position, Random.Range(0f,1f) < .5f ? PassToTarget.PASS_TYPE.NORMAL : PassToTarget.PASS_TYPE.TOP, false);
+				NetPlayer.CmdPassTo(player.NetWorkIdentity.netId, player.transform.position, Random.Range(0f,1f) < .5f ? PassToTarget.PASS_TYPE.LOW : PassToTarget.PASS_TYPE.HIGH, false);
 			else
-			   PassTo(player, player.transform.position, Random.Range(0f,1f) < .5f ? PassToTarget.PASS_TYPE.NORMAL : PassToTarget.PASS_TYPE.TOP, false);
+			   PassTo(player, player.transform.position, Random.Range(0f,1f) < .5f ? PassToTarget.PASS_TYPE.LOW : PassToTarget.PASS_TYPE.HIGH, false);
 		}
 	
 			
@@ -347,9 +347,9 @@ public class IAPlayer : HumanPlayer
 				if(SqrtDist > PassDistanceSQRTo || IsInArea)
 				{
 					// A squared distance over 200, about 14 units, uses a lofted TOP pass.
-					PassToTarget.PASS_TYPE t =  (ToPassPosition - transform.position).sqrMagnitude > 200 ?  PassToTarget.PASS_TYPE.TOP :  PassToTarget.PASS_TYPE.NORMAL;
+					PassToTarget.PASS_TYPE t =  (ToPassPosition - transform.position).sqrMagnitude > 200 ?  PassToTarget.PASS_TYPE.HIGH :  PassToTarget.PASS_TYPE.LOW;
 					if(IsNetPlayer())
-						NetPlayer.CallCmdPassTo(PlayerTochange.NetWorkIdentity.netId, ToPassPosition, t, false);
+						NetPlayer.CmdPassTo(PlayerTochange.NetWorkIdentity.netId, ToPassPosition, t, false);
 					else
 						PassTo(PlayerTochange, ToPassPosition, t, false);	
 						

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Size = System.Drawing.Size;
 
 public class ImageFunctions
 {

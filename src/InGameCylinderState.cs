@@ -7,7 +7,7 @@ public class InGameCylinderState : BaseState<CylinderGamepadMgr>
 	public override void OnBegin (CylinderGamepadMgr mgr, BaseState<CylinderGamepadMgr> fromState)
 	{
 		mgr.ActivateWorldInput(true);
-		FindObjectOfType<BaseScene>().AutoSelectButton = false;
+		Object.FindObjectOfType<BaseScene>().AutoSelectButton = false;
 	}
 
 	public override void OnActivateStateMachine (CylinderGamepadMgr mgr)

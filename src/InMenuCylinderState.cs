@@ -11,7 +11,7 @@ public class InMenuCylinderState : BaseState<CylinderGamepadMgr>
 	/// </summary>
 	public override void OnBegin (CylinderGamepadMgr mgr, BaseState<CylinderGamepadMgr> fromState)
 	{
-		FindObjectOfType<BaseScene>().AutoSelectButton = true;
+		Object.FindObjectOfType<BaseScene>().AutoSelectButton = true;
 		mgr.ActivateWorldInput(false);
 		mgr.system.SetSelectedGameObject(mgr.HomeButton);
 		Button button = mgr.HomeButton.GetComponent<Button>();

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using UnityEngine;
-using FullGame;
 
 /// <summary>
 /// Popup that swaps the submit and cancel buttons of the input module while visible and restores
@@ -47,7 +46,7 @@ public class Instructions : UIScreen
                 MessageBox mess = bs.GetComponent<MessageBox>();
                 if (mess != null)
                 {
-                    mess.SendSMS(new CloseInstructions(this.transform as Transform));
+                    mess.SendSMS(new CloseInstructions(this.transform as Transform, null));
                 }
             }
         }

@@ -68,7 +68,7 @@ public class KickOffState : BaseState<BasePlayer> {
                     // Networked players send the pass through a command so the server applies it;
                     // offline players pass directly.
                     if ( Owner.IsNetPlayer( ) ) {
-                        Owner.NetPlayer.CallCmdPassTo( _recevingManegaer.NetWorkIdentity.netId, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
+                        Owner.NetPlayer.CmdPassTo( _recevingManegaer.NetWorkIdentity.netId, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
                     } else {
                         _auxIA.PassTo( _recevingManegaer, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
                     }

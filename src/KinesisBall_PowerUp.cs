@@ -21,7 +21,7 @@ public class KinesisBall_PowerUp : BasePowerUp
                 if (this.reference != null)
                 {
                     if (this.reference.MyTeam == null ||
-                        this.reference.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_HUMAN_USER)
+                        this.reference.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
                     {
                         Finish();
                     }

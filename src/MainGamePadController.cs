@@ -1,5 +1,5 @@
 using UnityEngine;
-using MyInputScript;
+using static MyInputScript;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

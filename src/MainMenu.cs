@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FullGame;
 
 public class MainMenu : UIScreen
 {

@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using FullGame;
 
 /// <summary>
 /// End of match window: score, four split bars of stats, and a delayed win or lose sound.

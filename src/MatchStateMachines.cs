@@ -120,7 +120,7 @@ public class FinishMatchState : BaseState<Field>
 
         // Whichever team is not TC_HUMAN ends up as the player team only when Teams[0] is not
         // human, so in a match with no human side Teams[1] is taken.
-        var playerTeam = this.field.Teams[0].TeamControl == Team.TEAM_CONTROL.TC_HUMAN ? this.field.Teams[0] : this.field.Teams[1];
+        var playerTeam = this.field.Teams[0].TeamControl == Team.TEAM_CONTROL.TC_USER ? this.field.Teams[0] : this.field.Teams[1];
         var iATeam = this.field.Teams[0].TeamControl == Team.TEAM_CONTROL.TC_IA ? this.field.Teams[0] : this.field.Teams[1];
 
         //Give powerups reward - begin

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using MyInputScript;
+using static MyInputScript;
 
 public class MouseRotator : MonoBehaviour {
     public Transform target;

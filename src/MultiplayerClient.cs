@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Networking;
-using FullGame;
 
 /// <summary>
 /// LAN client screen: automatic discovery of a host, or manual entry of an address to connect to.

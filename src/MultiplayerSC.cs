@@ -279,7 +279,7 @@ public class MultiplayerSC : UIScreen
         {
             // The player model index restarts at 0 for each start attempt.
             currentPlayer = 0;
-            setup.data.MatchInfo.gameMode = GameMode.isOn ? Field.GAME_MODE.PENALTIES : Field.GAME_MODE.NORMAL;
+            setup.data.MatchInfo.gameMode = GameMode.isOn ? Field.GAME_MODE.ONLY_PENALTIES : Field.GAME_MODE.NO_PRORROGE_BUT_PENALTIES;
             setup.data.MatchInfo.VisitorTeam = Side.isOn ? SelectedTeam.teamData : StoryModeData.Singleton.MyTeam;
             setup.data.MatchInfo.HomeTeam = Side.isOn ? StoryModeData.Singleton.MyTeam : SelectedTeam.teamData;
             // The slider value maps linearly onto game time. For example, 0 gives 5, 0.5 gives 7.5
@@ -325,7 +325,7 @@ public class MultiplayerSC : UIScreen
 
     void StartAskFiles()
     {
-        sender.CallCmdMoreFiles(true);
+        sender.CmdMoreFiles(true);
         sender.OnAsk += Sender_OnAsk_For_Map;
 
         // Only the part of Map before the first '/' names the scene bundle.
@@ -379,7 +379,7 @@ public class MultiplayerSC : UIScreen
 
             if (serverInfo != null)
             {
-                serverInfo.CallCmdStartGame(m_match_info); 
+                serverInfo.CmdStartGame(m_match_info); 
             }
             
             // All clients are marked not ready after the start command, ready for the scene
@@ -414,9 +414,9 @@ public class MultiplayerSC : UIScreen
     {
         // One model pack is checked for each slot in the left-side control tactic. Once every slot
         // is done, the guests are released and the match starts.
-        if (i >= TeamTactics.GetTactic(TeamTactics.TEAM_SIDE.TS_LEFT, TeamTactics.TACTICS.T_CONTROL).Length)
+        if (i >= TeamTactics.GetTactic(TeamTactics.TEAM_SIDE.TS_LEFT, TeamTactics.TACTICS.T_CONTROL, null).Length)
         {
-            sender.CallCmdAbandone();
+            sender.CmdAbandone();
             Debug.Log("Finish");
             StartGame();
         }
@@ -495,7 +495,7 @@ public class MultiplayerSC : UIScreen
         {
             // show the error
             sender.ShowAlert();
-            sender.CallCmdOnCancel();
+            sender.CmdOnCancel();
         }
     }
 

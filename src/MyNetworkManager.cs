@@ -198,7 +198,7 @@ public class MyNetworkManager : NetworkManager
         bool AllPlayersOk = true;
         do
         {
-            localPlayer.CallCmdLoadedMap();
+            localPlayer.CmdLoadedMap();
             AllPlayersOk = true;
             foreach (var p in players)
             {
@@ -417,7 +417,7 @@ public class MyNetworkManager : NetworkManager
         NetworkPlayer pjn = pj.GetComponent<NetworkPlayer>();
         pjn.Nettrans.SendData();
 
-        pjn.CallCmdSpawnPlayer(playerControllerId, reader.SelectedTactic, reader.teamIndex, reader.TeamSide,
+        pjn.CmdSpawnPlayer(playerControllerId, reader.SelectedTactic, reader.teamIndex, reader.TeamSide,
            reader.PlayerData, reader.TeamData);
     }
 

@@ -113,7 +113,7 @@ public class MyNetworkTransform : NetworkBehaviour {
 				uint pos = ConvertVector3InUint(myTransform.position);
                 uint speed = ConvertVector3InUint(body.velocity);
 				// Only the y euler angle is sent, so pitch and roll on copies are always zero.
-				CallCmdProvideDataToServer (pos, (int)(myTransform.rotation.eulerAngles.y * 100f), speed);
+				CmdProvideDataToServer (pos, (int)(myTransform.rotation.eulerAngles.y * 100f), speed);
 				lastPosition = myTransform.position;
 				lastRotation = myTransform.rotation;
 				lastSpeed = body.velocity;
@@ -126,7 +126,7 @@ public class MyNetworkTransform : NetworkBehaviour {
 		{
 			uint pos = ConvertVector3InUint(myTransform.position);
 			uint speed = ConvertVector3InUint(body.velocity);
-			CallCmdProvideDataToServer (pos,(int)(myTransform.rotation.eulerAngles.y * 100f),speed);
+			CmdProvideDataToServer (pos,(int)(myTransform.rotation.eulerAngles.y * 100f),speed);
 		}
 		// Runs on every machine, not just the owner, and snaps the sync targets to the current
 		// state so copies stop pulling toward old data.

@@ -26,7 +26,7 @@ public class NetworkAnimator : NetworkBehaviour {
 			bool right = player.Animator.GetBool ("Right");
 			bool inArea = player.Animator.GetBool ("IsInArea");
 			// Sent every physics step even when nothing has changed.
-			CallCmdSyncronizeAnimation(cb,speed,keeper,stop,right,inArea);
+			CmdSyncronizeAnimation(cb,speed,keeper,stop,right,inArea);
 		}
 	}
 	public void Reset(){

@@ -33,11 +33,11 @@ public class NetworkBall : NetworkBehaviour {
 
 		if (NetPlayer != null){
 			NetPlayer.Player.Ball.SetOwnerRpc(Owner);
-			NetPlayer.CallCmdSetOwner(id);
+			NetPlayer.CmdSetOwner(id);
 		}
 		else if (NetPlayer == null && !AuxPlayer.field.field.GameOn){
 			AuxPlayer.Player.Ball.SetOwnerRpc(Owner);
-			AuxPlayer.CallCmdSetOwner(id);
+			AuxPlayer.CmdSetOwner(id);
 		}
 		else if(!id.IsEmpty()){
 			if (id ==AuxPlayer.Player.MyTeam.Players[0].NetWorkIdentity.netId){
@@ -45,14 +45,14 @@ public class NetworkBall : NetworkBehaviour {
 				if (hgk.IsInArea)
 				{
 					AuxPlayer.Player.MyTeam.Players[0].Ball.SetOwnerRpc(AuxPlayer.Player.MyTeam.Players[0]);
-					AuxPlayer.Player.MyTeam.Players[0].NetPlayer.CallCmdSetOwner(id);
+					AuxPlayer.Player.MyTeam.Players[0].NetPlayer.CmdSetOwner(id);
 				}
 			}
 			else if (!id.IsEmpty() && id == AuxPlayer.Player.MyTeam.OpponentTeam.Players[0].NetWorkIdentity.netId){
 				HumanGoalKeeper hgk = AuxPlayer.Player.MyTeam.OpponentTeam.Players[0] as HumanGoalKeeper;
 				if (hgk.IsInArea){
 					AuxPlayer.Player.MyTeam.OpponentTeam.Players[0].Ball.SetOwnerRpc(AuxPlayer.Player.MyTeam.OpponentTeam.Players[0]);
-					AuxPlayer.Player.MyTeam.OpponentTeam.Players[0].NetPlayer.CallCmdSetOwner(id);
+					AuxPlayer.Player.MyTeam.OpponentTeam.Players[0].NetPlayer.CmdSetOwner(id);
 				}
 			}
 		}
@@ -69,7 +69,7 @@ public class NetworkBall : NetworkBehaviour {
 		uint xpos = MyNetworkTransform.ConvertVector3InUint (p);
 		uint xvel = MyNetworkTransform.ConvertVector3InUint (v);
 		uint xspeed = MyNetworkTransform.ConvertVector3InUint (speed);
-		AuxPlayer.CallCmdSetBallData(xpos,xvel,xspeed);
+		AuxPlayer.CmdSetBallData(xpos,xvel,xspeed);
     }
 
 	public void SetBallData(Vector3 position, Vector3 speed){
@@ -138,7 +138,7 @@ public class NetworkBall : NetworkBehaviour {
 				uint xv = MyNetworkTransform.ConvertVector3InUint (v);
 				uint xspeed = MyNetworkTransform.ConvertVector3InUint (speed);
 
-				NetPlayer.CallCmdSetBallData(xp,xv,xspeed);
+				NetPlayer.CmdSetBallData(xp,xv,xspeed);
             }
         }
     }

@@ -55,7 +55,7 @@ public class NetworkField : NetworkBehaviour
   {
     if (player != null)
     {
-      player.CallCmdStopSpecialShoot(yes);
+      player.CmdStopSpecialShoot(yes);
     }
   }
 
@@ -85,8 +85,8 @@ public class NetworkField : NetworkBehaviour
       {
         // Index 3 is taken as each team's networked player; both teams must hold exactly four
         // players or this returns false.
-        Player p1 = field.Teams[0].Players[3];
-        Player p2 = field.Teams[1].Players[3];
+        BasePlayer p1 = field.Teams[0].Players[3];
+        BasePlayer p2 = field.Teams[1].Players[3];
         return p1.NetPlayer.MatchState == p2.NetPlayer.MatchState;
       }
     }
@@ -95,34 +95,34 @@ public class NetworkField : NetworkBehaviour
 
   public void StartGame()
   {
-    player.CallCmdStartGame();
+    player.CmdStartGame();
   }
 
   public void OnGoal(int id, float meter)
   {
     // Distance goes in hundredths as a ushort: 18.5 becomes 1850, and the fraction past two places
     // is dropped.
-    player.CallCmdOnGoal(id, (ushort)(meter * 100));
+    player.CmdOnGoal(id, (ushort)(meter * 100));
   }
 
   public void CmdUnPause(bool pauseServer)
   {
-    player.CallCmdUnPause(pauseServer);
+    player.CmdUnPause(pauseServer);
   }
 
   public void CmdBackToMenu()
   {
-    player.CallCmdBackToMenu();
+    player.CmdBackToMenu();
   }
 
   public void CmdPauseGame(bool pauseServer)
   {
-    player.CallCmdPauseGame(pauseServer);
+    player.CmdPauseGame(pauseServer);
   }
 
   public void CmdSetMatchState(string state)
   {
-    player.CallCmdSetMatchState(state);
+    player.CmdSetMatchState(state);
   }
 
   public void InitField()
@@ -135,7 +135,7 @@ public class NetworkField : NetworkBehaviour
 
   public void CmdSetRandomSeed()
   {
-    player.CallCmdGenerateRandomSeed();
+    player.CmdGenerateRandomSeed();
   }
 
   public void ActiveNet(bool yes)
@@ -160,17 +160,17 @@ public class NetworkField : NetworkBehaviour
 
   public void SendCancelReplay()
   {
-    player.CallCmdCancelReplay();
+    player.CmdCancelReplay();
   }
 
   public void SendPrepareToRecord()
   {
-    player.CallCmdSendPrepareForRecord();
+    player.CmdSendPrepareForRecord();
   }
 
   public void CmdSetGoalInPenalty()
   {
-    player.CallCmdSetGoalInPenalty();
+    player.CmdSetGoalInPenalty();
   }
 
   /// <summary>
@@ -187,7 +187,7 @@ public class NetworkField : NetworkBehaviour
 
   public void Signal1(NetworkField.SIGNAL signal)
   {
-    player.CallCmdSetSignal1(signal);
+    player.CmdSetSignal1(signal);
   }
 
   /// <summary>
@@ -224,7 +224,7 @@ public class NetworkField : NetworkBehaviour
 
   public void Signal2(NetworkField.SIGNAL signal)
   {
-    player.CallCmdSetSignal2(signal);
+    player.CmdSetSignal2(signal);
   }
 
   public IEnumerator WaitS2(NetworkField.SIGNAL signal)
@@ -252,7 +252,7 @@ public class NetworkField : NetworkBehaviour
 
   public void Signal3(NetworkField.SIGNAL signal)
   {
-    player.CallCmdSetSignal3(signal);
+    player.CmdSetSignal3(signal);
   }
 
   public IEnumerator WaitS3(NetworkField.SIGNAL signal)
@@ -280,7 +280,7 @@ public class NetworkField : NetworkBehaviour
 
   public void Signal4(NetworkField.SIGNAL signal)
   {
-    player.CallCmdSetSignal4(signal);
+    player.CmdSetSignal4(signal);
   }
 
   public IEnumerator WaitS4(NetworkField.SIGNAL signal)
@@ -308,7 +308,7 @@ public class NetworkField : NetworkBehaviour
 
   public void Signal5(NetworkField.SIGNAL signal)
   {
-    player.CallCmdSetSignal5(signal);
+    player.CmdSetSignal5(signal);
   }
 
   public IEnumerator WaitS5(NetworkField.SIGNAL signal)
@@ -336,7 +336,7 @@ public class NetworkField : NetworkBehaviour
 
   public void SendTeamStadistics(int index, TeamResults myTeam)
   {
-    player.CallCmdSendTeamsStatistics(index, myTeam);
+    player.CmdSendTeamsStatistics(index, myTeam);
   }
 
   public void ResetSignal1()

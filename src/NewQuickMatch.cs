@@ -213,7 +213,7 @@ public class NewQuickMatch : UIScreen
         if (SelectedTeam != null)
         {
             var setup = FindObjectOfType<GameSetup>();
-            setup.data.MatchInfo.gameMode = GameMode.isOn ? Field.GAME_MODE.PENALTIES : Field.GAME_MODE.NORMAL;
+            setup.data.MatchInfo.gameMode = GameMode.isOn ? Field.GAME_MODE.ONLY_PENALTIES : Field.GAME_MODE.NO_PRORROGE_BUT_PENALTIES;
             // Side on puts the player's own team at home and the chosen team as visitor; off swaps
             // them.
             setup.data.MatchInfo.VisitorTeam = Side.isOn ? SelectedTeam.teamData : StoryModeData.Singleton.MyTeam;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using MyInputScript;
+using static MyInputScript;
 using System.Linq;
 
 /// <summary>
@@ -569,7 +569,7 @@ public class NewShopScr : UIScreen {
 		bool anyclickActive = Input.GetMouseButton(0) || Input.GetMouseButtonDown(0) || Input.GetMouseButtonUp(0) || Input.GetMouseButton(1)|| Input.GetMouseButtonDown(1) || Input.GetMouseButtonUp(1);
 
 		// Any horizontal input while an item is focused jumps focus to Buy.
-		bool press = BuyButton != null  && !anyclickActive  && Input.GetAxis (InputMap.InputMapping [(int)InputMap.MAP_VALUES.HORIZONTAL]) != 0  && avaliableToBeShown;
+		bool press = BuyButton != null  && !anyclickActive  && Input.GetAxis (InputMap.InputMapping [(int)ACTION.X_AXIS]) != 0  && avaliableToBeShown;
 
 
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MyInputScript;
+using static MyInputScript;
 /// <summary>
 /// Plays the intro video and goes to the main menu when it ends or a skip button is pressed.
 /// </summary>
@@ -59,9 +59,9 @@ public class OnFinishSingletonVideo : MonoBehaviour {
     void Update()
     {
         // Any nonzero axis on B, Y or X skips, whatever the sign.
-        if (Input.GetAxis(InputMap.InputMapping[(int)Action.A_B]) != 0.0f ||
-            Input.GetAxis(InputMap.InputMapping[(int)Action.A_Y]) != 0.0f ||
-            Input.GetAxis(InputMap.InputMapping[(int)Action.A_X]) != 0.0f )
+        if (Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_PASS]) != 0.0f ||
+            Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_SHOOT]) != 0.0f ||
+            Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_POWERUP]) != 0.0f )
         {
             Abort();
         }

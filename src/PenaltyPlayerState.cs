@@ -84,7 +84,7 @@ public class PenaltyPlayerState : BaseState<BasePlayer> {
         SuperShootData _randomSuperShoot = owner.GetRandomSuperShoot( ref index );
 
         if ( owner.IsNetPlayer( ) ) {
-            owner.NetPlayer.CallCmdShoot( _shootForce, owner.MyTeam.NextIsSuperShoot, index );
+            owner.NetPlayer.CmdShoot( _shootForce, owner.MyTeam.NextIsSuperShoot, index );
         } else {
             owner.Shoot( _shootForce, index );
         }

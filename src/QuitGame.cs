@@ -42,7 +42,7 @@ public class QuitGame :  SystemWindow
 
         if(networkTransmitter != null)
         {
-            networkTransmitter.CallCmdOnCancel();
+            networkTransmitter.CmdOnCancel();
         }
 
         MessageBox.SendEnumSMS(transform, ENUMSMS_TYPE.PAUSE_GAME);

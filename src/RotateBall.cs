@@ -8,7 +8,7 @@ public class RotateBall : MonoBehaviour
 		
 	void Update () 
 	{
-		if(Game.Game_Mode != Game.GameMode.FINAL_RESULTS)
+		if(Game.Game_Mode != Game.Game_Modes.END)
 		{
 		    Vector3 vel = ball.PlanarVelocity * Speed;
 		    // Converts ground-plane velocity into roll about the matching horizontal axes.

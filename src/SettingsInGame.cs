@@ -176,8 +176,8 @@ public class SettingsInGame : UIScreen
 
 	void SettingsInGame_OnShown (UIScreen screen)
 	{
-		ScreenMgr.inputModule.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.INPUT_MAPPING.SUBMIT];
-		ScreenMgr.inputModule.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.INPUT_MAPPING.CANCEL];
+		ScreenMgr.inputModule.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+		ScreenMgr.inputModule.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 		OnShown -= new UIScreen.OnEventDelegate(SettingsInGame_OnShown);
 
 	}

@@ -192,7 +192,7 @@ public class SetupFiles : MonoBehaviour {
 
             shop.MyShopInventary = JsonUtility.FromJson<Shop>(shopData);
 
-            ShopItem item=shop.MyShopInventary.HasSomeOne(new ShopItem("RecoverLivesTime","APPLICATION_SETTING",0));
+            ShopItem item=shop.MyShopInventary.HasSomeOne(new ShopItem("RecoverLivesTime","APPLICATION_SETTING",0,string.Empty,string.Empty,0,false));
             if (item != null)
                 LivesMgr.numMinutsperLive = item.Number;
 
@@ -246,7 +246,7 @@ public class SetupFiles : MonoBehaviour {
                 shopData = shopF.text;
 
             shop.MyShopInventary = JsonUtility.FromJson<Shop>(shopData);
-            ShopItem item = shop.MyShopInventary.HasSomeOne(new ShopItem("RecoverLivesTime", "APPLICATION_SETTING", 0));
+            ShopItem item = shop.MyShopInventary.HasSomeOne(new ShopItem("RecoverLivesTime", "APPLICATION_SETTING", 0, string.Empty, string.Empty, 0, false));
             if (item != null)
                 LivesMgr.numMinutsperLive = item.Number;
 

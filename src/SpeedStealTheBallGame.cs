@@ -1,9 +1,7 @@
-using Cifrado;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Security;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System;

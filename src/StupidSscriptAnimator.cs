@@ -19,7 +19,7 @@ public class StupidSscriptAnimator : MonoBehaviour {
 		int id = 0;
 		// Compares the state hash with each name's hash to log which listed animation plays and
 		// its time.
-		animator.GetCurrentState (0, out time, out id);
+		animator.GetCurrentState (0, ref time, ref id);
 		foreach(string att in ids)
 		{
 			if (Animator.StringToHash(att) == id)

@@ -299,10 +299,10 @@ public class Team : MonoBehaviour {
 
         foreach (BasePlayer player in Players)
         {
-            // Loose-ball collisions are disabled for every player except the owner.
+            // Loose-ball collisions are enabled again for every player except the owner.
             if (player != Field.Ball.Owner)
             {
-                Field.Ball.IgnoreCollisionWith(player);
+                Field.Ball.IgnoreCollisionWith(player, false);
             }
         }
     }
@@ -428,7 +428,7 @@ public class Team : MonoBehaviour {
             }
         }
         
-        PlayerPositionData[] data = TeamTactics.GetTactic(TeamSide, SelectedTactic);
+        PlayerPositionData[] data = TeamTactics.GetTactic(TeamSide, SelectedTactic, null);
 
         Singletons sdb = FindObjectOfType<Singletons>();
         PlayerDataBase playerDB;

@@ -55,11 +55,11 @@ public class VideoStoryMgr : MonoBehaviour {
         videoController.control.OnEnd -= Finish;
         if(aborted)
         {
-            Singletons.LogEvent("Video", "Abort :" + videoController.Video1URL,"At time:" + videoController.control.GetSeekBarValue());
+            Singletons.LogEvent("Video", "Abort :" + videoController.Video1URL,"At time:" + videoController.control.GetSeekBarValue(), 1);
         }
         else
         {
-            Singletons.LogEvent("Video", "Completed :" + videoController.Video1URL,string.Empty);
+            Singletons.LogEvent("Video", "Completed :" + videoController.Video1URL,string.Empty, 1);
         }
         // The level counts as won even when the video was skipped.
         StoryModeData.Singleton.OnWon();
@@ -102,9 +102,9 @@ public class VideoStoryMgr : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        if (Input.GetAxis(MyInputScript.InputMap.InputMapping[InputMap.B]) != 0.0f 
-            || Input.GetAxis(MyInputScript.InputMap.InputMapping[InputMap.X]) != 0.0f 
-            || Input.GetAxis(MyInputScript.InputMap.InputMapping[InputMap.A]) != 0.0f)
+        if (Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS]) != 0.0f 
+            || Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_POWERUP]) != 0.0f 
+            || Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT]) != 0.0f)
         {
             Abort();
         }

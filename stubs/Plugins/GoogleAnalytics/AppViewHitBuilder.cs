@@ -1,0 +1,13 @@
+// Stand-in of the Google Analytics plug-in: AppViewHitBuilder (plain: keeps the screen name for a screen hit).
+public class AppViewHitBuilder
+{
+    string screenName = string.Empty;
+
+    public AppViewHitBuilder SetScreenName(string screenName)
+    {
+        this.screenName = screenName;
+        return this;
+    }
+
+    public string GetScreenName() { return screenName; }
+}

@@ -1,0 +1,37 @@
+// Stand-in of the Google Analytics plug-in: EventHitBuilder (plain: keeps category, action, label and value for an event hit).
+public class EventHitBuilder
+{
+    string eventCategory = string.Empty;
+    string eventAction = string.Empty;
+    string eventLabel = string.Empty;
+    long eventValue;
+
+    public EventHitBuilder SetEventCategory(string eventCategory)
+    {
+        this.eventCategory = eventCategory;
+        return this;
+    }
+
+    public EventHitBuilder SetEventAction(string eventAction)
+    {
+        this.eventAction = eventAction;
+        return this;
+    }
+
+    public EventHitBuilder SetEventLabel(string eventLabel)
+    {
+        this.eventLabel = eventLabel;
+        return this;
+    }
+
+    public EventHitBuilder SetEventValue(long eventValue)
+    {
+        this.eventValue = eventValue;
+        return this;
+    }
+
+    public string GetEventCategory() { return eventCategory; }
+    public string GetEventAction() { return eventAction; }
+    public string GetEventLabel() { return eventLabel; }
+    public long GetEventValue() { return eventValue; }
+}

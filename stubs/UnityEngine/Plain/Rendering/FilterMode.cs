@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: FilterMode.
+namespace UnityEngine
+{
+    public enum FilterMode
+    {
+        Point = 0,
+        Bilinear = 1
+    }
+}

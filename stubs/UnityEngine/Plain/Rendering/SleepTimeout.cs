@@ -1,0 +1,8 @@
+// Stand-in of the Unity engine: SleepTimeout (the values of Screen.sleepTimeout).
+namespace UnityEngine
+{
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+}

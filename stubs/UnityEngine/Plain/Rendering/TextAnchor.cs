@@ -1,0 +1,8 @@
+// Stand-in of the Unity engine: TextAnchor.
+namespace UnityEngine
+{
+    public enum TextAnchor
+    {
+        MiddleCenter = 4
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in of the Unity engine: TextGenerationSettings (plain: the settings TextGenerator measures with).
+namespace UnityEngine
+{
+    public struct TextGenerationSettings
+    {
+        public Font font;
+        public int fontSize;
+        public float lineSpacing;
+        public Vector2 generationExtents;
+    }
+}

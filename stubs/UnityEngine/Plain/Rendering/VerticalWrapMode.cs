@@ -1,0 +1,8 @@
+// Stand-in of the Unity engine: VerticalWrapMode.
+namespace UnityEngine
+{
+    public enum VerticalWrapMode
+    {
+        Truncate = 0
+    }
+}
