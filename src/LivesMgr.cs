@@ -32,12 +32,34 @@ public class LivesMgr : MonoBehaviour
 		localization = FindObjectOfType<LocalizationMgr> ();
 	}
 
+	// Applies the lives earned since the last loss and shows the lives and the time to the next one.
+	void Update ()
+	{
+		LivesData data = StoryModeData.Singleton.livesData;
+		float remainingTime = 0;
+		int earned = data.GetLivesSinceLastLostLive (ref remainingTime);
+		if (earned > 0) {
+			data.LastLostLive = System.DateTime.Parse (data.LastLostLive).AddMinutes (earned * numMinutsperLive).ToString ();
+			for (int i = 0; i < earned && data.nLives < StoryModeData.MaxLives; i++)
+				IncreaseOneLive ();
+		}
+		Lives.text = data.nLives.ToString ();
+		Timmming.text = string.IsNullOrEmpty (data.LastLostLive) ? string.Empty : System.TimeSpan.FromSeconds ((int)remainingTime).ToString ();
+	}
+
 	void OnDestroy ()
 	{
 	}
 
 	public static void RemoveOneLive ()
 	{
+		LivesData data = StoryModeData.Singleton.livesData;
+		// The refill timer starts when the first life is lost from full lives.
+		if (data.nLives == StoryModeData.MaxLives) {
+			data.LastLostLive = System.DateTime.Now.ToString ();
+		}
+		data.nLives--;
+		StoryModeData.Singleton.Save ();
 	}
 
 	public static void IncreaseOneLive ()

@@ -257,7 +257,7 @@ public class StoryModeData
 		// the index used is the one read before the reset.
 		StoryModeData.Singleton.MyTeam.PlayerIDs[3] = StoryModeData.Singleton.ShamekData.PlayerIndex;
 		StoryModeData.Singleton.MarkAsUnblockedTeam(0);
-		StoryModeData.Singleton.League = null;
+		StoryModeData.Singleton.League = new League();
 		StoryModeData.Singleton.MarkAsUnblockedTeam(1);
 		StoryModeData.Singleton.MyTeamName = SetupFiles.TeamsDataBase.teams[0].TeamName;
 		StoryModeData.Singleton.livesData = new LivesData();

@@ -8,7 +8,7 @@ using System;
 public class InventoryData
 {
 	public float VirtualMoney = 0;
-	public Shop shop;
+	public Shop shop = new Shop();
 }
 
 public class UserInventory : MonoBehaviour {
@@ -28,7 +28,7 @@ public class UserInventory : MonoBehaviour {
 		if (PlayerPrefs.HasKey(key))
 		{
 			// Stored data is Triple-DES encrypted JSON; a missing key leaves the default
-			// InventoryData, whose shop may be null.
+			// InventoryData, whose shop is empty.
 			InventoryData = (InventoryData)JsonUtility.FromJson<InventoryData>(EncryptionMgr.DecrypthTripleDes(PlayerPrefs.GetString(key)));
 		}
 		

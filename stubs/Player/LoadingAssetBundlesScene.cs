@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class LoadingAssetBundlesScene
@@ -21,6 +22,8 @@ public static class LoadingAssetBundlesScene
 
     public static void Build()
     {
+        // Build index 0: Application.LoadLevel(0) and a reset of the cache load this scene again.
+        SceneManager.SceneBuilders["LoadingAssetBundles"] = Build;
         var root = new GameObject("Singletons");
         root.SetActive(false);
         var singletons = root.AddComponent<Singletons>();
@@ -58,9 +61,13 @@ public static class LoadingAssetBundlesScene
         loading.PressAnyKey = Child<Text>(loading.canvas, "PressAnyKey");
         loading.cam = Child<Camera>(loading.gameObject, "Camera");
         loading.cam.gameObject.AddComponent<AudioListener>();
+        var vision = Child<FalseStereoscopicVision>(loading.gameObject, "StereoscopicCamera");
+        vision.enabled = false;
+        vision.gameObject.SetActive(false);
+        // The loading screen starts hidden: its controller's first state is "OnHidden".
+        loading.hasExited = true;
 
-        // The scene's serialized inventory holds an empty shop.
-        Child<UserInventory>(root, "UserInventory").InventoryData.shop = new Shop();
+        Child<UserInventory>(root, "UserInventory");
         Child<Purchaser>(root, "Purchaser");
         Child<UnityAdsTest>(root, "UnityAdsTest");
         Child<FacebookAPI>(root, "FacebookAPI");

@@ -13,7 +13,11 @@ public static class Program
 
         LoadingAssetBundlesScene.Build();
         for (int i = 0; i < frames && !StandInLoop.QuitRequested; i++)
+        {
             StandInLoop.RunFrames(1);
+            // Gives the web requests, which answer in real time, a moment between frames.
+            System.Threading.Thread.Sleep(1);
+        }
         Debug.Log("Player: stopped after " + StandInLoop.Frame + " frames");
         return 0;
     }

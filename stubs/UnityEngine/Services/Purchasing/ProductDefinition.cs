@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: UnityEngine.Purchasing.ProductDefinition (keeps the product id and type).
+// Stand-in of the Unity engine: UnityEngine.Purchasing.ProductDefinition (keeps the product id).
 namespace UnityEngine.Purchasing
 {
     public class ProductDefinition
@@ -6,10 +6,8 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 }

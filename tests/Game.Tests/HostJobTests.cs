@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The "host" jobs (ads, store, sign-in, videos, quit dialog) run from their entries as far as the
+/// stand-in's services let them.
+/// </summary>
+public class HostJobTests
+{
+    /// <summary>Runs the action; an exception that the engine logged (as Unity would) fails the test.</summary>
+    static void NoException(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); console.Write(log.ToString()); }
+        Assert.DoesNotContain("Exception: ", log.ToString());
+    }
+
+    static void Frames(int n)
+    {
+        NoException(() => StandInLoop.RunFrames(n));
+    }
+
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>A menu screen as its scene holds it: the scene's BaseScene, a ScreenManager, its animator.</summary>
+    static T Screen<T>(Action<T> inspector) where T : UIScreen
+    {
+        if (Object.FindObjectOfType<BaseScene>() == null)
+            new GameObject("Scene").AddComponent<BaseScene>();
+        var manager = new GameObject("ScreenManager").AddComponent<ScreenManager>();
+        manager.LoadOnStart = false;
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        go.AddComponent<Animator>();
+        T screen = go.AddComponent<T>();
+        screen.ScreenMgr = manager;
+        inspector(screen);
+        NoException(() => go.SetActive(true));
+        Frames(1);
+        return screen;
+    }
+
+    static BuyCoins BuyCoinsScreen()
+    {
+        return Screen<BuyCoins>(s =>
+        {
+            s.NCoins1 = Child<Text>(s, "NCoins1"); s.NCoins1.text = "15";
+            s.NCoins2 = Child<Text>(s, "NCoins2"); s.NCoins2.text = "25";
+            s.NCoins3 = Child<Text>(s, "NCoins3"); s.NCoins3.text = "50";
+        });
+    }
+
+    /// <summary>The shop screen with one element, the shop item of that name.</summary>
+    static NewShopScr ShopScreen(string itemName, string type)
+    {
+        return Screen<NewShopScr>(s =>
+        {
+            s.ItemName = Child<Text>(s, "ItemName");
+            s.ItemDescription = Child<Text>(s, "ItemDescription");
+            s.ItemPrize = Child<Text>(s, "ItemPrize");
+            s.ItemPrize2 = Child<Text>(s, "ItemPrize2");
+            s.ItemAvaible = Child<Text>(s, "ItemAvaible");
+            s.Quantity = Child<Text>(s, "Quantity");
+            s.ItemPhoto = Child<Image>(s, "ItemPhoto");
+            s.Selection = Child<Image>(s, "Selection").transform;
+            s.BuyButton = Child<Button>(s, "Buy");
+            Button element = Child<Button>(s, itemName);
+            element.gameObject.AddComponent<Image>();
+            element.gameObject.AddComponent<OnHighLighted>();
+            element.gameObject.AddComponent<ShopElement>().item = new ShopItem { Name = itemName, Type = type };
+        });
+    }
+
+    /// <summary>After the boot, the main menu with what its scene gives it: the fade, the start option.</summary>
+    static MainMenu MainMenuScreen()
+    {
+        Boot.Run();
+        var fade = new GameObject("Fade");
+        fade.SetActive(false);
+        fade.AddComponent<FadeMgr>().renderer = fade.AddComponent<MeshRenderer>();
+        NoException(() => fade.SetActive(true));
+        return Screen<MainMenu>(m => m.StartOption = Child<Button>(m, "StoryMode").gameObject);
+    }
+
+    /// <summary>After the boot, the loading screen as a scene change finds it: holding its stereoscopic copy (off
+    /// without glasses; the start's scene lacks it) and resting in its first state, OnHidden.</summary>
+    static LoadingScreen BootToRestingLoadingScreen()
+    {
+        Boot.Run();
+        var loading = Object.FindObjectOfType<LoadingScreen>();
+        var vision = new GameObject("FalseStereoscopicVision");
+        vision.SetActive(false);
+        vision.transform.SetParent(loading.transform);
+        vision.AddComponent<FalseStereoscopicVision>().enabled = false;
+        loading.Awake();
+        loading.anim.Play("OnHidden");
+        loading.anim.GetBehaviour<BehaviourCallbacks>().OnStateEnter(loading.anim, loading.anim.GetCurrentAnimatorStateInfo(0), 0);
+        return loading;
+    }
+
+    static InventoryData SavedInventory()
+    {
+        return JsonUtility.FromJson<InventoryData>(EncryptionMgr.DecrypthTripleDes(PlayerPrefs.GetString(typeof(UserInventory).ToString())));
+    }
+
+    [Fact]
+    public void APaidAnswerOfTheStoreGrantsTheCoinPackAndTheShopItem()
+    {
+        Boot.Run();
+        UnityPurchasing.TestAnswerPaid = true;
+        Object.FindObjectOfType<Purchaser>().InitializePurchasing();
+        try
+        {
+            float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
+
+            BuyCoinsScreen().OnPressBuy(25);
+            Frames(1);
+
+            Assert.Equal(coins + 25, UserInventory.Singleton.InventoryData.VirtualMoney);
+            Assert.Equal(coins + 25, SavedInventory().VirtualMoney);
+
+            ShopScreen("removeads", "APPLICATION_PLUGIN").OnPressBuy();
+            Frames(1);
+
+            Assert.Equal(1, SavedInventory().shop.HasSomeOne(new ShopItem { Name = "removeads", Type = "APPLICATION_PLUGIN" }).Number);
+        }
+        finally
+        {
+            // The store the game keeps for the whole run (static) is this test's paid one: the next run starts without it.
+            typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseGrantsNothing()
+    {
+        Boot.Run();
+        float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
+        string saved = PlayerPrefs.GetString(typeof(UserInventory).ToString());
+
+        BuyCoinsScreen().OnPressBuy(50);
+        Frames(5);
+
+        Assert.Null(Object.FindObjectOfType<Purchaser>().GetProduct(Purchaser.gadir50));
+        Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
+        Assert.Equal(saved, PlayerPrefs.GetString(typeof(UserInventory).ToString()));
+    }
+
+    [Fact]
+    public void ARewardedVideoGivesNoCoinsForNoAdIsEverReady()
+    {
+        Boot.Run();
+        float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
+
+        BuyCoinsScreen().OnShowRewardedVideo();
+        Frames(10);
+
+        Assert.False(UnityAdsTest.AreReadyRewardedAds());
+        Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
+    }
+
+    [Fact]
+    public void TheInHouseAdIsCappedWithinADayAndComesBackTheNextDay()
+    {
+        Boot.Run();
+        UnityAdsTest.AdsInstance.FenvilinAds = new GameObject("FenvilinAds");
+        // Its chance, the prize of the shop's setting, made a certainty.
+        Object.FindObjectOfType<UnityShop>().MyShopInventary.HasSomeOne(new ShopItem { Name = "FenvilinAdPriority", Type = "APPLICATION_SETTING" }).Prize = 1f;
+
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.False(UnityAdsTest.UseFenvilinAds());
+
+        PlayerPrefs.SetString("LastAdTime", DateTime.Now.AddDays(-1).ToString());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+    }
+
+    [Fact]
+    public void AFacebookSignInIsCancelledSoNobodyIsLoggedAndNoSessionStarts()
+    {
+        MainMenu menu = MainMenuScreen();
+        new GameObject("ServerFail").AddComponent<ServerFailWindow>();
+        InviteToFriendsMgr invite = Singletons.singletons.InviteMgr;
+        invite.MyButtons = new List<Button>();
+        invite.ScrollContent = new GameObject("ScrollContent").transform;
+
+        NoException(menu.OnPressFacebook);
+        Frames(2);
+
+        Assert.False(Object.FindObjectOfType<FacebookAPI>().logged);
+        // Blocked while signing in, given back on the cancel.
+        Assert.True(menu.StartOption.GetComponent<Button>().interactable);
+        Assert.False(Singletons.singletons.GetComponentInChildren<CheckSessionMgr>(true).enabled);
+    }
+
+    [Fact]
+    public void TheQuitDialogPausesTheGameAndItsYesQuits()
+    {
+        MainMenu menu = MainMenuScreen();
+        var go = new GameObject("QuitGame");
+        go.SetActive(false);
+        go.AddComponent<Animator>();
+        QuitGame quit = go.AddComponent<QuitGame>();
+        quit.loading = Object.FindObjectOfType<LoadingScreen>();
+        quit.MyOwnSystem = Child<EventSystem>(quit, "OwnEventSystem");
+        quit.MyOwnSystem.gameObject.SetActive(false);
+        go.SetActive(true);
+
+        menu.OnPressExit();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(quit.animator.GetBool("Enter"));
+
+        quit.OnPressYes();
+        Assert.True(StandInLoop.QuitRequested);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheIntroVideoEndsAtOnceAndTheMainMenuIsAskedFor()
+    {
+        LoadingScreen loading = BootToRestingLoadingScreen();
+        var intro = new GameObject("IntroVideo");
+        intro.AddComponent<MediaPlayerFullScreenCtrl>();
+        intro.AddComponent<OnFinishSingletonVideo>();
+
+        Frames(3);
+
+        Assert.Equal("MainMenu", loading.sceneName);
+    }
+
+    [Fact]
+    public void AStoryVideoEndsAtOnceWinsItsLevelWithTheStarsOfNoProgressAndAsksForTheMap()
+    {
+        LoadingScreen loading = BootToRestingLoadingScreen();
+        StoryModeData.Singleton.LastPlayedLevel = 0;
+        PlayerPrefs.SetString("Video", SetupFiles.LevelsDataBase.levels[0].levelDetailInfo);
+        var scene = new GameObject("VideoPlayerScene");
+        scene.SetActive(false);
+        VideoStoryMgr story = scene.AddComponent<VideoStoryMgr>();
+        story.videoController = scene.AddComponent<MediaPlayerFullScreenCtrl>();
+        story.MasterGroup = Object.FindObjectOfType<GameSetup>().MasterGroup;
+        story.MasterGroup.audioMixer.SetFloat("MasterVolume", -10f);
+        scene.SetActive(true);
+
+        Frames(3);
+
+        Assert.Equal(0, StoryModeData.Singleton.LevelStars[0]);
+        Assert.Equal(1, StoryModeData.Singleton.LastUnblockedLevel);
+        float volume;
+        story.MasterGroup.audioMixer.GetFloat("MasterVolume", out volume);
+        Assert.Equal(-10f, volume);
+        Assert.Equal("Map", loading.sceneName);
+    }
+}
