@@ -501,7 +501,7 @@ public class UnityAdsTest : MonoBehaviour
                         if (!justStart)
                         {
                             PlayerPrefs.SetString("LastAdTime", DateTime.Now.ToString());
-                            PlayerPrefs.SetInt("NumTimes", numTimes + 1);
+                            PlayerPrefs.SetInt("NumTimes", 1);
                         }
                         return true;
                     }

@@ -46,7 +46,8 @@ public static class LoadingAssetBundlesScene
 
         Child<LocalizationMgr>(root, "LocalizationMgr").stringDictionary = new StringDictionary();
         var gameSetup = Child<GameSetup>(root, "GameSetup");
-        gameSetup.data = new Data();
+        // The scene's serialized settings: nested classes are never null, as Unity's serializer makes them.
+        gameSetup.data = JsonUtility.FromJson<Data>("{}");
         gameSetup.MasterGroup = new AudioMixerGroup();
 
         var loading = Window<LoadingScreen>(root, "LoadingScreen");
@@ -66,6 +67,14 @@ public static class LoadingAssetBundlesScene
         vision.gameObject.SetActive(false);
         // The loading screen starts hidden: its controller's first state is "OnHidden".
         loading.hasExited = true;
+
+        var music = new GameObject("Music");
+        music.transform.SetParent(root.transform);
+        music.SetActive(false);
+        var crossFade = music.AddComponent<AudioCrossFade>();
+        crossFade.Player1 = music.AddComponent<AudioSource>();
+        crossFade.Player2 = music.AddComponent<AudioSource>();
+        music.SetActive(true);
 
         Child<UserInventory>(root, "UserInventory");
         Child<Purchaser>(root, "Purchaser");

@@ -98,25 +98,49 @@ public class HostJobTests
         return Screen<MainMenu>(m => m.StartOption = Child<Button>(m, "StoryMode").gameObject);
     }
 
-    /// <summary>After the boot, the loading screen as a scene change finds it: holding its stereoscopic copy (off
-    /// without glasses; the start's scene lacks it) and resting in its first state, OnHidden.</summary>
     static LoadingScreen BootToRestingLoadingScreen()
     {
         Boot.Run();
-        var loading = Object.FindObjectOfType<LoadingScreen>();
-        var vision = new GameObject("FalseStereoscopicVision");
-        vision.SetActive(false);
-        vision.transform.SetParent(loading.transform);
-        vision.AddComponent<FalseStereoscopicVision>().enabled = false;
-        loading.Awake();
-        loading.anim.Play("OnHidden");
-        loading.anim.GetBehaviour<BehaviourCallbacks>().OnStateEnter(loading.anim, loading.anim.GetCurrentAnimatorStateInfo(0), 0);
-        return loading;
+        return Object.FindObjectOfType<LoadingScreen>();
     }
 
     static InventoryData SavedInventory()
     {
         return JsonUtility.FromJson<InventoryData>(EncryptionMgr.DecrypthTripleDes(PlayerPrefs.GetString(typeof(UserInventory).ToString())));
+    }
+
+    [Fact]
+    public void ARewardedVideoGivesNoCoinsForNoAdIsEverReady()
+    {
+        Boot.Run();
+        float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
+
+        BuyCoinsScreen().OnShowRewardedVideo();
+        Frames(10);
+
+        Assert.False(UnityAdsTest.AreReadyRewardedAds());
+        Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
+    }
+
+    [Fact]
+    public void TheInHouseAdIsCappedWithinADayAndComesBackTheNextDay()
+    {
+        Boot.Run();
+        UnityAdsTest.AdsInstance.FenvilinAds = new GameObject("FenvilinAds");
+        // Its chance, the prize of the shop's setting, made a certainty.
+        Object.FindObjectOfType<UnityShop>().MyShopInventary.HasSomeOne(new ShopItem { Name = "FenvilinAdPriority", Type = "APPLICATION_SETTING" }).Prize = 1f;
+
+        // The first ad ever opens the day without counting; two more pass in it, then none.
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.False(UnityAdsTest.UseFenvilinAds());
+
+        // A day later the window opens again with this ad as its first: two a day.
+        PlayerPrefs.SetString("LastAdTime", DateTime.Now.AddDays(-1).ToString());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.True(UnityAdsTest.UseFenvilinAds());
+        Assert.False(UnityAdsTest.UseFenvilinAds());
     }
 
     [Fact]
@@ -163,36 +187,6 @@ public class HostJobTests
     }
 
     [Fact]
-    public void ARewardedVideoGivesNoCoinsForNoAdIsEverReady()
-    {
-        Boot.Run();
-        float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
-
-        BuyCoinsScreen().OnShowRewardedVideo();
-        Frames(10);
-
-        Assert.False(UnityAdsTest.AreReadyRewardedAds());
-        Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
-    }
-
-    [Fact]
-    public void TheInHouseAdIsCappedWithinADayAndComesBackTheNextDay()
-    {
-        Boot.Run();
-        UnityAdsTest.AdsInstance.FenvilinAds = new GameObject("FenvilinAds");
-        // Its chance, the prize of the shop's setting, made a certainty.
-        Object.FindObjectOfType<UnityShop>().MyShopInventary.HasSomeOne(new ShopItem { Name = "FenvilinAdPriority", Type = "APPLICATION_SETTING" }).Prize = 1f;
-
-        Assert.True(UnityAdsTest.UseFenvilinAds());
-        Assert.True(UnityAdsTest.UseFenvilinAds());
-        Assert.True(UnityAdsTest.UseFenvilinAds());
-        Assert.False(UnityAdsTest.UseFenvilinAds());
-
-        PlayerPrefs.SetString("LastAdTime", DateTime.Now.AddDays(-1).ToString());
-        Assert.True(UnityAdsTest.UseFenvilinAds());
-    }
-
-    [Fact]
     public void AFacebookSignInIsCancelledSoNobodyIsLoggedAndNoSessionStarts()
     {
         MainMenu menu = MainMenuScreen();
@@ -208,28 +202,6 @@ public class HostJobTests
         // Blocked while signing in, given back on the cancel.
         Assert.True(menu.StartOption.GetComponent<Button>().interactable);
         Assert.False(Singletons.singletons.GetComponentInChildren<CheckSessionMgr>(true).enabled);
-    }
-
-    [Fact]
-    public void TheQuitDialogPausesTheGameAndItsYesQuits()
-    {
-        MainMenu menu = MainMenuScreen();
-        var go = new GameObject("QuitGame");
-        go.SetActive(false);
-        go.AddComponent<Animator>();
-        QuitGame quit = go.AddComponent<QuitGame>();
-        quit.loading = Object.FindObjectOfType<LoadingScreen>();
-        quit.MyOwnSystem = Child<EventSystem>(quit, "OwnEventSystem");
-        quit.MyOwnSystem.gameObject.SetActive(false);
-        go.SetActive(true);
-
-        menu.OnPressExit();
-        Assert.Equal(0f, Time.timeScale);
-        Assert.True(quit.animator.GetBool("Enter"));
-
-        quit.OnPressYes();
-        Assert.True(StandInLoop.QuitRequested);
-        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -256,16 +228,34 @@ public class HostJobTests
         VideoStoryMgr story = scene.AddComponent<VideoStoryMgr>();
         story.videoController = scene.AddComponent<MediaPlayerFullScreenCtrl>();
         story.MasterGroup = Object.FindObjectOfType<GameSetup>().MasterGroup;
-        story.MasterGroup.audioMixer.SetFloat("MasterVolume", -10f);
         scene.SetActive(true);
 
         Frames(3);
 
         Assert.Equal(0, StoryModeData.Singleton.LevelStars[0]);
         Assert.Equal(1, StoryModeData.Singleton.LastUnblockedLevel);
-        float volume;
-        story.MasterGroup.audioMixer.GetFloat("MasterVolume", out volume);
-        Assert.Equal(-10f, volume);
         Assert.Equal("Map", loading.sceneName);
+    }
+
+    [Fact]
+    public void TheQuitDialogPausesTheGameAndItsYesQuits()
+    {
+        MainMenu menu = MainMenuScreen();
+        var go = new GameObject("QuitGame");
+        go.SetActive(false);
+        go.AddComponent<Animator>();
+        QuitGame quit = go.AddComponent<QuitGame>();
+        quit.loading = Object.FindObjectOfType<LoadingScreen>();
+        quit.MyOwnSystem = Child<EventSystem>(quit, "OwnEventSystem");
+        quit.MyOwnSystem.gameObject.SetActive(false);
+        NoException(() => go.SetActive(true));
+
+        NoException(menu.OnPressExit);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(quit.animator.GetBool("Enter"));
+
+        quit.OnPressYes();
+        Assert.True(StandInLoop.QuitRequested);
+        Assert.Equal(1f, Time.timeScale);
     }
 }

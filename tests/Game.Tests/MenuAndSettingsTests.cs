@@ -82,13 +82,6 @@ public class MenuAndSettingsTests
         Input.SetAxis(button, 0f);
     }
 
-    // The animator controller entering a state: its behaviour calls the handlers registered for it.
-    static void Enter(Animator animator, string state)
-    {
-        animator.Play(state);
-        animator.GetBehaviour<BehaviourCallbacks>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-    }
-
     static Data SavedSetup()
     {
         return JsonUtility.FromJson<Data>(PlayerPrefs.GetString("GameSetup"));
@@ -199,15 +192,7 @@ public class MenuAndSettingsTests
     public void TheMainMenuSetsTheGameModeAndAsksForTheScreenOrScene()
     {
         Boot.Run();
-        // The loading screen holds its stereoscopic copy, off without glasses (the start's scene lacks it),
-        // and rests in OnHidden.
         var loading = Object.FindObjectOfType<LoadingScreen>();
-        var vision = new GameObject("FalseStereoscopicVision");
-        vision.SetActive(false);
-        vision.transform.SetParent(loading.transform);
-        vision.AddComponent<FalseStereoscopicVision>().enabled = false;
-        loading.Awake();
-        Enter(loading.anim, "OnHidden");
         MenuScene();
         var fade = new GameObject("Fade");
         fade.SetActive(false);

@@ -11,27 +11,10 @@ public class StoryTests
 {
     // ---- the scenes' objects, with what their inspectors and animator controllers give ----
 
-    /// <summary>Boots, then gives what the boot scene holds beyond the start: a match setting (a serialized field,
-    /// never null in a scene), the music player, the loading screen's stereoscopic copy (off without glasses),
-    /// and the loading screen resting in its first state, OnHidden.</summary>
     static LoadingScreen BootWithProgress(int lastUnblockedLevel)
     {
         Boot.Run();
-        Object.FindObjectOfType<GameSetup>().data.MatchInfo ??= new GameMatchInfo();
-        var music = new GameObject("AudioCrossFade");
-        music.SetActive(false);
-        var crossFade = music.AddComponent<AudioCrossFade>();
-        crossFade.Player1 = music.AddComponent<AudioSource>();
-        crossFade.Player2 = music.AddComponent<AudioSource>();
-        music.SetActive(true);
-        Object.DontDestroyOnLoad(music);
         var loading = Object.FindObjectOfType<LoadingScreen>();
-        var vision = new GameObject("FalseStereoscopicVision");
-        vision.SetActive(false);
-        vision.transform.SetParent(loading.transform);
-        vision.AddComponent<FalseStereoscopicVision>().enabled = false;
-        loading.Awake();
-        Enter(loading.anim, "OnHidden");
         StoryModeData.Singleton.LastUnblockedLevel = lastUnblockedLevel;
         return loading;
     }
