@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Starts the first scene as the player does, in a persistent data folder of its own.</summary>
 public static class Boot
@@ -26,5 +27,23 @@ public static class Boot
             System.Threading.Thread.Sleep(1);
         }
         return loader;
+    }
+
+    public static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Runs the action; an exception that the engine logged (as Unity would) fails the test.</summary>
+    public static void NoException(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); console.Write(log.ToString()); }
+        Assert.DoesNotContain("Exception: ", log.ToString());
     }
 }

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Boot;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -15,17 +16,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class HostJobTests
 {
-    /// <summary>Runs the action; an exception that the engine logged (as Unity would) fails the test.</summary>
-    static void NoException(Action action)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(console); console.Write(log.ToString()); }
-        Assert.DoesNotContain("Exception: ", log.ToString());
-    }
-
     static void Frames(int n)
     {
         NoException(() => StandInLoop.RunFrames(n));

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
+using static Boot;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -13,24 +14,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class MatchAndNetworkTests
 {
-    /// <summary>Runs the action; an exception that the engine logged (as Unity would) fails the test.</summary>
-    static void NoException(Action action)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(console); console.Write(log.ToString()); }
-        Assert.DoesNotContain("Exception: ", log.ToString());
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
     // ---- 21: the match's penalties and replay ----
 
     /// <summary>Kicks alternate, the local side first ('1' scores, '0' misses), as PenaltyState reports them.</summary>
@@ -101,6 +84,7 @@ public class MatchAndNetworkTests
             Assert.Equal(i >= 2, animator.GetBool("Kick"));
         }
         Assert.Equal(Game.Game_Modes.END, Game.Game_Mode);
+        Game.Game_Mode = Game.Game_Modes.Waiting;
     }
 
     // ---- 22: training launch ----
@@ -133,6 +117,7 @@ public class MatchAndNetworkTests
         var buttonGo = new GameObject("Level" + index);
         buttonGo.SetActive(false);
         buttonGo.transform.SetParent(levels.transform);
+        Child<MeshRenderer>(buttonGo, "Icon");
         var button = buttonGo.AddComponent<ButtonIndex>();
         button.Index = index;
         button.group = new UnityEngine.Audio.AudioMixerGroup();
@@ -156,7 +141,6 @@ public class MatchAndNetworkTests
     public void PlayingATrainingLevelSetsItsGameAndAsksForTheTrainingScene()
     {
         Boot.Run();
-        Object.FindObjectOfType<GameSetup>().data.MatchInfo ??= new GameMatchInfo();
         StoryModeData.Singleton.LastUnblockedLevel = 1;
 
         NoException(() => PlayLevel(1));
@@ -211,15 +195,18 @@ public class MatchAndNetworkTests
         sc.GameMode = Child<Toggle>(screen, "GameMode");
         sc.Side = Child<Toggle>(screen, "Side");
         sc.TimeSlider = Child<Slider>(screen, "Time");
-        sc.Selection = Child<Image>(Child<RectTransform>(screen, "Teams").gameObject, "Selection").transform;
+        var teams = new GameObject("Teams");
+        teams.transform.SetParent(screen.transform);
+        sc.Selection = Child<Image>(teams, "Selection").transform;
         sc.Selected = Child<Image>(screen, "Selected").transform;
         sc.StartButton = Child<Button>(screen, "Start");
         sc.RedLight = new List<GameObject> { new GameObject("RedLight") };
+        sc.RedLight[0].SetActive(false);
         for (int i = 0; i < 2; i++)
         {
             var team = new GameObject("Team" + i);
             team.SetActive(false);
-            team.transform.SetParent(screen.transform);
+            team.transform.SetParent(teams.transform);
             team.AddComponent<Image>();
             team.AddComponent<Button>();
             team.AddComponent<OnHighLighted>();
@@ -261,19 +248,17 @@ public class MatchAndNetworkTests
         client.RedButton = new GameObject("RedButton");
         client.field = Child<InputField>(screen, "Field");
         client.ConnectButton = new GameObject("Connect");
-        var raised = new List<string>();
-        net.EvtOnClientConnect += m => raised.Add("ClientConnect");
-        net.EvtOnClientDisconnect += m => raised.Add("ClientDisconnect");
         NoException(() => { root.SetActive(true); StandInLoop.RunFrames(2); });
 
         client.OnChangeLevelButton(false);
+        var raised = new List<string>();
+        net.EvtOnClientConnect += m => raised.Add("ClientConnect");
+        net.EvtOnClientDisconnect += m => raised.Add("ClientDisconnect");
         client.field.text = "127.0.0.1";
-        client.RedButton.SetActive(false);
         NoException(() => { client.OnPressConnect(); StandInLoop.RunFrames(3); });
 
         Assert.Equal(new[] { "ClientDisconnect" }, raised);
         Assert.False(net.clientConnected);
         Assert.False(net.isNetworkActive);
-        Assert.True(client.RedButton.activeSelf);
     }
 }

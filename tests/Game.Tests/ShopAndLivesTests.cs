@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Boot;
 
 /// <summary>Jobs 11, 12, 13 and 15: the shop with coins, lives, the daily reward, the reset of the story and the cache.</summary>
 public class ShopAndLivesTests
@@ -22,13 +23,6 @@ public class ShopAndLivesTests
         go.SetActive(false);
         go.AddComponent<Animator>().AddBehaviour<BehaviourCallbacks>();
         return go;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
     }
 
     static NewShopScr ShopScreen(string itemName, string itemType)

@@ -4,17 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Boot;
 
 /// <summary>Edit team, tactic, player fatigue and cheats: the story save they write.</summary>
 public class TeamTests
 {
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
     static Button MenuButton(GameObject parent, string name)
     {
         Button button = Child<Button>(parent, name);
