@@ -3,11 +3,5 @@ public class AppViewHitBuilder
 {
     string screenName = string.Empty;
 
-    public AppViewHitBuilder SetScreenName(string screenName)
-    {
-        this.screenName = screenName;
-        return this;
-    }
-
     public string GetScreenName() { return screenName; }
 }

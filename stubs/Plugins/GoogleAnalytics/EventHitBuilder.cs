@@ -6,30 +6,6 @@ public class EventHitBuilder
     string eventLabel = string.Empty;
     long eventValue;
 
-    public EventHitBuilder SetEventCategory(string eventCategory)
-    {
-        this.eventCategory = eventCategory;
-        return this;
-    }
-
-    public EventHitBuilder SetEventAction(string eventAction)
-    {
-        this.eventAction = eventAction;
-        return this;
-    }
-
-    public EventHitBuilder SetEventLabel(string eventLabel)
-    {
-        this.eventLabel = eventLabel;
-        return this;
-    }
-
-    public EventHitBuilder SetEventValue(long eventValue)
-    {
-        this.eventValue = eventValue;
-        return this;
-    }
-
     public string GetEventCategory() { return eventCategory; }
     public string GetEventAction() { return eventAction; }
     public string GetEventLabel() { return eventLabel; }

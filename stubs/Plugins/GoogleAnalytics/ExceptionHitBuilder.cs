@@ -4,18 +4,6 @@ public class ExceptionHitBuilder
     string exceptionDescription = string.Empty;
     bool fatal;
 
-    public ExceptionHitBuilder SetExceptionDescription(string exceptionDescription)
-    {
-        this.exceptionDescription = exceptionDescription;
-        return this;
-    }
-
-    public ExceptionHitBuilder SetFatal(bool fatal)
-    {
-        this.fatal = fatal;
-        return this;
-    }
-
     public string GetExceptionDescription() { return exceptionDescription; }
     public bool IsFatal() { return fatal; }
 }

@@ -8,42 +8,6 @@ public class ItemHitBuilder
     double price;
     long quantity;
 
-    public ItemHitBuilder SetTransactionID(string transactionID)
-    {
-        this.transactionID = transactionID;
-        return this;
-    }
-
-    public ItemHitBuilder SetName(string name)
-    {
-        this.name = name;
-        return this;
-    }
-
-    public ItemHitBuilder SetSKU(string sku)
-    {
-        this.sku = sku;
-        return this;
-    }
-
-    public ItemHitBuilder SetCategory(string category)
-    {
-        this.category = category;
-        return this;
-    }
-
-    public ItemHitBuilder SetPrice(double price)
-    {
-        this.price = price;
-        return this;
-    }
-
-    public ItemHitBuilder SetQuantity(long quantity)
-    {
-        this.quantity = quantity;
-        return this;
-    }
-
     public string GetTransactionID() { return transactionID; }
     public string GetName() { return name; }
     public string GetSKU() { return sku; }

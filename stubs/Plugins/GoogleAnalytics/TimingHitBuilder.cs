@@ -6,30 +6,6 @@ public class TimingHitBuilder
     string timingName = string.Empty;
     string timingLabel = string.Empty;
 
-    public TimingHitBuilder SetTimingCategory(string timingCategory)
-    {
-        this.timingCategory = timingCategory;
-        return this;
-    }
-
-    public TimingHitBuilder SetTimingInterval(long timingInterval)
-    {
-        this.timingInterval = timingInterval;
-        return this;
-    }
-
-    public TimingHitBuilder SetTimingName(string timingName)
-    {
-        this.timingName = timingName;
-        return this;
-    }
-
-    public TimingHitBuilder SetTimingLabel(string timingLabel)
-    {
-        this.timingLabel = timingLabel;
-        return this;
-    }
-
     public string GetTimingCategory() { return timingCategory; }
     public long GetTimingInterval() { return timingInterval; }
     public string GetTimingName() { return timingName; }
