@@ -17,6 +17,8 @@ public static class Boot
     public static Animator Run(string dataFolder = null)
     {
         StandInLoop.Reset();
+        // The device's language, which a first start takes as the game's: English on every machine.
+        System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("en");
         StoryModeData.Singleton = null;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataFolder ?? NewDataFolder());
         LoadingAssetBundlesScene.Build();
