@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The scene's replay controller. From PrepareToRecordAgain on, while Game.Game_Mode is RECORD,
-/// every registered RRecord takes one frame per frame. Play puts the game in REPLAY and plays the
-/// records back from the frame set by SetFrame; at the end of the recording the mode becomes END.
+/// every registered RRecord takes one frame per frame. Play puts the game in PLAY (where the
+/// ReplaySlider seeks) and plays the records back from the frame set by SetFrame; at the end of the recording the mode becomes END.
 /// </summary>
 public class ReplayPlayer : MonoBehaviour
 {
@@ -67,7 +67,7 @@ public class ReplayPlayer : MonoBehaviour
 	public void Play()
 	{
 		Finishing = false;
-		Game.Game_Mode = Game.Game_Modes.REPLAY;
+		Game.Game_Mode = Game.Game_Modes.PLAY;
 	}
 
 	// Runs after the frame's movement, so each frame keeps where everything ended up, and playback
@@ -87,7 +87,7 @@ public class ReplayPlayer : MonoBehaviour
 				r.Record(recordTime);
 			}
 		}
-		else if (Game.Game_Mode == Game.Game_Modes.REPLAY)
+		else if (Game.Game_Mode == Game.Game_Modes.PLAY)
 		{
 			playTime += Time.deltaTime;
 			foreach (RRecord r in records)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Added to each player. While Game.Game_Mode is RECORD the scene's ReplayPlayer has it keep one
 /// Frame per frame: its transform, the parameters of its animator, the triggers set through
-/// ManageTrigger, and the super shot and power-up in use. On REPLAY it shows them again: the
+/// ManageTrigger, and the super shot and power-up in use. On playback it shows them again: the
 /// transform and parameters of the frame reached, the triggers once, the super shot as slow
 /// motion and the power-up applied again.
 /// </summary>

@@ -77,13 +77,21 @@ public class MatchAndNetworkTests
         replay.Play();
         for (int i = 1; i < 5; i++)
         {
-            Assert.Equal(Game.Game_Modes.REPLAY, Game.Game_Mode);
+            Assert.Equal(Game.Game_Modes.PLAY, Game.Game_Mode);
             StandInLoop.RunFrames(1);
             Assert.Equal(new Vector3(i, 0, 0), player.transform.position);
             Assert.Equal(i, animator.GetFloat("Speed"));
             Assert.Equal(i >= 2, animator.GetBool("Kick"));
         }
         Assert.Equal(Game.Game_Modes.END, Game.Game_Mode);
+
+        // Played again, the replay slider seeks: the next frame shows the frame after the one chosen.
+        var slider = new GameObject("Slider").AddComponent<ReplaySlider>();
+        slider.Replay = replay;
+        replay.Play();
+        slider.OnReplaySlider(1);
+        StandInLoop.RunFrames(1);
+        Assert.Equal(new Vector3(2, 0, 0), player.transform.position);
         Game.Game_Mode = Game.Game_Modes.Waiting;
     }
 
