@@ -38,6 +38,25 @@ public static class Boot
         return go.AddComponent<T>();
     }
 
+    /// <summary>The shop screen's inspector fields, with one element selling the item.</summary>
+    public static void ShopInspector(NewShopScr shop, string itemName, string itemType)
+    {
+        GameObject go = shop.gameObject;
+        shop.ItemName = Child<UnityEngine.UI.Text>(go, "ItemName");
+        shop.ItemDescription = Child<UnityEngine.UI.Text>(go, "ItemDescription");
+        shop.ItemPrize = Child<UnityEngine.UI.Text>(go, "ItemPrize");
+        shop.ItemPrize2 = Child<UnityEngine.UI.Text>(go, "ItemPrize2");
+        shop.ItemAvaible = Child<UnityEngine.UI.Text>(go, "ItemAvaible");
+        shop.Quantity = Child<UnityEngine.UI.Text>(go, "Quantity");
+        shop.ItemPhoto = Child<UnityEngine.UI.Image>(go, "ItemPhoto");
+        shop.Selection = Child<UnityEngine.UI.Image>(go, "Selection").transform;
+        shop.BuyButton = Child<UnityEngine.UI.Button>(go, "Buy");
+        var element = Child<UnityEngine.UI.Button>(go, itemName);
+        element.gameObject.AddComponent<UnityEngine.UI.Image>();
+        element.gameObject.AddComponent<OnHighLighted>();
+        element.gameObject.AddComponent<ShopElement>().item = new ShopItem(itemName, itemType, 0, "", "", 0, false);
+    }
+
     /// <summary>Runs the action; an exception that the engine logged (as Unity would) fails the test.</summary>
     public static void NoException(Action action)
     {

@@ -59,22 +59,7 @@ public class HostJobTests
     /// <summary>The shop screen with one element, the shop item of that name.</summary>
     static NewShopScr ShopScreen(string itemName, string type)
     {
-        return Screen<NewShopScr>(s =>
-        {
-            s.ItemName = Child<Text>(s, "ItemName");
-            s.ItemDescription = Child<Text>(s, "ItemDescription");
-            s.ItemPrize = Child<Text>(s, "ItemPrize");
-            s.ItemPrize2 = Child<Text>(s, "ItemPrize2");
-            s.ItemAvaible = Child<Text>(s, "ItemAvaible");
-            s.Quantity = Child<Text>(s, "Quantity");
-            s.ItemPhoto = Child<Image>(s, "ItemPhoto");
-            s.Selection = Child<Image>(s, "Selection").transform;
-            s.BuyButton = Child<Button>(s, "Buy");
-            Button element = Child<Button>(s, itemName);
-            element.gameObject.AddComponent<Image>();
-            element.gameObject.AddComponent<OnHighLighted>();
-            element.gameObject.AddComponent<ShopElement>().item = new ShopItem { Name = itemName, Type = type };
-        });
+        return Screen<NewShopScr>(s => ShopInspector(s, itemName, type));
     }
 
     /// <summary>After the boot, the main menu with what its scene gives it: the fade, the start option.</summary>

@@ -29,19 +29,7 @@ public class ShopAndLivesTests
     {
         GameObject go = Window("Shop");
         var shop = go.AddComponent<NewShopScr>();
-        shop.ItemName = Child<Text>(go, "ItemName");
-        shop.ItemDescription = Child<Text>(go, "ItemDescription");
-        shop.ItemPrize = Child<Text>(go, "ItemPrize");
-        shop.ItemPrize2 = Child<Text>(go, "ItemPrize2");
-        shop.ItemAvaible = Child<Text>(go, "ItemAvaible");
-        shop.Quantity = Child<Text>(go, "Quantity");
-        shop.ItemPhoto = Child<Image>(go, "ItemPhoto");
-        shop.Selection = Child<Image>(go, "Selection").transform;
-        shop.BuyButton = Child<Button>(go, "Buy");
-        Button element = Child<Button>(go, itemName);
-        element.gameObject.AddComponent<Image>();
-        element.gameObject.AddComponent<OnHighLighted>();
-        element.gameObject.AddComponent<ShopElement>().item = new ShopItem(itemName, itemType, 0, "", "", 0, false);
+        ShopInspector(shop, itemName, itemType);
         go.SetActive(true);
         StandInLoop.RunFrames(1);
         return shop;
