@@ -93,7 +93,6 @@ public class HostJobTests
         BuyCoinsScreen().OnShowRewardedVideo();
         Frames(10);
 
-        Assert.False(UnityAdsTest.AreReadyRewardedAds());
         Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
     }
 

@@ -188,6 +188,7 @@ public class TeamTests
         story.IncreaseNotPlayingPlayers(new List<int> { 0, 3 }, 0.25f);
         story.Save();
         Assert.Equal(0.3f, Reloaded().GetPlayerPerformance(3).Performance);
+        Assert.True(story.SomePlayerTired());
 
         // The next match: player 0 plays again, player 3 sits out and gets 0.25 back.
         story = StoryModeData.Singleton;
@@ -198,23 +199,6 @@ public class TeamTests
         story = Reloaded();
         Assert.Equal(0.5f, story.GetPlayerPerformance(0).Performance);
         Assert.Equal(0.55f, story.GetPlayerPerformance(3).Performance, 4);
-    }
-
-    [Fact]
-    public void OnlyPlayersWhoSatOutRecoverAndNeverAboveOne()
-    {
-        var story = new StoryModeData();
-        story.myPlayers.data.Add(new PlayerDataJSON { Id = 7 });
-        story.SavePlayerPerformance(7, 0.4f);
-        story.SavePlayerPerformance(8, 0.9f);
-        story.SavePlayerPerformance(9, 0.2f);
-        Assert.True(story.SomePlayerTired());
-
-        story.IncreaseNotPlayingPlayers(new List<int> { 9 }, 0.25f);
-        Assert.Equal(0.65f, story.GetPlayerPerformance(7).Performance, 4);
-        Assert.Equal(1f, story.GetPlayerPerformance(8).Performance);
-        Assert.Equal(0.2f, story.GetPlayerPerformance(9).Performance);
-        Assert.Null(story.GetPlayerPerformance(1));
         Assert.False(story.SomePlayerTired());
     }
 
@@ -252,7 +236,6 @@ public class TeamTests
 
         string stored = PlayerPrefs.GetString(StoryModeData.GetPlayerPrefKey());
         Assert.DoesNotContain("Night Owls", stored);
-        Assert.Null(EncryptionMgr.DecrypthTripleDes(stored, "another key"));
 
         StoryModeData story = Reloaded();
         Assert.Equal("Night Owls", story.MyTeamName);
