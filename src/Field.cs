@@ -483,7 +483,7 @@ public class Field : BaseGame {
 		}
 		while ( !abortCelebration )
 		{
-			// Any click, pass or switch input skips the celebration, except a mouse click that
+			// Any click, shoot or pass input skips the celebration, except a mouse click that
 			// lands on a UI element such as the pause button.
 			if ( (Input.GetMouseButton(0) || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_SHOOT ]) != 0.0f || Input.GetAxis(MyInputScript.InputMap.InputMapping[ (int)MyInputScript.ACTION.B_PASS ]) != 0.0f ) )
 			{

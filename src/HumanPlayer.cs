@@ -274,7 +274,7 @@ public partial class HumanPlayer : BasePlayer
 				break;
 			}
 			// Receiver logic runs in two cases. One is the team's intended receiver while the team
-			// has full control, the ball is free and Performance is above 0.01. The other is the
+			// is under user control (TC_USER), the ball is free and Performance is above 0.01. The other is the
 			// ball owner while the ball is in its linking state.
 			if (this.MyTeam != null && ((this == this.MyTeam.ReceivingPlayer && this.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER && this.Ball.Owner == null && this.Performance > 0.01f) || (this.Ball != null && this == this.Ball.Owner && this.Ball.BallSTMachine.IsState(this.Ball.LinkingState))))
 			{
@@ -342,7 +342,7 @@ public partial class HumanPlayer : BasePlayer
 		{
 			return;
 		}
-		// An AI teammate that gains the ball under full team control takes user control, and the
+		// An AI teammate that gains the ball under user team control (TC_USER) takes user control, and the
 		// previous ball owner goes back to IA.
 		if (this.Ball.Owner == this && this.MyTeam != null && this.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_USER)
 		{

@@ -346,7 +346,7 @@ public class IAPlayer : HumanPlayer
 				float SqrtDist = (ToPassPosition - transform.position).sqrMagnitude;
 				if(SqrtDist > PassDistanceSQRTo || IsInArea)
 				{
-					// A squared distance over 200, about 14 units, uses a lofted TOP pass.
+					// A squared distance over 200, about 14 units, uses a lofted HIGH pass.
 					PassToTarget.PASS_TYPE t =  (ToPassPosition - transform.position).sqrMagnitude > 200 ?  PassToTarget.PASS_TYPE.HIGH :  PassToTarget.PASS_TYPE.LOW;
 					if(IsNetPlayer())
 						NetPlayer.CmdPassTo(PlayerTochange.NetWorkIdentity.netId, ToPassPosition, t, false);

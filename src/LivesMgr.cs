@@ -14,6 +14,7 @@ public class LivesMgr : MonoBehaviour
 	private LocalizationMgr localization;
 	public MessageBox SceneMail;
 	public Image img;
+	private BuyLives toldBuyScreen;
 
 	/// <summary>
 	/// Minutes needed to regain one life; LivesData also uses it.
@@ -42,6 +43,12 @@ public class LivesMgr : MonoBehaviour
 			data.LastLostLive = System.DateTime.Parse (data.LastLostLive).AddMinutes (earned * numMinutsperLive).ToString ();
 			for (int i = 0; i < earned && data.nLives < StoryModeData.MaxLives; i++)
 				IncreaseOneLive ();
+		}
+		// Full lives close the buy screen, told once it listens: opened at full lives, or filled by a purchase or the time.
+		BuyLives buyScreen = FindObjectOfType<BuyLives> ();
+		if (data.nLives >= StoryModeData.MaxLives && buyScreen != null && buyScreen != toldBuyScreen && SceneMail.IsRegistered (buyScreen.transform)) {
+			toldBuyScreen = buyScreen;
+			SceneMail.SendSMS (new EnumSMS (transform, ENUMSMS_TYPE.MAX_LIVES_REACHED));
 		}
 		Lives.text = data.nLives.ToString ();
 		Timmming.text = string.IsNullOrEmpty (data.LastLostLive) ? string.Empty : System.TimeSpan.FromSeconds ((int)remainingTime).ToString ();

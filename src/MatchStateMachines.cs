@@ -118,8 +118,8 @@ public class FinishMatchState : BaseState<Field>
         this.field = field;
         field.GameOn = false;
 
-        // Whichever team is not TC_HUMAN ends up as the player team only when Teams[0] is not
-        // human, so in a match with no human side Teams[1] is taken.
+        // Whichever team is not TC_USER ends up as the player team only when Teams[0] is not
+        // TC_USER, so in a match with no user side Teams[1] is taken.
         var playerTeam = this.field.Teams[0].TeamControl == Team.TEAM_CONTROL.TC_USER ? this.field.Teams[0] : this.field.Teams[1];
         var iATeam = this.field.Teams[0].TeamControl == Team.TEAM_CONTROL.TC_IA ? this.field.Teams[0] : this.field.Teams[1];
 

@@ -7,4 +7,14 @@ using UnityEngine;
 public class MyCloth : MonoBehaviour
 {
 	public SphereCollider SphereAffector;
+	private SphereCollider applied;
+
+	// Hands a new SphereAffector to this object's cloth, so that the net collides with the ball.
+	void Update ()
+	{
+		if (SphereAffector == applied)
+			return;
+		applied = SphereAffector;
+		GetComponent<Cloth> ().sphereColliders = new ClothSphereColliderPair[] { new ClothSphereColliderPair (SphereAffector) };
+	}
 }

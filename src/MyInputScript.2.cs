@@ -116,6 +116,7 @@ public class MyInputScript : MonoBehaviour
     {
         SetDefaultInput();
         AssignCurrentValues();
+        UpdateInput();
     }
     public string ScanAxis()
     {

@@ -58,7 +58,7 @@ public class OnFinishSingletonVideo : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-        // Any nonzero axis on B, Y or X skips, whatever the sign.
+        // Any nonzero axis on pass, shoot or power-up (Fire2, Fire1, Fire3 by default) skips, whatever the sign.
         if (Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_PASS]) != 0.0f ||
             Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_SHOOT]) != 0.0f ||
             Input.GetAxis(InputMap.InputMapping[(int)ACTION.B_POWERUP]) != 0.0f )

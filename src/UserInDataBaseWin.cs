@@ -6,11 +6,6 @@ using UnityEngine;
 /// </summary>
 public class UserInDataBaseWin : SystemWindow {
 
-    protected override void Awake()
-    {
-        base.Awake();
-    }
-
     void Update()
     {
         if(Application.internetReachability == NetworkReachability.NotReachable)

@@ -100,7 +100,7 @@ public class HostJobTests
     public void TheInHouseAdIsCappedWithinADayAndComesBackTheNextDay()
     {
         Boot.Run();
-        UnityAdsTest.AdsInstance.FenvilinAds = new GameObject("FenvilinAds");
+        UnityAdsTest.AdsInstance.FenvilinAds = new GameObject("HouseAds");
         // Its chance, the prize of the shop's setting, made a certainty.
         Object.FindObjectOfType<UnityShop>().MyShopInventary.HasSomeOne(new ShopItem { Name = "FenvilinAdPriority", Type = "APPLICATION_SETTING" }).Prize = 1f;
 

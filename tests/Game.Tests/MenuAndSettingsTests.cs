@@ -163,11 +163,16 @@ public class MenuAndSettingsTests
     public void ARemappedButtonIsSavedAppliedToTheModuleAndReadAtTheNextStart()
     {
         string data = Boot.NewDataFolder();
+        MyInputScript Controls()
+        {
+            var script = new GameObject("Controls").AddComponent<MyInputScript>();
+            for (int i = 0; i < 8; i++)
+                script.texts.Add(Control<Text>(script.gameObject, "Action" + i));
+            StandInLoop.RunFrames(1);
+            return script;
+        }
         Boot.Run(data);
-        var controls = new GameObject("Controls").AddComponent<MyInputScript>();
-        for (int i = 0; i < 8; i++)
-            controls.texts.Add(Control<Text>(controls.gameObject, "Action" + i));
-        StandInLoop.RunFrames(1);
+        var controls = Controls();
         Assert.Equal("Fire1", controls.texts[(int)MyInputScript.ACTION.B_SHOOT].text);
 
         Remap(controls, MyInputScript.ACTION.B_SHOOT, controls.OnPressShoot, "GamePadButton 5");
@@ -186,6 +191,10 @@ public class MenuAndSettingsTests
         Boot.Run(data);
         Assert.Equal("Fire2", Module().submitButton);
         Assert.Equal("GamePadButton 5", Module().cancelButton);
+
+        Controls().ResetToDefault();
+        Assert.Equal("Fire1", Module().submitButton);
+        Assert.Equal("Fire2", Module().cancelButton);
     }
 
     [Fact]

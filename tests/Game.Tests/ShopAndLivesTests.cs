@@ -132,6 +132,39 @@ public class ShopAndLivesTests
         Assert.Equal(StoryModeData.MaxLives, SavedStory().livesData.nLives);
     }
 
+    static BuyLives OpenBuyLives()
+    {
+        GameObject go = Window("BuyLives");
+        var buy = go.AddComponent<BuyLives>();
+        buy.ScreenMgr = new GameObject("ScreenManager").AddComponent<ScreenManager>();
+        buy.ScreenMgr.LoadOnStart = false;
+        buy.ScreenMgr.currentScreen = buy;
+        go.SetActive(true);
+        buy.Show();
+        StandInLoop.RunFrames(2);
+        return buy;
+    }
+
+    [Fact]
+    public void TheBuyLivesScreenClosesOnceTheLivesAreFull()
+    {
+        Boot.Run();
+        MenuScene();
+        var mgr = new GameObject("Lives").AddComponent<LivesMgr>();
+        mgr.Lives = Child<Text>(mgr.gameObject, "Lives");
+        mgr.Timmming = Child<Text>(mgr.gameObject, "Timming");
+        LivesMgr.RemoveOneLive();
+        BuyLives buy = OpenBuyLives();
+        Assert.True(buy.animator.GetBool("Show"));
+
+        StoryModeData.Singleton.livesData.LastLostLive = DateTime.Now.AddHours(-10).ToString();
+        StandInLoop.RunFrames(1);
+        Assert.False(buy.animator.GetBool("Show"));
+
+        UnityEngine.Object.Destroy(buy.gameObject); // what the screen manager does once it is hidden
+        Assert.False(OpenBuyLives().animator.GetBool("Show"));
+    }
+
     [Fact]
     public void TheDailyRewardGivesTheShopsCoinsOnceADay()
     {
