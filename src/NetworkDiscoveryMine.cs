@@ -8,8 +8,8 @@ using UnityEngine;
 /// LAN discovery over UDP. As server it sends broadcastData every broadcastInterval milliseconds
 /// to broadcastPort; as client it listens on broadcastPort and hands each packet of the same key
 /// and version to OnReceivedBroadcast, on the main thread, in Update.
-/// Packets go only to the address of the UNITY_BROADCAST_ADDRESS setting, 127.0.0.1 when it is not
-/// set; a client listens on the loopback interface when that address is a loopback one.
+/// Packets go only to the address of the UNITY_BROADCAST_ADDRESS setting, the LAN broadcast address
+/// when it is not set; a client listens on the loopback interface when that address is a loopback one.
 /// </summary>
 public class NetworkDiscoveryMine : MonoBehaviour
 {
@@ -199,14 +199,14 @@ public class NetworkDiscoveryMine : MonoBehaviour
     }
 
     /// <summary>
-    /// The UNITY_BROADCAST_ADDRESS setting, 127.0.0.1 when it is not set; null when it is not an
-    /// IPv4 address.
+    /// The UNITY_BROADCAST_ADDRESS setting, the LAN broadcast address when it is not set; null when
+    /// it is not an IPv4 address.
     /// </summary>
     static IPAddress BroadcastAddress()
     {
         string setting = Environment.GetEnvironmentVariable("UNITY_BROADCAST_ADDRESS");
         if (string.IsNullOrEmpty(setting))
-            return IPAddress.Loopback;
+            return IPAddress.Broadcast;
 
         IPAddress address;
         if (!IPAddress.TryParse(setting.Trim(), out address) || address.AddressFamily != AddressFamily.InterNetwork)

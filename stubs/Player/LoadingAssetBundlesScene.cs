@@ -1,5 +1,6 @@
 // Stand-in of the Unity player: the objects of the first scene, LoadingAssetBundles, with the
 // components, parent/child places and inspector fields that the scripts read.
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -65,6 +66,13 @@ public static class LoadingAssetBundlesScene
         var vision = Child<FalseStereoscopicVision>(loading.gameObject, "StereoscopicCamera");
         vision.enabled = false;
         vision.gameObject.SetActive(false);
+        vision.UICamera = loading.cam;
+        vision.RenderTextures = new List<RenderTexture>();
+        vision.Materials = new List<Material>();
+        vision.RenderPlanes = new List<GameObject>();
+        vision.Magic = Shader.Find("Magic");
+        vision.Magic2 = Shader.Find("Magic2");
+        vision.RedCyan = Shader.Find("RedCyan");
         // The loading screen starts hidden: its controller's first state is "OnHidden".
         loading.hasExited = true;
 
@@ -85,7 +93,7 @@ public static class LoadingAssetBundlesScene
         singletons.InviteMgr = Window<InviteToFriendsMgr>(root, "InviteToFriends");
         Window<UserInDataBaseWin>(root, "UserInDataBase");
         Window<NewUserWin>(root, "NewUser");
-        Window<AnotherSession>(root, "AnotherSession");
+        Window<AnotherSession>(root, "AnotherSession").anotherWindows = new List<Animator>();
         singletons.incompatibleClient = Window<IncompatiblePlatformsClient>(root, "IncompatibleClient");
         singletons.incompatibleClient.text = Child<Text>(singletons.incompatibleClient.gameObject, "Text");
         singletons.incompatibleServer = Window<IncompatiblePlatformsServer>(root, "IncompatibleServer");

@@ -20,7 +20,11 @@ public static class Boot
         // The device's language, which a first start takes as the game's: English on every machine.
         System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("en");
         StoryModeData.Singleton = null;
+        // A start is a new process: the store that the purchaser keeps in its statics is not started yet.
+        typeof(Purchaser).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataFolder ?? NewDataFolder());
+        // LAN discovery sends only to this machine.
+        Environment.SetEnvironmentVariable("UNITY_BROADCAST_ADDRESS", "127.0.0.1");
         LoadingAssetBundlesScene.Build();
         Animator loader = UnityEngine.Object.FindObjectOfType<AssetBundleLoaderMgr>().loadingAnimator;
         for (int i = 0; i < 3000 && !loader.GetBool("loaded"); i++)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
@@ -122,40 +121,38 @@ public class HostJobTests
     {
         Boot.Run();
         UnityPurchasing.TestAnswerPaid = true;
-        Object.FindObjectOfType<Purchaser>().InitializePurchasing();
-        try
-        {
-            float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
+        float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
 
-            BuyCoinsScreen().OnPressBuy(25);
-            Frames(1);
+        BuyCoinsScreen().OnPressBuy(25);
+        Frames(1);
 
-            Assert.Equal(coins + 25, UserInventory.Singleton.InventoryData.VirtualMoney);
-            Assert.Equal(coins + 25, SavedInventory().VirtualMoney);
+        Assert.Equal(coins + 25, UserInventory.Singleton.InventoryData.VirtualMoney);
+        Assert.Equal(coins + 25, SavedInventory().VirtualMoney);
 
-            ShopScreen("removeads", "APPLICATION_PLUGIN").OnPressBuy();
-            Frames(1);
+        ShopScreen("removeads", "APPLICATION_PLUGIN").OnPressBuy();
+        Frames(1);
 
-            Assert.Equal(1, SavedInventory().shop.HasSomeOne(new ShopItem { Name = "removeads", Type = "APPLICATION_PLUGIN" }).Number);
-        }
-        finally
-        {
-            // The store the game keeps for the whole run (static) is this test's paid one: the next run starts without it.
-            typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
+        Assert.Equal(1, SavedInventory().shop.HasSomeOne(new ShopItem { Name = "removeads", Type = "APPLICATION_PLUGIN" }).Number);
     }
 
     [Fact]
-    public void AnUnpaidPurchaseGrantsNothing()
+    public void TheShopShowsTheStoresPriceAndAnUnpaidPurchaseEndsInTheFailedPathGrantingNothing()
     {
         Boot.Run();
+        Purchaser purchaser = Object.FindObjectOfType<Purchaser>();
         float coins = UserInventory.Singleton.InventoryData.VirtualMoney;
         string saved = PlayerPrefs.GetString(typeof(UserInventory).ToString());
 
         BuyCoinsScreen().OnPressBuy(50);
         Frames(5);
+        NewShopScr shop = ShopScreen("eye_magic", "APPLICATION_PLUGIN");
+        Frames(60);
+        Assert.Equal("0.99", shop.ItemPrize2.text);
+        shop.OnPressBuy();
+        Frames(5);
 
-        Assert.Null(Object.FindObjectOfType<Purchaser>().GetProduct(Purchaser.gadir50));
+        // The game's OnPurchaseFail cleared what each buy set.
+        Assert.Null(purchaser.OnPurchase);
         Assert.Equal(coins, UserInventory.Singleton.InventoryData.VirtualMoney);
         Assert.Equal(saved, PlayerPrefs.GetString(typeof(UserInventory).ToString()));
     }
@@ -231,5 +228,21 @@ public class HostJobTests
         quit.OnPressYes();
         Assert.True(StandInLoop.QuitRequested);
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void WithTheEyeMagicGlassesALoadShowsTheSideBySideCopyOfTheLoadingCamera()
+    {
+        Boot.Run();
+        var loading = Object.FindObjectOfType<LoadingScreen>();
+        Object.FindObjectOfType<GameSetup>().data.glassesMode = StereoscopicVision.STEREOSCOPIC_TYPE.eye_magic;
+
+        NoException(() => loading.Load("MainMenu", false));
+        Frames(30);
+
+        Assert.False(loading.cam.enabled);
+        Camera copy = loading.GetComponentInChildren<FalseStereoscopicVision>().UICamera2;
+        Assert.True(copy.enabled);
+        Assert.Equal(0.5f, loading.cam.rect.width);
     }
 }

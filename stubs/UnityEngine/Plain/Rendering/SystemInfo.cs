@@ -1,11 +1,24 @@
-// Stand-in of the Unity engine: SystemInfo (plain: one fixed device identifier).
+// Stand-in of the Unity engine: SystemInfo (plain: a device identifier made once per install and kept in the
+// persistent data folder).
+using System;
+using System.IO;
+
 namespace UnityEngine
 {
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier
         {
-            get { return "0000000000000000000000000000000000000000"; }
+            get
+            {
+                string file = Path.Combine(Application.persistentDataPath, "deviceUniqueIdentifier");
+                if (!File.Exists(file))
+                {
+                    Directory.CreateDirectory(Application.persistentDataPath);
+                    File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                }
+                return File.ReadAllText(file);
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in of the Unity engine: the store behind UnityPurchasing when a test made it answer paid (not a Unity type).
+// Stand-in of the Unity engine: the store behind UnityPurchasing; it answers unpaid unless a test's own call set
+// UnityPurchasing.TestAnswerPaid, and keeps the transactions it issued (not a Unity type).
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 
@@ -9,6 +11,7 @@ namespace UnityEngine.Purchasing
     {
         internal const string StoreName = "StandInTestStore";
         private static int transactionCount;
+        private static readonly HashSet<string> issued = new HashSet<string>();
         private readonly IStoreListener listener;
 
         internal StandInStore(IStoreListener listener, ProductCollection products)
@@ -27,6 +30,8 @@ namespace UnityEngine.Purchasing
                 return;
             }
             string transaction = "standin-" + Interlocked.Increment(ref transactionCount);
+            lock (issued)
+                issued.Add(transaction);
             JObject payload = new JObject(
                 new JProperty("orderId", transaction),
                 new JProperty("productId", product.definition.id),
@@ -39,6 +44,13 @@ namespace UnityEngine.Purchasing
                     new JProperty("signature", string.Empty))));
             product.receipt = receipt.ToString(Newtonsoft.Json.Formatting.None);
             listener.ProcessPurchase(new PurchaseEventArgs(product));
+        }
+
+        /// <summary>Whether this store issued the transaction in this run.</summary>
+        internal static bool Issued(string transaction)
+        {
+            lock (issued)
+                return transaction != null && issued.Contains(transaction);
         }
 
         public T GetExtension<T>() where T : IStoreExtension

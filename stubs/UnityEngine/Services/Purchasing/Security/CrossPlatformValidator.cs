@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine: UnityEngine.Purchasing.Security.CrossPlatformValidator (plain: only the receipts of the
-// stand-in's test store, which exist only when a test made the store answer paid, are valid; any other receipt throws).
+// Stand-in of the Unity engine: UnityEngine.Purchasing.Security.CrossPlatformValidator (plain: only a receipt that the
+// stand-in store issued in this run, which it does only when a test made it answer paid, is valid; any other throws).
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -22,7 +22,8 @@ namespace UnityEngine.Purchasing.Security
             {
                 throw new IAPSecurityException("Receipt is not JSON");
             }
-            if ((string)receipt["Store"] != StandInStore.StoreName || receipt["Payload"] == null || receipt["Payload"].Type != JTokenType.Object)
+            if ((string)receipt["Store"] != StandInStore.StoreName || !StandInStore.Issued((string)receipt["TransactionID"])
+                || receipt["Payload"] == null || receipt["Payload"].Type != JTokenType.Object)
                 throw new IAPSecurityException("Receipt was not issued by a store");
             JObject payload = JObject.Parse((string)receipt["Payload"]["json"] ?? "{}");
             return new IPurchaseReceipt[]
