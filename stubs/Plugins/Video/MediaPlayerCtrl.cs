@@ -8,7 +8,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 {
     public enum MEDIAPLAYER_ERROR
     {
-        MEDIA_ERROR_UNKNOWN = 1,
     }
 
     public delegate void VideoEnd();

@@ -24,11 +24,6 @@ namespace UnityEngine
             return m_GameObject == null ? default(T) : m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject == null ? null : m_GameObject.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);

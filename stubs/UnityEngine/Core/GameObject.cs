@@ -245,11 +245,6 @@ namespace UnityEngine
         // The live list itself, for reading only.
         internal static List<GameObject> All { get { return s_All; } }
 
-        internal Scene scene
-        {
-            get { return new Scene(m_Transform.root.m_GameObject.m_SceneHandle); }
-        }
-
         // Awake (once) and OnEnable for every script now active in the hierarchy under root.
         internal static void ActivateHierarchy(GameObject root)
         {

@@ -82,11 +82,6 @@ namespace UnityEngine
             Write();
         }
 
-        // Every change is already on disk.
-        public static void Save()
-        {
-        }
-
         // Drops what is held in memory (StandInLoop.Reset); the file stays.
         internal static void Forget()
         {

@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine: Scene, a handle on a loaded scene (real: name, build index, whether it is loaded,
-// and its root GameObjects).
+// Stand-in of the Unity engine: Scene, a handle on a loaded scene (real: name, whether it is valid and
+// its root GameObjects).
 using System;
 using System.Collections.Generic;
 
@@ -25,24 +25,6 @@ namespace UnityEngine.SceneManagement
             {
                 SceneManager.SceneData data = SceneManager.Find(m_Handle);
                 return data == null ? null : data.name;
-            }
-        }
-
-        public int buildIndex
-        {
-            get
-            {
-                SceneManager.SceneData data = SceneManager.Find(m_Handle);
-                return data == null ? -1 : data.buildIndex;
-            }
-        }
-
-        public bool isLoaded
-        {
-            get
-            {
-                SceneManager.SceneData data = SceneManager.Find(m_Handle);
-                return data != null && data.loaded;
             }
         }
 

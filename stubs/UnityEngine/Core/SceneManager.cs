@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         {
             internal int handle;
             internal string name;
-            internal int buildIndex;
             internal bool loaded;
         }
 
@@ -27,7 +26,7 @@ namespace UnityEngine.SceneManagement
 
         internal const int DontDestroyOnLoadHandle = -1;
 
-        private static readonly SceneData s_DontDestroyOnLoad = new SceneData { handle = DontDestroyOnLoadHandle, name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
+        private static readonly SceneData s_DontDestroyOnLoad = new SceneData { handle = DontDestroyOnLoadHandle, name = "DontDestroyOnLoad", loaded = true };
         private static readonly List<SceneData> s_Scenes = new List<SceneData>();
         private static readonly List<PendingLoad> s_Pending = new List<PendingLoad>();
         private static int s_NextHandle;
@@ -134,7 +133,7 @@ namespace UnityEngine.SceneManagement
         private static SceneData NewScene(string nameOrPath)
         {
             string name = Path.GetFileNameWithoutExtension(nameOrPath ?? string.Empty);
-            SceneData data = new SceneData { handle = ++s_NextHandle, name = name, buildIndex = ScenesInBuild.IndexOf(name), loaded = true };
+            SceneData data = new SceneData { handle = ++s_NextHandle, name = name, loaded = true };
             s_Scenes.Add(data);
             return data;
         }

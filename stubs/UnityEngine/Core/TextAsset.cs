@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: TextAsset (real: text and bytes of a file; the asset bundle stand-in makes them
+// Stand-in of the Unity engine: TextAsset (real: the text of a file; the asset bundle stand-in makes it
 // from the bundle's entries).
 using System.IO;
 using System.Text;
@@ -8,15 +8,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] m_Bytes;
-
-        public TextAsset() : this(string.Empty)
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
 
         internal TextAsset(byte[] bytes)
         {
@@ -31,11 +22,6 @@ namespace UnityEngine
                 using (StreamReader reader = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true))
                     return reader.ReadToEnd();
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return (byte[])m_Bytes.Clone(); }
         }
 
         public override string ToString()

@@ -1,25 +1,16 @@
-// Stand-in of the Unity engine: Bounds (real: an axis-aligned box kept as centre and extents).
-using System.Globalization;
-
+// Stand-in of the Unity engine: Bounds (real: an axis-aligned box kept as its extents).
 namespace UnityEngine
 {
     public struct Bounds
     {
-        Vector3 m_Center;
         Vector3 m_Extents;
 
         /// <summary>A box of the given full size around center (used by the collider and sprite stand-ins).</summary>
         public Bounds(Vector3 center, Vector3 size)
         {
-            m_Center = center;
             m_Extents = size * 0.5f;
         }
 
         public Vector3 size { get { return m_Extents * 2f; } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
-        }
     }
 }

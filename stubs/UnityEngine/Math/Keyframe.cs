@@ -10,24 +10,6 @@ namespace UnityEngine
         float m_OutTangent;
         bool m_HasTangents;
 
-        public Keyframe(float time, float value)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = 0f;
-            m_OutTangent = 0f;
-            m_HasTangents = false;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-            m_HasTangents = true;
-        }
-
         public float time
         {
             get { return m_Time; }

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: LayerMask (real: a 32-bit mask and the layer-name table).
+// Stand-in of the Unity engine: LayerMask (real: the layer-name table and the 32-bit masks GetMask makes from it).
 // The project's TagManager is not in the repository, so the user layers that the scripts name are
 // given fixed numbers from 8 up here; the built-in layers keep Unity's numbers.
 
@@ -27,23 +27,6 @@ namespace UnityEngine
             return names;
         }
 
-        int m_Mask;
-
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask mask = new LayerMask();
-            mask.m_Mask = intVal;
-            return mask;
-        }
-
         /// <summary>The layer number of the name, or -1 when no layer has that name.</summary>
         public static int NameToLayer(string layerName)
         {
@@ -51,13 +34,6 @@ namespace UnityEngine
             for (int i = 0; i < layerNames.Length; i++)
                 if (layerNames[i] == layerName) return i;
             return -1;
-        }
-
-        /// <summary>The name of the layer, or "" when it has none.</summary>
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= layerNames.Length) return "";
-            return layerNames[layer] ?? "";
         }
 
         /// <summary>The mask with the bits of the named layers; unknown names add nothing.</summary>

@@ -1,8 +1,6 @@
 // Stand-in of the Unity engine: Quaternion (real: Unity's conventions — Euler angles in degrees applied
-// in Z, X, Y order (rotation = Y * X * Z), eulerAngles back in 0..360, LookRotation with +Z forward,
-// == true when the dot product is above 1 - 1e-6).
+// in Z, X, Y order (rotation = Y * X * Z), eulerAngles back in 0..360, LookRotation with +Z forward).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -248,16 +246,8 @@ namespace UnityEngine
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
         }
 
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
         public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-        }
     }
 }

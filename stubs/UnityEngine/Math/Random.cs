@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Random (real: a seedable xorshift128 generator; InitState/seed restart
+// Stand-in of the Unity engine: Random (real: a seedable xorshift128 generator; InitState restarts
 // the sequence; Range(int, int) excludes max, Range(float, float) and value include both ends).
 using System;
 
@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         static readonly object gate = new object();
         static uint s0, s1, s2, s3;
-        static int lastSeed;
 
         static Random()
         {
@@ -20,19 +19,11 @@ namespace UnityEngine
         {
             lock (gate)
             {
-                lastSeed = seed;
                 s0 = (uint)seed;
                 s1 = s0 * 1812433253u + 1u;
                 s2 = s1 * 1812433253u + 1u;
                 s3 = s2 * 1812433253u + 1u;
             }
-        }
-
-        /// <summary>The obsolete form of InitState; reading gives the last seed set.</summary>
-        public static int seed
-        {
-            get { return lastSeed; }
-            set { InitState(value); }
         }
 
         static uint NextUInt()

@@ -1,6 +1,4 @@
 // Stand-in of the Unity engine: Ray (real: an origin and a direction kept normalised).
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Ray
@@ -30,11 +28,6 @@ namespace UnityEngine
         public Vector3 GetPoint(float distance)
         {
             return m_Origin + m_Direction * distance;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
         }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in of the Unity engine: Rect (real: position and size, Contains with max edges excluded,
 // Overlaps, negative sizes ordered when allowInverse is true).
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Rect
@@ -86,11 +84,6 @@ namespace UnityEngine
                 r.m_Height = -r.m_Height;
             }
             return r;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
     }
 }

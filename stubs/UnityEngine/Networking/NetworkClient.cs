@@ -1,7 +1,6 @@
 // Stand-in of the Unity engine: UnityEngine.Networking.NetworkClient (plain, one process: the host's local client
-// connects to the local server; a client to the same process's listening server on a loopback address connects to
-// it; any other address fails a frame later — a disconnect for an IP address or "localhost", an error for a name,
-// which is never looked up. Nothing is sent on a network).
+// connects to the local server; a client to an address fails a frame later — a disconnect for an IP address or
+// "localhost", an error for a name, which is never looked up. Nothing is sent on a network).
 using System.Collections.Generic;
 using System.Net;
 
@@ -16,21 +15,17 @@ namespace UnityEngine.Networking
         private static readonly List<NetworkClient> s_Clients = new List<NetworkClient>();
 
         internal readonly NetworkManager m_Manager;
-        internal readonly bool m_IsLocal;
         private NetworkConnection m_Connection;
 
-        internal NetworkClient(NetworkManager manager, bool isLocal)
+        internal NetworkClient(NetworkManager manager)
         {
             m_Manager = manager;
-            m_IsLocal = isLocal;
             s_Clients.Add(this);
         }
 
         public static bool active { get { return s_Clients.Count > 0; } }
 
         public NetworkConnection connection { get { return m_Connection; } }
-
-        internal bool isConnected { get { return m_Connection != null && m_Connection.isConnected; } }
 
         // No network: the round trip is instant.
         public int GetRTT()
@@ -46,22 +41,14 @@ namespace UnityEngine.Networking
             NetworkLoop.Post(this, RaiseConnect);
         }
 
-        internal void Connect(string address, int port)
+        internal void Connect(string address)
         {
             m_Connection = new NetworkConnection { connectionId = 0, address = address, client = this };
             string host = address.Trim();
             IPAddress ip;
             bool isIp = IPAddress.TryParse(host, out ip);
             bool loopback = string.Equals(host, "localhost", System.StringComparison.OrdinalIgnoreCase) || (isIp && IPAddress.IsLoopback(ip));
-            if (loopback && NetworkServer.active && NetworkServer.listenPort == port)
-            {
-                NetworkLoop.Post(this, () =>
-                {
-                    NetworkServer.AddInProcessClient(this);
-                    RaiseConnect();
-                });
-            }
-            else if (loopback || isIp)
+            if (loopback || isIp)
             {
                 NetworkLoop.Post(this, () =>
                 {
@@ -81,7 +68,6 @@ namespace UnityEngine.Networking
 
         private void RaiseConnect()
         {
-            m_Connection.isConnected = true;
             if (m_Manager != null) m_Manager.OnClientConnect(m_Connection);
         }
 
@@ -92,8 +78,7 @@ namespace UnityEngine.Networking
             s_Clients.Remove(this);
             if (m_Connection != null)
             {
-                m_Connection.isConnected = false;
-                if (m_Connection.peer != null) NetworkServer.RemoveClientEnd(m_Connection.peer, m_IsLocal);
+                if (m_Connection.peer != null) NetworkServer.RemoveClientEnd(m_Connection.peer);
                 m_Connection.peer = null;
             }
         }

@@ -10,7 +10,6 @@ namespace UnityEngine.Networking
         public string address;
 
         internal bool isReady;
-        internal bool isConnected;
         // The other end of the connection when both ends are in this process (server end <-> client end).
         internal NetworkConnection peer;
         // The client that owns this end, for a client end.

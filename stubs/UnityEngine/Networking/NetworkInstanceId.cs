@@ -11,8 +11,6 @@ namespace UnityEngine.Networking
             m_Value = value;
         }
 
-        public uint Value { get { return m_Value; } }
-
         public bool IsEmpty()
         {
             return m_Value == 0;

@@ -1,8 +1,8 @@
 // Stand-in of the Unity engine: UnityEngine.Networking.NetworkManager (real in one process, host mode: StartHost
 // starts the server and its local client and raises OnStartHost, OnServerConnect and OnStartClient at once and
-// OnClientConnect a frame later; StartClient connects only to this process's own server on a loopback address,
-// otherwise a frame later OnClientDisconnect (an IP address or "localhost") or OnClientError (a name); the base
-// callbacks do what UNet's do. No socket is opened and nothing is sent on a network).
+// OnClientConnect a frame later; StartClient never connects: a frame later OnClientDisconnect (an IP address or
+// "localhost") or OnClientError (a name); the base callbacks do what UNet's do. No socket is opened and nothing
+// is sent on a network).
 using System;
 using UnityEngine.Networking.Match;
 
@@ -52,7 +52,7 @@ namespace UnityEngine.Networking
         private NetworkClient ConnectLocalClient()
         {
             if (client != null) client.Shutdown();
-            client = new NetworkClient(this, true);
+            client = new NetworkClient(this);
             NetworkServer.AddLocalClient(client);
             return client;
         }
@@ -67,8 +67,8 @@ namespace UnityEngine.Networking
             }
             if (client != null) client.Shutdown();
             NetworkLoop.Ensure();
-            client = new NetworkClient(this, false);
-            client.Connect(m_NetworkAddress, m_NetworkPort);
+            client = new NetworkClient(this);
+            client.Connect(m_NetworkAddress);
             OnStartClient(client);
             return client;
         }

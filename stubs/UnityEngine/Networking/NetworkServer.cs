@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine: UnityEngine.Networking.NetworkServer (real in one process, with no socket: the
-// connections of this process's clients — the host's local one at index 0 —, spawned objects and their net ids,
-// player objects of connections, readiness; the NetworkManager that started it gets the server callbacks).
+// connection of the host's local client at index 0, spawned objects and their net ids, player objects of
+// connections, readiness; the NetworkManager that started it gets the server callbacks).
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -40,7 +40,7 @@ namespace UnityEngine.Networking
         // The host's local client: the pair of connection ends; the server hears of it at once.
         internal static NetworkConnection AddLocalClient(NetworkClient client)
         {
-            NetworkConnection serverEnd = new NetworkConnection { connectionId = 0, address = "localClient", isConnected = true };
+            NetworkConnection serverEnd = new NetworkConnection { connectionId = 0, address = "localClient" };
             NetworkConnection clientEnd = new NetworkConnection { connectionId = 0, address = "localServer", peer = serverEnd };
             serverEnd.peer = clientEnd;
             SetConnection(serverEnd);
@@ -50,38 +50,16 @@ namespace UnityEngine.Networking
             return clientEnd;
         }
 
-        // Another client of this process that connected to this server's port on a loopback address.
-        internal static void AddInProcessClient(NetworkClient client)
+        // The host's local client left, silently.
+        internal static void RemoveClientEnd(NetworkConnection serverEnd)
         {
-            int id = 1;
-            while (id < s_Connections.Count && s_Connections[id] != null) id++;
-            NetworkConnection serverEnd = new NetworkConnection { connectionId = id, address = "127.0.0.1", isConnected = true };
-            serverEnd.peer = client.connection;
-            client.connection.peer = serverEnd;
-            client.connection.connectionId = id;
-            SetConnection(serverEnd);
-            if (s_Manager != null) s_Manager.OnServerConnect(serverEnd);
-        }
-
-        // A client of this process left: the local one silently, another one as a disconnect a frame later.
-        internal static void RemoveClientEnd(NetworkConnection serverEnd, bool isLocal)
-        {
-            if (isLocal) localClientActive = false;
+            localClientActive = false;
             serverEnd.peer = null;
             if (serverEnd.connectionId < 0 || serverEnd.connectionId >= s_Connections.Count || s_Connections[serverEnd.connectionId] != serverEnd)
                 return;
             s_Connections[serverEnd.connectionId] = null;
             while (s_Connections.Count > 0 && s_Connections[s_Connections.Count - 1] == null)
                 s_Connections.RemoveAt(s_Connections.Count - 1);
-            serverEnd.isConnected = false;
-            if (!isLocal)
-            {
-                NetworkManager manager = s_Manager;
-                NetworkLoop.Post(serverEnd, () =>
-                {
-                    if (active && manager != null) manager.OnServerDisconnect(serverEnd);
-                });
-            }
         }
 
         private static void SetConnection(NetworkConnection conn)
@@ -90,8 +68,7 @@ namespace UnityEngine.Networking
             s_Connections[conn.connectionId] = conn;
         }
 
-        // Stops the server: objects spawned from prefabs are destroyed, scene objects forget their net state, the
-        // other clients of this process are disconnected a frame later.
+        // Stops the server: objects spawned from prefabs are destroyed, scene objects forget their net state.
         internal static void Shutdown()
         {
             if (!active) return;
@@ -106,17 +83,7 @@ namespace UnityEngine.Networking
             foreach (NetworkConnection conn in s_Connections.ToArray())
             {
                 if (conn == null) continue;
-                conn.isConnected = false;
-                NetworkConnection clientEnd = conn.peer;
                 conn.peer = null;
-                if (clientEnd == null || clientEnd.client == null || clientEnd.client.m_IsLocal) continue;
-                clientEnd.peer = null;
-                NetworkClient client = clientEnd.client;
-                NetworkLoop.Post(client, () =>
-                {
-                    clientEnd.isConnected = false;
-                    if (client.m_Manager != null) client.m_Manager.OnClientDisconnect(clientEnd);
-                });
             }
             s_Connections.Clear();
             active = false;

@@ -7,13 +7,7 @@ namespace UnityEngine
         {
         }
 
-        internal AudioClip(string name, float length)
-        {
-            this.name = name;
-            this.length = length;
-        }
-
         // Seconds.
-        public float length { get; internal set; }
+        public float length { get; }
     }
 }

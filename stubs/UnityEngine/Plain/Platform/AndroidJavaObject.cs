@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args)
         {
-            ClassName = className;
         }
-
-        internal string ClassName { get; }
 
         public void Call(string methodName, params object[] args)
         {

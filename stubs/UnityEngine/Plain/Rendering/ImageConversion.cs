@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine: ImageConversion (PNG out: the texture's kept pixels, really encoded; image in: only the
-// size is read from a PNG or JPEG header, the pixels stay blank).
+// Stand-in of the Unity engine: ImageConversion (PNG out: the texture's kept pixels, really encoded).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -55,63 +54,6 @@ namespace UnityEngine
             }
         }
 
-        // Takes the size of a PNG or JPEG image; anything else that is not empty gives a blank 2x2 image.
-        public static bool LoadImage(this Texture2D tex, byte[] data)
-        {
-            if (tex == null || data == null || data.Length == 0)
-                return false;
-            int width, height;
-            if (!PngSize(data, out width, out height) && !JpegSize(data, out width, out height))
-            {
-                width = 2;
-                height = 2;
-            }
-            tex.Reinitialize(width, height);
-            return true;
-        }
-
-        private static bool PngSize(byte[] data, out int width, out int height)
-        {
-            width = height = 0;
-            if (data.Length < 24 || data[0] != 0x89 || data[1] != 0x50 || data[2] != 0x4E || data[3] != 0x47)
-                return false;
-            width = (int)ReadBigEndian(data, 16);
-            height = (int)ReadBigEndian(data, 20);
-            return width > 0 && height > 0;
-        }
-
-        private static bool JpegSize(byte[] data, out int width, out int height)
-        {
-            width = height = 0;
-            if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
-                return false;
-            int i = 2;
-            while (i + 9 < data.Length)
-            {
-                if (data[i] != 0xFF)
-                {
-                    i++;
-                    continue;
-                }
-                byte marker = data[i + 1];
-                if (marker == 0xFF)
-                {
-                    i++;
-                    continue;
-                }
-                int length = (data[i + 2] << 8) | data[i + 3];
-                bool startOfFrame = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
-                if (startOfFrame)
-                {
-                    height = (data[i + 5] << 8) | data[i + 6];
-                    width = (data[i + 7] << 8) | data[i + 8];
-                    return width > 0 && height > 0;
-                }
-                i += 2 + length;
-            }
-            return false;
-        }
-
         private static void WriteChunk(Stream stream, string type, byte[] data)
         {
             byte[] length = new byte[4];
@@ -145,11 +87,6 @@ namespace UnityEngine
             buffer[offset + 1] = (byte)(value >> 16);
             buffer[offset + 2] = (byte)(value >> 8);
             buffer[offset + 3] = (byte)value;
-        }
-
-        private static uint ReadBigEndian(byte[] buffer, int offset)
-        {
-            return ((uint)buffer[offset] << 24) | ((uint)buffer[offset + 1] << 16) | ((uint)buffer[offset + 2] << 8) | buffer[offset + 3];
         }
     }
 }

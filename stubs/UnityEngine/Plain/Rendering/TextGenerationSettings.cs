@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public struct TextGenerationSettings
     {
-        public Font font;
         public int fontSize;
         public float lineSpacing;
-        public Vector2 generationExtents;
     }
 }

@@ -15,10 +15,7 @@ namespace UnityEngine
         {
             Width = width < 0 ? 0 : width;
             Height = height < 0 ? 0 : height;
-            Format = format;
         }
-
-        internal TextureFormat Format { get; }
 
         public Color GetPixel(int x, int y)
         {
@@ -92,14 +89,6 @@ namespace UnityEngine
 
         public void Apply(bool updateMipmaps)
         {
-        }
-
-        // Gives the texture a new size with blank pixels (used when an image is loaded into it).
-        internal void Reinitialize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-            pixels = null;
         }
 
         private Color[] Pixels()

@@ -3,8 +3,5 @@ namespace UnityEngine.Analytics
 {
     public enum Gender
     {
-        Male,
-        Female,
-        Unknown
     }
 }

@@ -1,11 +1,11 @@
-// Stand-in of the Unity engine: Button (real: a left click or a submit on an active, interactable button invokes onClick).
+// Stand-in of the Unity engine: Button (real: a left click on an active, interactable button invokes onClick).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -31,11 +31,6 @@ namespace UnityEngine.UI
         {
             if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
                 return;
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             Press();
         }
     }

@@ -1,14 +1,13 @@
 // Stand-in of the Unity engine: Selectable, the base of the UI controls (real: interactable state, selection through
-// the EventSystem, pointer/selection state and the state transition call; the tint goes to the target graphic at once).
+// the EventSystem, selection state and the state transition call; the tint goes to the target graphic at once).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
         public enum Transition
         {
-            None = 0,
             ColorTint = 1,
             SpriteSwap = 2,
             Animation = 3
@@ -23,8 +22,6 @@ namespace UnityEngine.UI
         }
 
         private bool m_Interactable = true;
-        private bool m_IsPointerInside;
-        private bool m_IsPointerDown;
         private bool m_HasSelection;
 
         public Transition transition { get; set; } = Transition.ColorTint;
@@ -68,9 +65,7 @@ namespace UnityEngine.UI
             {
                 if (!IsInteractable())
                     return SelectionState.Disabled;
-                if (m_IsPointerDown)
-                    return SelectionState.Pressed;
-                if (m_HasSelection || m_IsPointerInside)
+                if (m_HasSelection)
                     return SelectionState.Highlighted;
                 return SelectionState.Normal;
             }
@@ -94,8 +89,6 @@ namespace UnityEngine.UI
         // Pointer and selection state are forgotten, and the tint goes back to plain white.
         protected override void OnDisable()
         {
-            m_IsPointerInside = false;
-            m_IsPointerDown = false;
             m_HasSelection = false;
             if (transition == Transition.ColorTint && targetGraphic != null)
                 targetGraphic.CrossFadeColor(Color.white, 0f, true, true);
@@ -110,7 +103,6 @@ namespace UnityEngine.UI
             switch (state)
             {
                 case SelectionState.Highlighted: tint = colors.highlightedColor; break;
-                case SelectionState.Pressed: tint = colors.pressedColor; break;
                 case SelectionState.Disabled: tint = colors.disabledColor; break;
                 default: tint = colors.normalColor; break;
             }
@@ -130,37 +122,6 @@ namespace UnityEngine.UI
             if (system == null || system.alreadySelecting)
                 return;
             system.SetSelectedGameObject(gameObject);
-        }
-
-        // A left press selects the control (unless its navigation is None) and shows it pressed.
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-                return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            m_IsPointerDown = true;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-                return;
-            m_IsPointerDown = false;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            m_IsPointerInside = true;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            m_IsPointerInside = false;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnSelect(BaseEventData eventData)

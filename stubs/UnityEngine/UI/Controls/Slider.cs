@@ -24,13 +24,6 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        // Changing the range or the rounding clamps the value again (and reports a change).
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); }
-        }
-
         public float maxValue
         {
             get { return m_MaxValue; }

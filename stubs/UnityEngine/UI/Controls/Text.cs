@@ -28,10 +28,8 @@ namespace UnityEngine.UI
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
             var settings = new TextGenerationSettings();
-            settings.font = font;
             settings.fontSize = fontSize;
             settings.lineSpacing = lineSpacing;
-            settings.generationExtents = extents;
             return settings;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Toggle (real: a change of isOn invokes onValueChanged; a click or submit on an active,
+// Stand-in of the Unity engine: Toggle (real: a change of isOn invokes onValueChanged; a click on an active,
 // interactable toggle flips it).
 using System;
 using UnityEngine.Events;
@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -40,11 +40,6 @@ namespace UnityEngine.UI
         {
             if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
                 return;
-            InternalToggle();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             InternalToggle();
         }
     }

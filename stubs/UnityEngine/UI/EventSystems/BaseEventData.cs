@@ -1,13 +1,10 @@
-// Stand-in of the Unity engine: BaseEventData (the data handed to event handlers; knows its event system).
+// Stand-in of the Unity engine: BaseEventData (the data handed to event handlers).
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 }

@@ -14,14 +14,6 @@ namespace UnityEngine.Events
                 m_Listeners.Add(call);
         }
 
-        protected void RemoveDelegate(Delegate call)
-        {
-            if (call == null)
-                return;
-            // Removes every registration of the same method on the same target.
-            m_Listeners.RemoveAll(d => d.Equals(call));
-        }
-
         public void RemoveAllListeners()
         {
             m_Listeners.Clear();

@@ -4,7 +4,6 @@ namespace UnityEngine.Rendering
     public enum GraphicsTier
     {
         Tier1 = 0,
-        Tier2 = 1,
         Tier3 = 2
     }
 }
