@@ -42,6 +42,69 @@ public static class Boot
         return go.AddComponent<T>();
     }
 
+    /// <summary>The animator's controller enters a state: its BehaviourCallbacks are told.</summary>
+    public static void Enter(Animator animator, string state)
+    {
+        animator.Play(state);
+        animator.GetBehaviour<BehaviourCallbacks>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+    }
+
+    public static Sprite Icon()
+    {
+        return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+    }
+
+    /// <summary>The map's level window.</summary>
+    public static NewLevelWin LevelWindow()
+    {
+        var go = new GameObject("NewLevelWin");
+        go.SetActive(false);
+        go.AddComponent<Animator>().AddBehaviour<BehaviourCallbacks>();
+        var win = go.AddComponent<NewLevelWin>();
+        win.blocker = Child<UnityEngine.UI.Image>(go, "Blocker");
+        win.Icon = Child<UnityEngine.UI.Image>(go, "Icon");
+        win.Reward = Child<UnityEngine.UI.Text>(go, "Reward");
+        win.LevelText = Child<UnityEngine.UI.Text>(go, "LevelText");
+        win.Description = Child<UnityEngine.UI.Text>(go, "Description");
+        win.VideoIcon = Icon();
+        win.PenaltyIcon = Icon();
+        win.TrainingIcon = Icon();
+        win.MatchIcon = Icon();
+        win.LeagueIcon = Icon();
+        win.LockedIcon = Icon();
+        go.SetActive(true);
+        return win;
+    }
+
+    /// <summary>A level button of the map, two levels below its world.</summary>
+    public static ButtonIndex LevelButton(int index)
+    {
+        if (!UnityEngine.Object.FindObjectOfType<ButtonsMaterial>())
+            new GameObject("ButtonsMaterial").AddComponent<ButtonsMaterial>();
+        var world = new GameObject("Prehistoria");
+        var levels = new GameObject("Levels");
+        levels.transform.SetParent(world.transform);
+        var go = new GameObject("Level" + index);
+        go.SetActive(false);
+        go.transform.SetParent(levels.transform);
+        Child<MeshRenderer>(go, "Icon");
+        var button = go.AddComponent<ButtonIndex>();
+        button.Index = index;
+        button.group = new UnityEngine.Audio.AudioMixerGroup();
+        button.StarsPrefab = new GameObject("Stars");
+        go.SetActive(true);
+        return button;
+    }
+
+    /// <summary>The player clicks the level, then Play; the window's controller goes in and out.</summary>
+    public static void Play(NewLevelWin win, ButtonIndex button)
+    {
+        win.ShowNewLevel(button);
+        Enter(win.animator, "OnEnter");
+        win.OnPressPlay();
+        Enter(win.animator, "OnHidden");
+    }
+
     /// <summary>The shop screen's inspector fields, with one element selling the item.</summary>
     public static void ShopInspector(NewShopScr shop, string itemName, string itemType)
     {

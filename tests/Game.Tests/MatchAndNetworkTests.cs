@@ -97,61 +97,13 @@ public class MatchAndNetworkTests
 
     // ---- 22: training launch ----
 
-    static Sprite Icon()
-    {
-        return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-    }
-
-    /// <summary>The player clicks the map's level button (two levels below its world), then Play in the level window;
-    /// the window's controller goes in and out.</summary>
-    static void PlayLevel(int index)
-    {
-        var winGo = new GameObject("NewLevelWin");
-        winGo.SetActive(false);
-        Animator windowAnimator = winGo.AddComponent<Animator>();
-        windowAnimator.AddBehaviour<BehaviourCallbacks>();
-        var win = winGo.AddComponent<NewLevelWin>();
-        win.blocker = Child<Image>(winGo, "Blocker");
-        win.Icon = Child<Image>(winGo, "Icon");
-        win.Reward = Child<Text>(winGo, "Reward");
-        win.LevelText = Child<Text>(winGo, "LevelText");
-        win.Description = Child<Text>(winGo, "Description");
-        win.VideoIcon = win.PenaltyIcon = win.TrainingIcon = win.MatchIcon = win.LeagueIcon = win.LockedIcon = Icon();
-        winGo.SetActive(true);
-
-        new GameObject("ButtonsMaterial").AddComponent<ButtonsMaterial>();
-        var levels = new GameObject("Levels");
-        levels.transform.SetParent(new GameObject("Prehistoria").transform);
-        var buttonGo = new GameObject("Level" + index);
-        buttonGo.SetActive(false);
-        buttonGo.transform.SetParent(levels.transform);
-        Child<MeshRenderer>(buttonGo, "Icon");
-        var button = buttonGo.AddComponent<ButtonIndex>();
-        button.Index = index;
-        button.group = new UnityEngine.Audio.AudioMixerGroup();
-        button.StarsPrefab = new GameObject("Stars");
-        buttonGo.SetActive(true);
-
-        win.ShowNewLevel(button);
-        Enter(windowAnimator, "OnEnter");
-        win.OnPressPlay();
-        Enter(windowAnimator, "OnHidden");
-    }
-
-    /// <summary>The animator's controller enters a state: its BehaviourCallbacks are told.</summary>
-    static void Enter(Animator animator, string state)
-    {
-        animator.Play(state);
-        animator.GetBehaviour<BehaviourCallbacks>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-    }
-
     [Fact]
     public void PlayingATrainingLevelSetsItsGameAndAsksForTheTrainingScene()
     {
         Boot.Run();
         StoryModeData.Singleton.LastUnblockedLevel = 1;
 
-        NoException(() => PlayLevel(1));
+        NoException(() => Play(LevelWindow(), LevelButton(1)));
 
         var loading = Object.FindObjectOfType<LoadingScreen>();
         Assert.Equal(LevelData.LEVEL_TYPE.TRAINING, GameSetup.LevelType);

@@ -3,7 +3,6 @@ using System.Linq;
 using Xunit;
 using static Boot;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -18,69 +17,6 @@ public class StoryTests
         var loading = Object.FindObjectOfType<LoadingScreen>();
         StoryModeData.Singleton.LastUnblockedLevel = lastUnblockedLevel;
         return loading;
-    }
-
-    /// <summary>The animator's controller enters a state: its BehaviourCallbacks are told.</summary>
-    static void Enter(Animator animator, string state)
-    {
-        animator.Play(state);
-        animator.GetBehaviour<BehaviourCallbacks>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-    }
-
-    static Sprite Icon()
-    {
-        return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-    }
-
-    /// <summary>The map's level window.</summary>
-    static NewLevelWin LevelWindow()
-    {
-        var go = new GameObject("NewLevelWin");
-        go.SetActive(false);
-        go.AddComponent<Animator>().AddBehaviour<BehaviourCallbacks>();
-        var win = go.AddComponent<NewLevelWin>();
-        win.blocker = Child<Image>(go, "Blocker");
-        win.Icon = Child<Image>(go, "Icon");
-        win.Reward = Child<Text>(go, "Reward");
-        win.LevelText = Child<Text>(go, "LevelText");
-        win.Description = Child<Text>(go, "Description");
-        win.VideoIcon = Icon();
-        win.PenaltyIcon = Icon();
-        win.TrainingIcon = Icon();
-        win.MatchIcon = Icon();
-        win.LeagueIcon = Icon();
-        win.LockedIcon = Icon();
-        go.SetActive(true);
-        return win;
-    }
-
-    /// <summary>A level button of the map, two levels below its world.</summary>
-    static ButtonIndex LevelButton(int index)
-    {
-        if (!Object.FindObjectOfType<ButtonsMaterial>())
-            new GameObject("ButtonsMaterial").AddComponent<ButtonsMaterial>();
-        var world = new GameObject("Prehistoria");
-        var levels = new GameObject("Levels");
-        levels.transform.SetParent(world.transform);
-        var go = new GameObject("Level" + index);
-        go.SetActive(false);
-        go.transform.SetParent(levels.transform);
-        Child<MeshRenderer>(go, "Icon");
-        var button = go.AddComponent<ButtonIndex>();
-        button.Index = index;
-        button.group = new AudioMixerGroup();
-        button.StarsPrefab = new GameObject("Stars");
-        go.SetActive(true);
-        return button;
-    }
-
-    /// <summary>The player clicks the level, then Play; the window's controller goes in and out.</summary>
-    static void Play(NewLevelWin win, ButtonIndex button)
-    {
-        win.ShowNewLevel(button);
-        Enter(win.animator, "OnEnter");
-        win.OnPressPlay();
-        Enter(win.animator, "OnHidden");
     }
 
     static StoryModeData SavedStory()
