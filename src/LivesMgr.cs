@@ -44,8 +44,8 @@ public class LivesMgr : MonoBehaviour
 			for (int i = 0; i < earned && data.nLives < StoryModeData.MaxLives; i++)
 				IncreaseOneLive ();
 		}
-		// Full lives close the buy screen, told once it listens: opened at full lives, or filled by a purchase or the time.
-		BuyLives buyScreen = FindObjectOfType<BuyLives> ();
+		// Full lives close the buy screen that mgr shows, told once it listens: opened at full lives, or filled by a purchase or the time.
+		BuyLives buyScreen = mgr != null ? mgr.currentScreen as BuyLives : null;
 		if (data.nLives >= StoryModeData.MaxLives && buyScreen != null && buyScreen != toldBuyScreen && SceneMail.IsRegistered (buyScreen.transform)) {
 			toldBuyScreen = buyScreen;
 			SceneMail.SendSMS (new EnumSMS (transform, ENUMSMS_TYPE.MAX_LIVES_REACHED));

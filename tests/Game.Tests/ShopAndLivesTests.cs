@@ -132,13 +132,13 @@ public class ShopAndLivesTests
         Assert.Equal(StoryModeData.MaxLives, SavedStory().livesData.nLives);
     }
 
-    static BuyLives OpenBuyLives()
+    /// <summary>The lives counter's screen manager shows the buy screen, as its OnPressBuy has it load.</summary>
+    static BuyLives OpenBuyLives(ScreenManager screens)
     {
         GameObject go = Window("BuyLives");
         var buy = go.AddComponent<BuyLives>();
-        buy.ScreenMgr = new GameObject("ScreenManager").AddComponent<ScreenManager>();
-        buy.ScreenMgr.LoadOnStart = false;
-        buy.ScreenMgr.currentScreen = buy;
+        buy.ScreenMgr = screens;
+        screens.currentScreen = buy;
         go.SetActive(true);
         buy.Show();
         StandInLoop.RunFrames(2);
@@ -153,8 +153,10 @@ public class ShopAndLivesTests
         var mgr = new GameObject("Lives").AddComponent<LivesMgr>();
         mgr.Lives = Child<Text>(mgr.gameObject, "Lives");
         mgr.Timmming = Child<Text>(mgr.gameObject, "Timming");
+        mgr.mgr = new GameObject("ScreenManager").AddComponent<ScreenManager>();
+        mgr.mgr.LoadOnStart = false;
         LivesMgr.RemoveOneLive();
-        BuyLives buy = OpenBuyLives();
+        BuyLives buy = OpenBuyLives(mgr.mgr);
         Assert.True(buy.animator.GetBool("Show"));
 
         StoryModeData.Singleton.livesData.LastLostLive = DateTime.Now.AddHours(-10).ToString();
@@ -162,7 +164,7 @@ public class ShopAndLivesTests
         Assert.False(buy.animator.GetBool("Show"));
 
         UnityEngine.Object.Destroy(buy.gameObject); // what the screen manager does once it is hidden
-        Assert.False(OpenBuyLives().animator.GetBool("Show"));
+        Assert.False(OpenBuyLives(mgr.mgr).animator.GetBool("Show"));
     }
 
     [Fact]
