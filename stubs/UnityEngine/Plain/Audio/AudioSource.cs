@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine: AudioSource (plain: makes no sound. Play with a clip marks it playing and its clip's
-// length then elapses in unscaled game time: time advances, a looping source wraps, any other stops at the end).
+// length then elapses in unscaled game time: time advances, and the source stops at the end; the clips here, blank
+// placeholders, have no length, so a loop has nothing to wrap).
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -108,7 +109,7 @@ namespace UnityEngine
             return Time.unscaledTime;
         }
 
-        // Lets the clip's length elapse: a looping source wraps, any other stops at the end.
+        // Lets the clip's length elapse: the source stops at the end.
         private void Advance()
         {
             if (!playing || paused)
@@ -117,15 +118,8 @@ namespace UnityEngine
             float position = Now() - startedAt;
             if (position <= length)
                 return;
-            if (loop && length > 0f)
-            {
-                startedAt += (float)System.Math.Floor(position / length) * length;
-            }
-            else
-            {
-                playing = false;
-                pausedPosition = 0f;
-            }
+            playing = false;
+            pausedPosition = 0f;
         }
     }
 }
