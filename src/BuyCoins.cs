@@ -65,7 +65,7 @@ public class BuyCoins : UIScreen
         inventory.InventoryData.VirtualMoney += amount;
 
         inventory.Save();
-        Singletons.LogEvent("Market", "Bought Consumable: Real Coins", "Price:" + purchaser.GetProduct(productId).metadata.localizedPriceString, 1);
+        Singletons.LogEvent("Market", "Bought Consumable: Real Coins", "Price:" + purchaser.GetProduct(productId).metadata.localizedPriceString);
     }
 
 

@@ -42,12 +42,12 @@ public class BuyLives : UIScreen
             inventory.VirtualMoney -= total;
             if (value == 1)
             {
-                Singletons.LogEvent("Market", "Bought:1 Live", "Price:" + total.ToString(), 1);
+                Singletons.LogEvent("Market", "Bought:1 Live", "Price:" + total.ToString());
                 LivesMgr.IncreaseOneLive();
             }
             else
             {
-                Singletons.LogEvent("Market", "Bought:Full Lives", "Price:" + total.ToString(), 1);
+                Singletons.LogEvent("Market", "Bought:Full Lives", "Price:" + total.ToString());
                 LivesMgr.IncreaseAllLive();
             }
 

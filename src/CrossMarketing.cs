@@ -15,6 +15,6 @@ public class CrossMarketing : MonoBehaviour
     {
         // The market URL scheme only opens on devices with a store that handles it.
         Application.OpenURL("market://details?id=" + id);
-        Singletons.LogEvent("MainMenu", "Cross Marketing","Android", 1);
+        Singletons.LogEvent("MainMenu", "Cross Marketing","Android");
     }
 }

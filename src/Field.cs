@@ -1370,7 +1370,7 @@ public class Field : BaseGame {
 		// example directly in the editor.
 		LoadDefaultParameters();
 		GameMode = gameSetup.data.MatchInfo.gameMode;
-		Singletons.LogEvent( "Game Mode",GameSetup.GameMode.ToString() , GameMode.ToString() , 1);
+		Singletons.LogEvent( "Game Mode",GameSetup.GameMode.ToString() , GameMode.ToString() );
 		MatchTimeInMinuts = gameSetup.data.MatchInfo.GameTime;
 		GameStateMachine = new StateMachine<Field>( this );
 		GameStateMachine.onChangeState += GameStateMachine_onChangeState;

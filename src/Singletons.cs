@@ -134,7 +134,7 @@ public class Singletons : MonoBehaviour
 	/// Evento dependiente del juego, por ejemplo para calcular el número de veces que se ha utilizado un arma,
 	/// el nivel alcanzado por el usuario, etc.
 	/// </summary>
-	public static void LogEvent(string evtCategory, string eventAction, string eventLabel, long value)
+	public static void LogEvent(string evtCategory, string eventAction, string eventLabel, long value = 1)
 	{
 		if (singletons != null && singletons.Analitycs != null) 
 		{

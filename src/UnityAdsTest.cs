@@ -154,7 +154,7 @@ public class UnityAdsTest : MonoBehaviour
             {
                 if (interstitialBasedVideo != null && interstitialBasedVideo.IsLoaded())
                 {
-                    Singletons.LogEvent("ADS", "Show Ad Type", "Normal", 1);
+                    Singletons.LogEvent("ADS", "Show Ad Type", "Normal");
                     interstitialBasedVideo.Show();
                 }
             }
@@ -174,7 +174,7 @@ public class UnityAdsTest : MonoBehaviour
         {
             if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
             {
-                Singletons.LogEvent("ADS", "Show Ad Type", "Rewarded", 1);
+                Singletons.LogEvent("ADS", "Show Ad Type", "Rewarded");
                 rewardBasedVideo.Show();
             }
         }
@@ -216,19 +216,19 @@ public class UnityAdsTest : MonoBehaviour
 
     static void ADMOBInterstitialBasedVideo_OnAdOpening(object sender, EventArgs e)
     {
-        Singletons.LogEvent("ADS", "Interstitial", "Opened", 1);
+        Singletons.LogEvent("ADS", "Interstitial", "Opened");
         print("InterstitialBasedVideo_OnAdOpening event received");
     }
 
     static void ADMOBInterstitialBasedVideo_OnAdLeavingApplication(object sender, EventArgs e)
     {
-        Singletons.LogEvent("ADS", "Interstitial", "LeavingApplication", 1);
+        Singletons.LogEvent("ADS", "Interstitial", "LeavingApplication");
         print("InterstitialBasedVideo_OnAdLeavingApplication event received");
     }
 
     static void ADMOBInterstitialBasedVideo_OnAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
     {
-        Singletons.LogEvent("ADS", "Interstitial", "Failed", 1);
+        Singletons.LogEvent("ADS", "Interstitial", "Failed");
         print("InterstitialBasedVideo_OnAdFailedToLoad event received");
         // Clears the failed ad before the delayed retry, so ADMOBShowAd sees null until the new
         // load starts.
@@ -238,13 +238,13 @@ public class UnityAdsTest : MonoBehaviour
 
     static void ADMOBInterstitial_OnAdLoaded(object sender, EventArgs e)
     {
-        Singletons.LogEvent("ADS", "Interstitial", "Loaded", 1);
+        Singletons.LogEvent("ADS", "Interstitial", "Loaded");
         print("InterstitialVideoLoaded event received");
     }
 
     static void ADMOBInterstitial_OnAdClosed(object sender, EventArgs e)
     {
-        Singletons.LogEvent("ADS", "Interstitial", "Closed", 1);
+        Singletons.LogEvent("ADS", "Interstitial", "Closed");
         print("InterstitialVideoLoaded event closed");
         // A shown interstitial cannot be reused, so closing it requests the next one straight
         // away.
@@ -291,12 +291,12 @@ public class UnityAdsTest : MonoBehaviour
     public static void ADMOBHandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         print("HandleRewardBasedVideoLoaded event received");
-        Singletons.LogEvent("ADS", "Rewarded", "Loaded", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "Loaded");
     }
 
     public static void ADMOBHandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        Singletons.LogEvent("ADS", "Rewarded", "Failed", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "Failed");
         print("HandleRewardBasedVideoFailedToLoad event received with message: " + args.Message);
         // Passing true forces the 5-second delay even when the device is online, so a failing
         // network is not asked again in a tight loop.
@@ -305,19 +305,19 @@ public class UnityAdsTest : MonoBehaviour
 
     public static void ADMOBHandleRewardBasedVideoOpened(object sender, EventArgs args)
     {
-        Singletons.LogEvent("ADS", "Rewarded", "Opened", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "Opened");
         print("HandleRewardBasedVideoOpened event received");
     }
 
     public static void ADMOBHandleRewardBasedVideoStarted(object sender, EventArgs args)
     {
-        Singletons.LogEvent("ADS", "Rewarded", "Started", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "Started");
         print("HandleRewardBasedVideoStarted event received");
     }
 
     public static void ADMOBHandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
-        Singletons.LogEvent("ADS", "Rewarded", "Closed", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "Closed");
         print("HandleRewardBasedVideoClosed event received");
         // A new rewarded ad is loaded as soon as one closes, so the next request usually finds one
         // ready.
@@ -338,7 +338,7 @@ public class UnityAdsTest : MonoBehaviour
     /// </summary>
     public static void GetCommonReward(string ID)
     {
-        Singletons.LogEvent(ID + " ADS", "Rewarded", " Completed", 1);
+        Singletons.LogEvent(ID + " ADS", "Rewarded", " Completed");
         UserInventory inv = FindObjectOfType<UserInventory>();
         // With no UserInventory in the scene, the reward is logged but no coins are granted.
         if (inv != null)
@@ -364,7 +364,7 @@ public class UnityAdsTest : MonoBehaviour
 
     public static void ADMOBHandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
     {
-        Singletons.LogEvent("ADS", "Rewarded", "LeftApplication", 1);
+        Singletons.LogEvent("ADS", "Rewarded", "LeftApplication");
         print("HandleRewardBasedVideoLeftApplication event received");
     }
 
@@ -403,7 +403,7 @@ public class UnityAdsTest : MonoBehaviour
         {
             if (Advertisement.IsReady())
             {
-                Singletons.LogEvent("UNITY ADS", "Show Ad Type", "Rewarded", 1);
+                Singletons.LogEvent("UNITY ADS", "Show Ad Type", "Rewarded");
                 Advertisement.Show(new ShowOptions() { resultCallback = UnityAdCallback });
             }
         }
@@ -416,19 +416,19 @@ public class UnityAdsTest : MonoBehaviour
             case ShowResult.Failed:
             {
                 Debug.Log("Failed");
-                Singletons.LogEvent("UNITY ADS", "Normal", "Failed", 1);
+                Singletons.LogEvent("UNITY ADS", "Normal", "Failed");
                 break;
 
             }
             case ShowResult.Skipped:
             {
                 Debug.Log("Skipped");
-                Singletons.LogEvent("UNITY ADS", "Normal", "Skipped", 1);
+                Singletons.LogEvent("UNITY ADS", "Normal", "Skipped");
                 break;
             }
             case ShowResult.Finished:
             {
-                Singletons.LogEvent("UNITY ADS", "Normal", "Completed", 1);
+                Singletons.LogEvent("UNITY ADS", "Normal", "Completed");
                 break;
             }
         }
@@ -441,14 +441,14 @@ public class UnityAdsTest : MonoBehaviour
             case ShowResult.Failed:
                 {
                     Debug.Log("Failed");
-                    Singletons.LogEvent("UNITY ADS", "Rewarded", "Failed", 1);
+                    Singletons.LogEvent("UNITY ADS", "Rewarded", "Failed");
                     break;
 
                 }
             case ShowResult.Skipped:
                 {
                     Debug.Log("Skipped");
-                    Singletons.LogEvent("UNITY ADS", "Rewarded", "Skipped", 1);
+                    Singletons.LogEvent("UNITY ADS", "Rewarded", "Skipped");
                     break;
                 }
             case ShowResult.Finished:
@@ -688,13 +688,13 @@ public class UnityAdsTest : MonoBehaviour
             case PubliPlayer.STATUS.Failed:
             {
                 Debug.Log("Failed");
-                Singletons.LogEvent("FENVILIN ADS", "Rewarded", "Failed", 1);
+                Singletons.LogEvent("FENVILIN ADS", "Rewarded", "Failed");
                 break;
             }
             case PubliPlayer.STATUS.Skipped:
             {
                 Debug.Log("Skipped");
-                Singletons.LogEvent("FENVILIN ADS", "Rewarded", "Skipped", 1);
+                Singletons.LogEvent("FENVILIN ADS", "Rewarded", "Skipped");
                 break;
             }
             case PubliPlayer.STATUS.Finished:

@@ -55,11 +55,11 @@ public class VideoStoryMgr : MonoBehaviour {
         videoController.control.OnEnd -= Finish;
         if(aborted)
         {
-            Singletons.LogEvent("Video", "Abort :" + videoController.Video1URL,"At time:" + videoController.control.GetSeekBarValue(), 1);
+            Singletons.LogEvent("Video", "Abort :" + videoController.Video1URL,"At time:" + videoController.control.GetSeekBarValue());
         }
         else
         {
-            Singletons.LogEvent("Video", "Completed :" + videoController.Video1URL,string.Empty, 1);
+            Singletons.LogEvent("Video", "Completed :" + videoController.Video1URL,string.Empty);
         }
         // The level counts as won even when the video was skipped.
         StoryModeData.Singleton.OnWon();
