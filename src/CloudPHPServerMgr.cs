@@ -493,7 +493,7 @@ public class CloudPHPServerMgr
 		while (!done && currentTries < MaxTries);
 	}
 
-	public static ManagedCoroutine WriteScoreData(MonoBehaviour mono, User user, int score, OnWriteScoreData OnWriteScore, OnConnectionError onError, object UserData)
+	public static ManagedCoroutine WriteScoreData(MonoBehaviour mono, User user, int score, OnWriteScoreData OnWriteScore = null, OnConnectionError onError = null, object UserData = null)
 	{
 		IEnumerator enumerator = WriteScoreDataCoroutine(user, score, OnWriteScore, onError, UserData);
 		ManagedCoroutine managedCoroutine = new ManagedCoroutine(enumerator);

@@ -452,8 +452,8 @@ public class Field : BaseGame {
 	}
 	void PrepareCelebration(BasePlayer playerWhoScore,bool ownGoal)
 	{
-		playerWhoScore.MyTeam.SetTacticAndGotoHome (null);
-		playerWhoScore.MyTeam.OpponentTeam.SetTacticAndGotoHome (null);
+		playerWhoScore.MyTeam.SetTacticAndGotoHome ();
+		playerWhoScore.MyTeam.OpponentTeam.SetTacticAndGotoHome ();
 		FinishPowerUps(false);
 		// The abort flag must be reset before both coroutines start. Otherwise a skip from the
 		// previous goal would end this celebration at once.
@@ -765,7 +765,7 @@ public class Field : BaseGame {
 		GameOn = false;
 		for ( int i=0;i < Teams.Length; i++ )
 		{
-			Teams[i].SetTacticAndGotoHome(null);
+			Teams[i].SetTacticAndGotoHome();
 		}
 		fademgr.DoFade( new FadeMgr.FadeData( 1, 0.5f, OnScreenDarkAfterGoal ) );
 	}

@@ -255,7 +255,7 @@ public class LoadingScreen:MonoBehaviour
             if(api != null && api.logged)
             {
                 //Ha jugado una partida más
-                CloudPHPServerMgr.WriteScoreData(api, api.data.user, StoryModeData.Singleton.LastWonLevel + 2, null, null, null);
+                CloudPHPServerMgr.WriteScoreData(api, api.data.user, StoryModeData.Singleton.LastWonLevel + 2);
             }
 
         }

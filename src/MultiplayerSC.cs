@@ -414,7 +414,7 @@ public class MultiplayerSC : UIScreen
     {
         // One model pack is checked for each slot in the left-side control tactic. Once every slot
         // is done, the guests are released and the match starts.
-        if (i >= TeamTactics.GetTactic(TeamTactics.TEAM_SIDE.TS_LEFT, TeamTactics.TACTICS.T_CONTROL, null).Length)
+        if (i >= TeamTactics.GetTactic(TeamTactics.TEAM_SIDE.TS_LEFT, TeamTactics.TACTICS.T_CONTROL).Length)
         {
             sender.CmdAbandone();
             Debug.Log("Finish");

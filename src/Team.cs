@@ -130,7 +130,7 @@ public class Team : MonoBehaviour {
         }
     }
 
-    public void SetTacticAndGotoHome(string state)
+    public void SetTacticAndGotoHome(string state = null)
     { 
         if(LastInputPlayer!=null)
         { 
@@ -428,7 +428,7 @@ public class Team : MonoBehaviour {
             }
         }
         
-        PlayerPositionData[] data = TeamTactics.GetTactic(TeamSide, SelectedTactic, null);
+        PlayerPositionData[] data = TeamTactics.GetTactic(TeamSide, SelectedTactic);
 
         Singletons sdb = FindObjectOfType<Singletons>();
         PlayerDataBase playerDB;

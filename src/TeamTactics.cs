@@ -309,7 +309,7 @@ public static class TeamTactics
     /// entry. For example, (T_CONTROL, "A") gives "T_CONTROL_A", and (T_CONTROL, null) gives
     /// "T_CONTROL".
     /// </summary>
-    public static PlayerPositionData[] GetTactic(TEAM_SIDE SIDE, TACTICS tactic, string state)
+    public static PlayerPositionData[] GetTactic(TEAM_SIDE SIDE, TACTICS tactic, string state = null)
     {
         // A null state selects the base tactic. An empty string yields a name ending in "_", which
         // matches no member.

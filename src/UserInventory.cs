@@ -62,7 +62,7 @@ public class UserInventory : MonoBehaviour {
             if (facebook.logged)
             {
                 // The online score is LastWonLevel plus 2; for example, last won level 3 sends 5.
-                CloudPHPServerMgr.WriteScoreData(facebook, facebook.data.user, (StoryModeData.Singleton.LastWonLevel+2) ,null, null, null);
+                CloudPHPServerMgr.WriteScoreData(facebook, facebook.data.user, (StoryModeData.Singleton.LastWonLevel+2) ,null);
                 CloudPHPServerMgr.WriteGameData(facebook, facebook.data.user, StoryModeData.Singleton.GetSaveString(), Singleton.GetSavedString(), OnWriteSaveGameData, InviteToFriendsMgr.OnServerError, null);
             }
         }
