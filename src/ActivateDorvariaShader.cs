@@ -25,7 +25,10 @@ public class ActivateDorvariaShader : SceneMailer
     {
         if (Graphics.activeTier == GraphicsTier.Tier1)
         {
-            data = LightmapSettings.lightmaps;
+            if (data == null)
+            {
+                data = LightmapSettings.lightmaps;
+            }
             LightmapSettings.lightmaps = null;
         }
         else if (data != null)
