@@ -11,6 +11,8 @@ public class AdjustPlaneToScreenSize : MonoBehaviour
 	
 	public float Scale=1.0f;
 	
+	CameraMgr cameraMgr;
+	
 	// Use this for initialization
 	void Start () 
 	{
@@ -25,7 +27,17 @@ public class AdjustPlaneToScreenSize : MonoBehaviour
 			cam = Camera.main;
 		}
 		
-		cam.GetComponent<CameraMgr>().OnCameraUpdate += AdjustPlaneToScreenSize_OnCameraUpdate;
+		cameraMgr = cam.GetComponent<CameraMgr>();
+		cameraMgr.OnCameraUpdate += AdjustPlaneToScreenSize_OnCameraUpdate;
+	}
+
+	// The manager subscribed to is kept, since cam can be pointed at another camera meanwhile.
+	void OnDisable()
+	{
+		if(cameraMgr!=null)
+		{
+			cameraMgr.OnCameraUpdate -= AdjustPlaneToScreenSize_OnCameraUpdate;
+		}
 	}
 
 	/// <summary>
