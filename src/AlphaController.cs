@@ -10,6 +10,7 @@ public class AlphaController : MonoBehaviour
     public List<Image> childs;
     public float AlphaValue = 0;
     public float lastAlpha = 0;
+    private Dictionary<Image, float> baseAlphas = new Dictionary<Image, float>();
 
     private void Awake()
     {
@@ -22,9 +23,14 @@ public class AlphaController : MonoBehaviour
         foreach (Image i in childs)
         {
             Color newC = i.color;
-            // Multiplies the current alpha rather than setting it, so changes compound: 0.5 then
-            // 0.5 again leaves 0.25 of the original.
-            newC.a = newC.a * AlphaValue;
+            // Scales the original alpha recorded on first use, so changes do not compound.
+            float baseA;
+            if (!baseAlphas.TryGetValue(i, out baseA))
+            {
+                baseA = newC.a;
+                baseAlphas[i] = baseA;
+            }
+            newC.a = baseA * AlphaValue;
             i.color = newC;
         }
     }
