@@ -19,6 +19,7 @@ public class AudioCrossFade : MonoBehaviour
 	public float FadeTime = 1f;
 	public bool loop = true;
 	public event AudioCallback onAudioFinishCallback;
+	private Coroutine finishWatcher;
 	public void Awake()
 	{
 		// Both channels start silent, so the first PlayMusic fades in from zero and does not start
@@ -43,8 +44,11 @@ public class AudioCrossFade : MonoBehaviour
 		Player1.loop = loop;
 		Player2.loop = loop;
 		CurrentAudioSource.Play();
+		if(finishWatcher!=null)
+			StopCoroutine(finishWatcher);
+		finishWatcher = null;
 		if(onAudioFinishCallback!=null)
-			StartCoroutine(CallMeWhenFinishAudio(mono));
+			finishWatcher = StartCoroutine(CallMeWhenFinishAudio(mono));
 		// The volume is set to zero after Play() so the fade-in below starts from silence.
 		CurrentAudioSource.volume = 0.0f;
 		DoFade(CurrentAudioSource, 1.0f, FadeTime);	
@@ -299,12 +303,6 @@ public class AssetBundleLoaderMgr : MonoBehaviour {
 				{
                     www = new WWW(file);
 					
-					if(!string.IsNullOrEmpty(www.error))
-					{
-						OnQuit("Error loading assetBunle");
-
-					}
-                        
 
                     float before = currentItems;
 					while(!www.isDone)
@@ -317,6 +315,12 @@ public class AssetBundleLoaderMgr : MonoBehaviour {
 							text.text = DBundles + ((int)(progress*100))/totalAssets +" %";
                         }
                         yield return null;
+					}
+					if(!string.IsNullOrEmpty(www.error))
+					{
+						OnQuit("Error loading assetBunle");
+						www.Dispose();
+						yield break;
 					}
 					byte[] bundleBytes = www.bytes;
 					string folder = Path.GetDirectoryName(path);

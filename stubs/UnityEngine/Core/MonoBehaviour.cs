@@ -87,6 +87,11 @@ namespace UnityEngine
             return StartCoroutine(routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) StandInLoop.StopCoroutine(routine);
+        }
+
         public void StopAllCoroutines()
         {
             StandInLoop.StopCoroutines(this);

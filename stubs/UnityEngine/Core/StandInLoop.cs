@@ -310,6 +310,11 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutine(Coroutine co)
+        {
+            Finish(co, false);
+        }
+
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in owner.m_Coroutines.ToArray())
