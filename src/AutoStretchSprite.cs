@@ -91,8 +91,11 @@ public class AutoStretchSprite : MonoBehaviour
 			}
 			// Dividing by the parent's world scale makes the final world size independent of the
 			// parent's scale.
-			scale.x/=transform.parent.lossyScale.x;
-			scale.y/=transform.parent.lossyScale.y;
+			if (transform.parent != null)
+			{
+				scale.x/=transform.parent.lossyScale.x;
+				scale.y/=transform.parent.lossyScale.y;
+			}
 			transform.localScale = scale*multiplier;
 		
 	}
