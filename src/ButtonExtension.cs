@@ -33,6 +33,7 @@ public class ButtonExtension : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerUp(PointerEventData eventData)
     {
+		isPressed = false;
 		if(!button.IsInteractable())
 			return;
 		isPressed = false;        		
@@ -53,6 +54,7 @@ public class ButtonExtension : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerExit(PointerEventData eventData)
     {
+		isPressed = false;
 		if(!button.IsInteractable())
 			return;
 		isPressed = false;
