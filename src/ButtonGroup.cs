@@ -98,8 +98,9 @@ IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandle
             onOpened = animator.CallMeWhenFinishStateWaiting(this, 0, "Hidding", OnClose);
         }
 
-        // onOpen fires on every press, including the one that closes the menu.
-        if (onOpen != null) onOpen(this);
+        // onOpen fires on the press that opens the menu; onClose on the press that closes it.
+        if (pressed) { if (onOpen != null) onOpen(this); }
+        else if (onClose != null) onClose(this);
     }
 
     public void OnPointerUp(PointerEventData eventData)
