@@ -137,10 +137,13 @@ public class CameraMgr : SceneMailer
         yield return new WaitForSeconds(1);
         
 
-        this.anim.Play();
+        if (this.anim != null && this.anim.clip != null)
+        {
+            this.anim.Play();
         
-        while(!anim.isPlaying)
-            yield return null;
+            while(!anim.isPlaying)
+                yield return null;
+        }
 
         while (!abort)
 		{
