@@ -412,7 +412,7 @@ public class CheckingUpdates : MonoBehaviour {
 			
 
             // float.Parse throws on text that is not a number, which ends this coroutine.
-            float serverVersion = float.Parse(www.text);
+            float serverVersion = float.Parse(www.text, System.Globalization.CultureInfo.InvariantCulture);
 
             if (serverVersion>oldVersion)
             {
