@@ -454,7 +454,7 @@ public class CloudPHPServerMgr
 			WWWForm form = new WWWForm();
 			form.AddField("FacebookId", EncryptionMgr.EncryptTripleDes(user.id.ToString()));
 			form.AddField("SaveGame", EncryptionMgr.EncryptTripleDes(SavedGameData, EncryptionMgr.myKey + user.name));
-			form.AddField("Extra", EncryptionMgr.EncryptTripleDes(string.Empty, EncryptionMgr.myKey + user.name));
+			form.AddField("Extra", EncryptionMgr.EncryptTripleDes(Extra, EncryptionMgr.myKey + user.name));
 			form.AddField("MAC", string.Empty);
 			form.AddField("UserName", string.Empty);
 			form.AddField("score", string.Empty);
