@@ -88,9 +88,9 @@ public class CombineMeshesAndTextures : MonoBehaviour {
 				// UVs and atlas material.
 				if(objectsToCombine[i].isStatic)
 				{
+					combine[count].mesh = objectsToCombine[i].GetComponent<MeshFilter>().mesh;
+					combine[count].transform = objectsToCombine[i].transform.localToWorldMatrix;
 					count++;
-					combine[i].mesh = objectsToCombine[i].GetComponent<MeshFilter>().mesh;
-					combine[i].transform = objectsToCombine[i].transform.localToWorldMatrix;
 				}
 			}
 			
@@ -104,6 +104,7 @@ public class CombineMeshesAndTextures : MonoBehaviour {
 				filter.mesh = new Mesh();
 				// Merged parts have their mesh removed and renderer disabled so they are not drawn
 				// twice.
+				System.Array.Resize(ref combine, count);
 				filter.mesh.CombineMeshes(combine);
 				renderer.material = newMaterial;
 				
