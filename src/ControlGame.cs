@@ -619,6 +619,7 @@ public class ControlGame : BaseTrainingGame
             if (currentgameTime >= InTime && !GameOver)
             {
                 GameOver = true;
+                UnRegister();
                 OnFail();
             }
         }
