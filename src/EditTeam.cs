@@ -770,12 +770,12 @@ public class EditTeam : UIScreen {
             // A model is only loaded in states that show it. In other states only the ratings are
             // updated, and the load is queued for LoadPendient.
             if (MenuStMachine.IsState(editPlayerAttributesState) || MenuStMachine.IsState(editPlayerColorsState)) {
-                LoadModel(ref bundles, currentPlayerData.PlayerPrefab, MyTeam, currentPlayerData, isNext);
+                LoadModel(ref bundles, currentPlayerData.PlayerPrefab, MyTeam, CurrentPlayer, isNext);
             }
             else {
                 IsNextPendient = true;
                 pendientLoad = index;
-                UpdateData(currentPlayerData);
+                UpdateData(CurrentPlayer);
             }
         }
     }
@@ -788,7 +788,7 @@ public class EditTeam : UIScreen {
     void LoadPendient() {
         if (pendientLoad != -1) {
             PlayerDataJSON currentPlayerData = SetupFiles.PlayersDataBase.data[MyTeam.PlayerIDs[pendientLoad]];
-            LoadModel(ref bundles, currentPlayerData.PlayerPrefab, MyTeam, currentPlayerData, IsNextPendient);
+            LoadModel(ref bundles, currentPlayerData.PlayerPrefab, MyTeam, PlayersDataBase[currentPlayerData.FirstName], IsNextPendient);
             pendientLoad = -1;
         }
     }
