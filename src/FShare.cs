@@ -94,19 +94,6 @@ public class FShare : MonoBehaviour
         Rect rect = Right ? new Rect(width - source.width, height - source.height, source.width, source.height) : 
             new Rect(0, height - source.height, source.width, source.height);
         Graphics.DrawTexture(rect, source, material, 0);
-        GL.LoadOrtho();
-        // Test Quad Textured
-
-        GL.Begin(GL.QUADS);
-        GL.TexCoord2(0, 0);
-        GL.Vertex3(0, 0, 0);
-        GL.TexCoord2(1, 0);
-        GL.Vertex3(1, 0, 0);
-        GL.TexCoord2(1, 1);
-        GL.Vertex3(1, 1, 0);
-        GL.TexCoord2(0, 1);
-        GL.Vertex3(0, 1, 0);
-        GL.End();
         GL.PopMatrix();
     }
 
