@@ -76,6 +76,7 @@ public class FacebookImgInQuad : MonoBehaviour
 			if (api.data.user.texture != null && render.material.mainTexture != api.data.user.texture)
 			{
 				render.material.mainTexture = api.data.user.texture;
+				activate = Application.internetReachability != NetworkReachability.NotReachable;
 			}
 			animator.SetBool("Activated",activate);
 		}
