@@ -267,7 +267,7 @@ public class Field : BaseGame {
 		GameSetup gameSetup = FindObjectOfType<GameSetup> ();
 		if ( gameSetup.data.MatchInfo.HomeTeam == null )
 		{
-			UnityEngine.Object obj = Resources.Load("Teams.json");
+			UnityEngine.Object obj = Resources.Load("Teams");
 			if ( obj != null )
 			{
 				TeamsDataJSON teamsData = JsonUtility.FromJson<TeamsDataJSON>( (obj as TextAsset).text );
