@@ -342,6 +342,14 @@ public class FieldBall : MonoBehaviour {
 			{
 				BallSTMachine.SetState( LinkingState );
 			}
+			else if (this.owner)
+			{
+				// Linking starts again, through a FreeState that keeps the owner, so the ball is
+				// pulled to the new owner's node.
+				FreeState.ignoreSetOwner = true;
+				BallSTMachine.SetState( FreeState );
+				BallSTMachine.SetState( LinkingState );
+			}
 			else if(!BallSTMachine.IsState(FreeState))
 			{
 				BallSTMachine.SetState( FreeState );
