@@ -74,11 +74,13 @@ public class GotoHomeState : BaseState<IAPlayer>
             Owner.Steering.ArriveOff();
             Owner.Steering.WallAvoidanceOff();
             Owner.Steering.ObstacleAvoidanceOff();
+            LastGameOn = false;
             return;
         }
         if (Owner.Steering.AtTarget() && Owner.IsGoalKeeper)
         {
             Owner.IA_ST_Machine.SetState(Owner.GKTendGoalState);
+            return;
         }
 
         if (Owner.HomeRegion != null)
@@ -87,8 +89,8 @@ public class GotoHomeState : BaseState<IAPlayer>
             Owner.Steering.SetTarget(Owner.HomeRegion.transform.position);
         }
 
-        // Only true on the first update after play resumes, since the off branch above returns
-        // early.
+        // Only true on the first update after play resumes, since the off branch above records
+        // false.
         if (LastGameOn != Owner.MyTeam.Field.GameOn)
         {
             Owner.Steering.ArriveOn();
