@@ -295,15 +295,17 @@ public class IAPlayer : HumanPlayer
 		bool hasDirection = false;
 		
 		BasePlayer player = null;
-		// This loop ends only when a teammate other than this player, among the first four, has a
-		// clear pass line; if none has one, it never ends.
-		do
+		// Starting from a random teammate, each one other than this player is tried once for a
+		// clear pass line; if none has one, no pass is made.
+		int count = MyTeam.PlayersPerDistanceToBall.Count;
+		int start = count > 0 ? Random.Range(0, count) : 0;
+		for(int n = 0; n < count && hasDirection == false; n++)
 		{
-			int IndexChoosed = Random.Range(0,4);
-			player = MyTeam.Players[IndexChoosed];
-			hasDirection = MyTeam.CanPass(transform.position, player.transform.position,3f,4f, false);
+			player = MyTeam.PlayersPerDistanceToBall[(start + n) % count];
+			hasDirection = player != this && MyTeam.CanPass(transform.position, player.transform.position,3f,4f, false);
 		}
-		while(hasDirection == false || player == this);
+		if(hasDirection == false)
+			player = null;
 		
 		if(player != null)
 		{
@@ -429,11 +431,11 @@ public class IAPlayer : HumanPlayer
 				continue;						
 			
 			
-			// The ray check uses the incoming ToPassPosition rather than each teammate's position,
-			// and the enemy distance does not change per teammate.
-			if(EnemiesByDistance.Count > 0 && EnemiesByDistance[0].distance > DistToEnemy && MyTeam.CanPass(transform.position, ToPassPosition, RadiusRayToPass,CollisionSize, true))
+			// The ray check uses each teammate's position, and the enemy distance is that
+			// teammate's nearest enemy.
+			if(p.EnemiesByDistance.Count > 0 && p.EnemiesByDistance[0].distance > DistToEnemy && MyTeam.CanPass(transform.position, p.transform.position, RadiusRayToPass,CollisionSize, true))
 			{
-				DistToEnemy = EnemiesByDistance[0].distance;
+				DistToEnemy = p.EnemiesByDistance[0].distance;
 				PlayerTochange = p;
 			}
 			
