@@ -115,15 +115,19 @@ public class IncompatiblePlatformsClient : SystemWindow
             }
         }
 
+        if (system != null)
+        {
+            StandaloneInputModule modu = system.GetComponent<StandaloneInputModule>();
+            modu.submitButton = submitButton;
+            modu.cancelButton = cancelButton;
+        }
+
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && system != null)
         {
             if (EventSystem.current != system)
             {
                 EventSystem.current = system;
             }
-            StandaloneInputModule modu = system.GetComponent<StandaloneInputModule>();
-            modu.submitButton = submitButton;
-            modu.cancelButton = cancelButton;
             // The system is briefly enabled so the selection takes effect, then put back to its
             // previous enabled state.
             bool systemEnabled = system.enabled;
