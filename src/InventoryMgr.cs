@@ -85,7 +85,7 @@ public class InventoryMgr : MonoBehaviour
 
     void UpdateSize()
     {
-        content.sizeDelta = new Vector2(ScrollView.rect.width - (10*initialOffset.x)-scrollwidth, -currentY);
+        content.sizeDelta = new Vector2(ScrollView.rect.width - (10*initialOffset.x)-scrollwidth, -currentY + (index > 0 ? buttonSize.y : 0));
     }
 
     public void AddItem(ShopItem item,bool updateSize=false)
