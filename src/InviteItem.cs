@@ -21,6 +21,7 @@ public class InviteItem : MonoBehaviour
 
     void OnDestroy(){
         // Assumes SetInfo ran first; user is dereferenced without a check.
+        user.onLoadedImg -= User_onLoadedImg;
         user.RemoveTexture();
     }
 
