@@ -175,7 +175,7 @@ public class League {
 		
 		this.LeagueMatches = newsecondRound;
 		
-		matchesPerDay = Mathf.RoundToInt(teamsData.Count / 2f);
+		matchesPerDay = teamsData.Count / 2;
 		// For 4 teams: 12 matches / 2 per day = 6 days. The division is integer before rounding.
 		finalDay = Mathf.RoundToInt(LeagueMatches.Count / matchesPerDay);
 	}
@@ -226,16 +226,10 @@ public class League {
 			return;
 		}
 		
-		//Cuando es impar el total de equipos jugara dos equipos menos ese dia
-		bool isOld = ((teamsData.Count % 2) == 0) ? false : true;
-		
 		for (int i = 0; this.LeagueMatches.Count > 0 && i < this.matchesPerDay; i++) {
 			
-			// Si es impar el total de equipos, y y el maximo de juegos por equipo y losd dias, jugaran dos equipos menos
-			bool skip = (isOld && (i == (matchesPerDay - 1)));
-			
 			for(int j = 0; j < this.LeagueMatches.Count; j++){
-				if(!HasPlayedSomeOneBefore(this.toDaysMatches, this.LeagueMatches[j]) || skip) {
+				if(!HasPlayedSomeOneBefore(this.toDaysMatches, this.LeagueMatches[j])) {
 					this.toDaysMatches.Add(this.LeagueMatches[j]);
 					this.LeagueMatches.RemoveAt(j);
 					this.LeagueMatches.TrimExcess();
