@@ -25,9 +25,9 @@ public class LinkingState : BaseState<FieldBall>
 
 		initialPosition = Ball.transform.localPosition;
 
-		// The distance is from the node's world position to the ball's local position, ignoring
+		// The distance is from the node's world position to the ball's world position, ignoring
 		// height. factor sets the pull speed, and a factor of 0 gives an infinite timer step.
-		Vector3 factorvector = Ball.Owner.AttachNode.transform.position - initialPosition;
+		Vector3 factorvector = Ball.Owner.AttachNode.transform.position - Ball.transform.position;
 		factorvector.y = 0f;
 		factor = factorvector.magnitude;
 
