@@ -95,7 +95,7 @@ public class LoadImageFromUrl : MonoBehaviour
         yield return new WaitForEndOfFrame();
         image.sprite = sprite;
 
-        if (!fromDisk)
+        if (!fromDisk && string.IsNullOrEmpty(www.error))
         {
             if (!System.IO.Directory.Exists(path))
             {
