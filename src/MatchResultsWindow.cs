@@ -114,7 +114,8 @@ public class MatchResultsWindow : SystemWindow {
 
     void Show()
     {
-        WinLoseAudio.Play();
+        if (WinLoseAudio != null)
+            WinLoseAudio.Play();
         animator.SetBool("show", true);
     }
     public void Hide()
