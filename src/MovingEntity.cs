@@ -102,8 +102,8 @@ public class MovingEntity : MonoBehaviour
     // Use this for initialization
     public virtual void Awake()
     {
-        // Takes the first NetworkPlayer in the scene, not one tied to this entity.
-        NetPlayer = GameObject.FindObjectOfType<NetworkPlayer>() as NetworkPlayer;
+        // Takes the NetworkPlayer attached to this entity, if any.
+        NetPlayer = GetComponent<NetworkPlayer>();
 
         NetWorkIdentity = GetComponent<NetworkIdentity>();
         Steering = GetComponent<SteeringBehaviours>();
