@@ -299,6 +299,7 @@ public class MultiplayerSC : UIScreen
             {
                 // The handler is subscribed before the request is sent, so a quick reply is not
                 // missed.
+                sender.OnAskPlatform   -= Sender_OnAskPlatform;
                 sender.OnAskPlatform   += Sender_OnAskPlatform;
                 sender.AskForPlatform(Application.platform.ToString());
             }
@@ -326,6 +327,7 @@ public class MultiplayerSC : UIScreen
     void StartAskFiles()
     {
         sender.CmdMoreFiles(true);
+        sender.OnAsk -= Sender_OnAsk_For_Map;
         sender.OnAsk += Sender_OnAsk_For_Map;
 
         // Only the part of Map before the first '/' names the scene bundle.
