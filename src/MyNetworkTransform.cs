@@ -201,7 +201,7 @@ public class MyNetworkTransform : NetworkBehaviour {
 	public static ushort ConvertFloatInUshort(float value)
 	{
 		//Removing the sign
-		ushort newValue = (ushort)(Mathf.Abs(value) * 1000f);
+		ushort newValue = (ushort)Mathf.Min(Mathf.Abs(value) * 1000f, 32767f);
 		//saving the sign the bit 15
 		int signedBit = (Mathf.Sign(value) < 0)? 1 : 0;
 
