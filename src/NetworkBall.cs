@@ -118,9 +118,8 @@ public class NetworkBall : NetworkBehaviour {
 
                         if (vel.sqrMagnitude > MinSQRSpeed)
                         {
-                            // Multiplies by the threshold value; with the default of 1 the speed
-                            // is left unchanged.
-                            vel *= MinSQRSpeed;
+                            // Slows the ball by the brake factor.
+                            vel *= BrakeSpeed;
                         }
                     }
                     // Restores the facing changed just above for the overshoot test.
