@@ -86,6 +86,9 @@ public class NewUpdates : SystemWindow
         if (MyOwnSystem.gameObject.activeInHierarchy)
         {
             CancelNextSMS = true;
+            StandaloneInputModule ownModule = MyOwnSystem.GetComponent<StandaloneInputModule>();
+            ownModule.submitButton = submitButton;
+            ownModule.cancelButton = cancelButton;
             MyOwnSystem.gameObject.SetActive(false);
         }
 
@@ -101,6 +104,13 @@ public class NewUpdates : SystemWindow
         }
 
 
+
+        if (sys != null)
+        {
+            StandaloneInputModule restoreModule = sys.GetComponent<StandaloneInputModule>();
+            restoreModule.submitButton = submitButton;
+            restoreModule.cancelButton = cancelButton;
+        }
 
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && sys!=null)
         {
