@@ -99,8 +99,8 @@ public class OverriddenNetworkDiscovery : NetworkDiscoveryMine
     }
 
     /// <summary>
-    /// After a disconnect on the local network, broadcasting is reset and the component re-enabled
-    /// so that OnEnable starts listening again.
+    /// After a disconnect on the local network, broadcasting is reset and listening starts again,
+    /// directly when the component is enabled, otherwise through OnEnable.
     /// </summary>
     private void Net_EvtOnClientDisconnect(MyNetworkManager mgr)
     {
@@ -122,7 +122,13 @@ public class OverriddenNetworkDiscovery : NetworkDiscoveryMine
                 StopBroadcast();
                 Started = false;
             }
-            this.enabled = true;
+            if (this.enabled)
+            {
+                Started = Initialize();
+                StartAsClient();
+            }
+            else
+                this.enabled = true;
         }
     }
 
@@ -330,6 +336,8 @@ public class OverriddenNetworkDiscovery : NetworkDiscoveryMine
         {
             net.EvtOnStartHost -= Net_EvtOnStartHost;
             net.EvtOnClientDisconnect -= Net_EvtOnClientDisconnect;
+            net.EvtOnClientConnect -= Net_EvtOnClientConnect;
+            net.EvtOnClientError -= Net_EvtOnClientError;
             net.EvtOnServerDisconnect -= Net_EvtOnServerDisconnect;
             net.EvtOnStartClient -= Net_EvtOnStartClient;
         }
