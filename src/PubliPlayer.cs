@@ -56,6 +56,7 @@ public class PubliPlayer : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
+		lastTimeScale = Time.timeScale;
 		SetFirstState();
 		StartCoroutine (LoadServerData());
 		ShowVideo(false);
@@ -88,8 +89,14 @@ public class PubliPlayer : MonoBehaviour
 			ShowVideo(true);
 			PubliDataContainer container = JsonUtility.FromJson<PubliDataContainer>(www.text);
 			int totalContent = container.AllContent.Count;
+			if (totalContent == 0)
+			{
+				Status = STATUS.Failed;
+				DestroyPubli();
+				yield break;
+			}
 			// Random.Range with ints excludes the upper bound, so any index is valid; an empty
-			// list would throw here.
+			// list is handled above.
 			int IndexSelected = UnityEngine.Random.Range(0, totalContent);
 			publiWindow.ApplyData(container.AllContent[IndexSelected], this);
 			Controller.Video1URL = container.AllContent[IndexSelected].VideoURL;
@@ -122,8 +129,8 @@ public class PubliPlayer : MonoBehaviour
 	public void UnPauseAll()
 	{
 		PauseSounds (false);
-		// Restores 1, not lastTimeScale.
-		Time.timeScale = 1;
+		// Restores lastTimeScale.
+		Time.timeScale = lastTimeScale;
 	}
 	
 	/// <summary>
