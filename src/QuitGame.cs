@@ -123,6 +123,14 @@ public class QuitGame :  SystemWindow
         }
        
 
+        if (mySystem != null)
+        {
+            StandaloneInputModule alternativeInput = mySystem.GetComponent<StandaloneInputModule>();
+
+            alternativeInput.submitButton = submitButton;
+            alternativeInput.cancelButton = cancelButton;
+        }
+
         // The system is enabled for the duration of the selection calls, then returned to its
         // previous enabled state.
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && mySystem != null)
@@ -131,10 +139,6 @@ public class QuitGame :  SystemWindow
             {
                 EventSystem.current = mySystem;
             }
-            StandaloneInputModule alternativeInput = mySystem.GetComponent<StandaloneInputModule>();
-
-            alternativeInput.submitButton = submitButton;
-            alternativeInput.cancelButton = cancelButton;
 
             bool activatedOld = mySystem.enabled;
             mySystem.enabled = true;
