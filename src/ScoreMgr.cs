@@ -203,10 +203,13 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                 // The first score with no resolved user triggers a single friend-list refresh.
                 // Every skipped score's instantiated object stays active and is never parented
                 // under ScrollContent.
-                if(score.user == null && !flag)
+                if(score.user == null)
                 {
-                    flag = true;
-                    facebook.GetAppFriends();
+                    if (!flag)
+                    {
+                        flag = true;
+                        facebook.GetAppFriends();
+                    }
                     continue;
                 }
 
@@ -223,10 +226,13 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                     score.user = facebook.data.GetUserInList(facebook.data.friends, score.user);
                 }
 
-                if (score.user == null && !flag)
+                if (score.user == null)
                 {
-                    flag = true;
-                    facebook.GetAppFriends();
+                    if (!flag)
+                    {
+                        flag = true;
+                        facebook.GetAppFriends();
+                    }
                     continue;
                 }
 
@@ -304,6 +310,7 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         if (closed)
         {
             controller.AnotherFactor2 = 1;
+            lastInput = Input.GetAxis(MyInputScript.InputMap.InputMapping[7]);
             return;
         }
 
