@@ -204,6 +204,10 @@ public class ServerFailWindow : SystemWindow
             // zero.
             yield return new WaitForEndOfFrame();
         }
+        if (this.shown)
+        {
+            yield break;
+        }
         this.Init();
         this.shown = true;
         yield break;
