@@ -36,6 +36,7 @@ public class Settings : UIScreen
 	public Slider Turbo;
 
 	private GameSetup setup;
+	private bool updatingLang;
 
 	public List<OnHighLighted> highlightedList = new List<OnHighLighted>();
 
@@ -245,6 +246,7 @@ public class Settings : UIScreen
             }
         }
 
+        int selected = Language.value;
         Language.ClearOptions();
 
         List<string> Wro = new List<string>();
@@ -255,10 +257,16 @@ public class Settings : UIScreen
         Wro.Add("Française");
 
         Language.AddOptions(Wro);
+        updatingLang = true;
+        Language.value = selected;
+        updatingLang = false;
     }
 
 	public void SetLanguage(int value)
 	{
+		if (updatingLang) {
+			return;
+		}
 		// Native names are mapped to SystemLanguage names; "English" already matches and passes
 		// through. An option text with no enum match makes Enum.Parse throw.
 		string lan = Language.options[value].text;
