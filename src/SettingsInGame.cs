@@ -38,6 +38,7 @@ public class SettingsInGame : UIScreen
 	private GameSetup setup;
 	public GameObject BackToGameButton;
 	private float lastTimeScale;
+	private bool updatingLang;
 	public List<AudioSource> audioList = new List<AudioSource>();
 	public List<GraphicRaycaster> RayCasters = new List<GraphicRaycaster>();
 
@@ -282,6 +283,7 @@ public class SettingsInGame : UIScreen
             }
         }
 
+        int selected = Language.value;
         Language.ClearOptions();
 
         List<string> Wro = new List<string>();
@@ -292,9 +294,15 @@ public class SettingsInGame : UIScreen
         Wro.Add("Française");
 
         Language.AddOptions(Wro);
+        updatingLang = true;
+        Language.value = selected;
+        updatingLang = false;
     }
     public void SetLanguage(int value)
 	{
+		if (updatingLang) {
+			return;
+		}
 		string lan = Language.options[value].text;
 		if (lan == "Español") {
 			lan = "Spanish";
