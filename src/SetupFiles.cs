@@ -136,7 +136,7 @@ public class SetupFiles : MonoBehaviour {
             if (!error)
             {
                 FailConnectionWithServer = false;
-                version = float.Parse(www.text);
+                version = float.Parse(www.text, System.Globalization.CultureInfo.InvariantCulture);
             }
             else
                 FailConnectionWithServer = true;
@@ -268,7 +268,7 @@ public class SetupFiles : MonoBehaviour {
             }
             if (!error)
             {
-                version = float.Parse(www.text);
+                version = float.Parse(www.text, System.Globalization.CultureInfo.InvariantCulture);
                 FailConnectionWithServer = false;
             }
             else
