@@ -149,6 +149,8 @@ public class ShopMgr : MonoBehaviour {
 				y -= buttonSize.y;
 			}
 		}
+		if (r > 0)
+			y -= buttonSize.y;
 		//Ajustar el tamaño del contenedor a los elementos
 		content.sizeDelta = new Vector2 (ScrollView.rect.width - 10 * initialOffset.x - scrollbarSize, -y);
 	}
