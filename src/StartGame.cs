@@ -191,8 +191,8 @@ public class StartGame : UIScreen {
 
         // Copies the dropdown choices back into MatchInfo so the stored teams always match what is
         // shown.
-        setup.data.MatchInfo.HomeTeam = TeamsData.teams[Team1.value];
-        setup.data.MatchInfo.VisitorTeam = TeamsData.teams[Team2.value];
+        SetTeam1(Team1.value);
+        SetTeam2(Team2.value);
     }
 
     protected override void OnDestroy()
@@ -230,6 +230,7 @@ public class StartGame : UIScreen {
         else
             setup.data.MatchInfo.HomeTeam = TeamsData.teams[index];
 
+        Team1Img.sprite = LoadShield.LoadShieldSprite(setup.data.MatchInfo.HomeTeam.ShieldPath);
         setup.Save();
     }
 
@@ -241,6 +242,7 @@ public class StartGame : UIScreen {
         }
         else
             setup.data.MatchInfo.VisitorTeam = TeamsData.teams[index];
+        Team2Img.sprite = LoadShield.LoadShieldSprite(setup.data.MatchInfo.VisitorTeam.ShieldPath);
         setup.Save();
     }
 
@@ -297,8 +299,8 @@ public class StartGame : UIScreen {
 
     public void StartGameOK()
     {
-        // The Match scene loads in OnFInishFade, after the fade ends; disabling the screen here
-        // ignores further presses.
+        // The Match scene loads in OnFInishFade, after the fade ends. A further press only restarts
+        // the fade (DoFade stops the running one), and LoadingScreen.Load ignores a second load.
         FadeMgr.DoFade(new FadeMgr.FadeData(1, 1, OnFInishFade));
         setup.Save();
         enabled = false;
