@@ -579,7 +579,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.obstacle_avoidance))
         {
-            ForceToAdd += ObstacleAvoidance(Members) * ObstacleAvoidanceWeight;
+            ForceToAdd = ObstacleAvoidance(Members) * ObstacleAvoidanceWeight;
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -587,7 +587,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.separation))
         {
-            ForceToAdd += Separation() * SeparationWeight;
+            ForceToAdd = Separation() * SeparationWeight;
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -595,7 +595,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.seek))
         {
-            ForceToAdd += Seek(m_vTarget);
+            ForceToAdd = Seek(m_vTarget);
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -603,7 +603,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.arrive))
         {
-            ForceToAdd += Arrive(m_vTarget, Deceleration.fast);
+            ForceToAdd = Arrive(m_vTarget, Deceleration.fast);
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -611,7 +611,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.pursuit))
         {
-            ForceToAdd += Pursuit(m_pPursuitAgent, m_fPursuitVelocity, m_fPursuitResistence);
+            ForceToAdd = Pursuit(m_pPursuitAgent, m_fPursuitVelocity, m_fPursuitResistence);
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -619,7 +619,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.interpose))
         {
-            ForceToAdd += Interpose(m_pInterposeAgent, m_vTarget, m_dInterposeDist);
+            ForceToAdd = Interpose(m_pInterposeAgent, m_vTarget, m_dInterposeDist);
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
@@ -627,7 +627,7 @@ public class SteeringBehaviours : MonoBehaviour
 
         if (On(behavior_type.wander))
         {
-            ForceToAdd += Wander();
+            ForceToAdd = Wander();
 
             if (!AccumulateForce(ref m_vSteeringForce, ForceToAdd))
                 return m_vSteeringForce;
