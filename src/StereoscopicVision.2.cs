@@ -110,6 +110,7 @@ public class SimpleStereoscopic : MonoBehaviour
 			// The callbacks go on the main camera, and the copy stays disabled, so it draws only
 			// when called during the main camera's post-render.
 			CameraCallbacks cameraCallbacks = MainCamera.gameObject.AddComponent<CameraCallbacks> ();
+			callbacks = cameraCallbacks;
 			cameraCallbacks.OnPreRenderEvt += Callbacks_OnPreRenderEvt;
 			cameraCallbacks.OnPostRenderEvt += Callbacks_OnPostRenderEvt;
 			cameraCallbacks.OnRenderImg += Callbacks_OnRenderImg;
