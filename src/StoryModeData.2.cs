@@ -289,7 +289,7 @@ public class StoryModeData
 	public int RemainingTeams(List<TeamDataJSON> teams)
 	{
 		int num = 0;
-		for (int i = 0; i < teams.Count; i++)
+		for (int i = 1; i < teams.Count; i++)
 		{
 			if (this.UnblockedTeams.IndexOf(i) >= 0)
 			{
