@@ -162,5 +162,7 @@ public class SuperShootToTarget : BaseState<BasePlayer> {
 
         Owner.AnimatorStMachine.SetEventCallback( BehaviourCallbacks.EVENT.ON_UPDATE, data.AnimationId, null );
         Owner.AnimatorStMachine.SetEventCallback( BehaviourCallbacks.EVENT.ON_EXIT, data.AnimationId, null );
+
+        Owner.Steering.RestoreStatus( oldState );
     }
 }
