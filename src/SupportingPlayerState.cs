@@ -125,7 +125,8 @@ public class SupportingPlayerState : BaseState<IAPlayer>
     public override void OnFinish(IAPlayer Owner, BaseState<IAPlayer> toState)
     {
         // Frees the supporter slot so the team can choose again.
-        Owner.MyTeam.SupportingPlayer = null;
+        if (Owner.MyTeam.SupportingPlayer != null && Owner.MyTeam.SupportingPlayer.transform == Owner.transform)
+            Owner.MyTeam.SupportingPlayer = null;
     }
 
     #endregion
