@@ -238,11 +238,12 @@ public class Team : MonoBehaviour {
         {
             return;
         }
-        // A supporter is chosen only when none is assigned, and it stays until ResetData clears
-        // it. The nearest field player to the spot wins, and the player passed as ignore is
-        // excluded.
-        if (SupportingPlayer == null)
+        // A supporter is chosen when none is assigned or the assigned one is the player passed as
+        // ignore; otherwise it stays until ResetData clears it. The nearest field player to the
+        // spot wins, and the player passed as ignore is excluded.
+        if (SupportingPlayer == null || SupportingPlayer == ignore)
         {
+            SupportingPlayer = null;
             float nearestDistanceSoFar = float.MaxValue;
 
             foreach (BasePlayer player in Players)
@@ -842,8 +843,8 @@ public class Team : MonoBehaviour {
         // transforms' y.
         distance.y = sPos.y = 0.5f;
 
-        // Adds the pass points when the sphere cast finds a player on the way to the spot.
-        if (CollideWidthSomeOne(distance, sPos, 2, 1, false))
+        // Adds the pass points when the sphere cast finds no opponent on the way to the spot.
+        if (!CollideWidthSomeOne(distance, sPos, 2, 1, false, true))
         {
             points += Field.PointsIfYouCanPassToSpot;
         }
