@@ -118,6 +118,9 @@ public class TimeMgr : MonoBehaviour
 			return true;
 		}
 		
+		if(Timers[timerName] == timer)
+			return true;
+		
 		// A duplicate name destroys the incoming timer; the registered one is kept.
 		UnRegisterTimerFromGroup(timer);
 		Destroy(timer);
