@@ -146,10 +146,14 @@ public class UIController : MonoBehaviour
 
         if (yes && OnShown != null)
         {
+            if (ShowM != null) ShowM.Stop();
+            ShowM = new ManagedCoroutine(ShowCoroutine());
             StartCoroutine(ShowM.Start());
         }
         else if (!yes && OnHidden != null)
         {
+            if (HideM != null) HideM.Stop();
+            HideM = new ManagedCoroutine(HideCoroutine());
             StartCoroutine(HideM.Start());
         }
     }
