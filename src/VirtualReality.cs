@@ -42,6 +42,7 @@ public class VirtualReality : MonoBehaviour {
         }
         // Destroys the second camera even when it was assigned in the inspector, so the next
         // OnEnable always builds a fresh one.
+        plane2.transform.SetParent(transform, false);
         Destroy(SecondaryCamera.gameObject);
     }
 
@@ -76,9 +77,8 @@ public class VirtualReality : MonoBehaviour {
             cameraGO.transform.localScale = Vector3.one;
             SecondaryCamera = cameraGO.AddComponent<Camera>();
         }
-        // cameraGO is only set when a new camera was created; an assigned SecondaryCamera leaves
-        // it null and this line throws.
-        Skybox skyBox = cameraGO.AddComponent<Skybox>();
+        // The skybox goes on the secondary camera's object, whether it was created or assigned.
+        Skybox skyBox = SecondaryCamera.gameObject.AddComponent<Skybox>();
         Skybox sky = GetComponent<Skybox>();
         if (sky != null) {
             skyBox.material = sky.material;
