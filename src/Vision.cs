@@ -281,6 +281,26 @@ public static class Vision {
 		// Vertical lines divide by zero here and give infinite slopes.
 		SA= ((P1B.z -P1A.z)/(P1B.x - P1A.x));
 		SB= ((P2B.z -P2A.z)/(P2B.x -P2A.x));
+		// A vertical line is solved at its own x instead of through its slope.
+		if (P1B.x == P1A.x || P2B.x == P2A.x)
+		{
+			if (P1B.x == P1A.x && P2B.x == P2A.x)
+			{
+				return false;
+			}
+			if (P1B.x == P1A.x)
+			{
+				x= P1A.x;
+				y= (SB * (x - P2A.x)) + P2A.z;
+			}
+			else
+			{
+				x= P2A.x;
+				y= (SA * (x - P1A.x)) + P1A.z;
+			}
+			result.Set(x ,0,y);
+			return true;
+		}
 		// Equal slopes mean parallel lines, with no single intersection point.
 		if (SA != SB)
 		{
