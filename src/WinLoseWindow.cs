@@ -93,8 +93,8 @@ public class WinLoseWindow : SystemWindow {
 
             Transform oldParent = stars[i].transform.parent;
             // While flying, a star is parented to toAnimate and returns to its slot when it lands;
-            // inactive stars are re-parented too and are not restored.
-            stars[i].transform.parent = toAnimate;
+            // inactive stars keep their slot parent.
+            if (active) stars[i].transform.parent = toAnimate;
 
             if (active)
             {
@@ -135,8 +135,8 @@ public class WinLoseWindow : SystemWindow {
 
     void Show()
     {
-        // WinLoseAudio is used without the null check that Show makes.
-        WinLoseAudio.Play();
+        // WinLoseAudio is optional, as in the public Show.
+        if (WinLoseAudio != null) WinLoseAudio.Play();
         animator.SetBool("show", true);
     }
     public void Hide()
