@@ -110,6 +110,13 @@ public class AskToUserForUpdates : SystemWindow
                 system = sc.system;
         }
 
+        if (system != null)
+        {
+            EventSystems.StandaloneInputModule input = system.GetComponent<EventSystems.StandaloneInputModule>();
+            input.submitButton = submitButton;
+            input.cancelButton = cancelButton;
+        }
+
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && system != null)
         {
             if (EventSystems.EventSystem.current != system)
@@ -117,10 +124,6 @@ public class AskToUserForUpdates : SystemWindow
                 EventSystems.EventSystem.current = system;
                 
             }
-
-            EventSystems.StandaloneInputModule input = system.GetComponent<EventSystems.StandaloneInputModule>();
-            input.submitButton = submitButton;
-            input.cancelButton = cancelButton;
 
             // The system is enabled briefly so SetSelectedGameObject and the Select calls take
             // effect, then its earlier state is restored.

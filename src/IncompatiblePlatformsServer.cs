@@ -107,15 +107,19 @@ public class IncompatiblePlatformsServer : SystemWindow
             }
         }
 
+        if (system != null)
+        {
+            StandaloneInputModule modu = system.GetComponent<StandaloneInputModule>();
+            modu.submitButton = submitButton;
+            modu.cancelButton = cancelButton;
+        }
+
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && system != null)
         {
             if (EventSystem.current != system)
             {
                 EventSystem.current = system;
             }
-            StandaloneInputModule modu = system.GetComponent<StandaloneInputModule>();
-            modu.submitButton = submitButton;
-            modu.cancelButton = cancelButton;
             // Enables the system just for setting the selection, then restores its earlier state.
             bool systemEnabled = system.enabled;
             system.enabled = true;

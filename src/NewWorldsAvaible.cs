@@ -93,6 +93,13 @@ public class NewWorldsAvaible : SystemWindow
 
 
 
+        if (sys != null)
+        {
+            StandaloneInputModule module = sys.GetComponent<StandaloneInputModule>();
+            module.submitButton = submitButton;
+            module.cancelButton = cancelButton;
+        }
+
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && sys != null)
         {
 
@@ -101,9 +108,6 @@ public class NewWorldsAvaible : SystemWindow
                 EventSystem.current = sys;
             }
 
-            StandaloneInputModule module = sys.GetComponent<StandaloneInputModule>();
-            module.submitButton = submitButton;
-            module.cancelButton = cancelButton;
             bool state = sys.enabled;
             sys.enabled = true;
 

@@ -150,15 +150,18 @@ public class ServerFailWindow : SystemWindow
                 eventSystem = screenManager.system;
             }
         }
+        if (eventSystem != null)
+        {
+            UnityEngine.EventSystems.StandaloneInputModule component = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            component.submitButton = this.submitButton;
+            component.cancelButton = this.cancelButton;
+        }
         if (this.SelectedOnShow != null && !this.MyOwnSystem.gameObject.activeInHierarchy && eventSystem != null)
         {
             if (UnityEngine.EventSystems.EventSystem.current != eventSystem)
             {
                 UnityEngine.EventSystems.EventSystem.current = eventSystem;
             }
-            UnityEngine.EventSystems.StandaloneInputModule component = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
-            component.submitButton = this.submitButton;
-            component.cancelButton = this.cancelButton;
             // The event system is enabled briefly so the selection call takes effect, then
             // returned to its previous enabled state.
             bool enabled = eventSystem.enabled;
