@@ -108,5 +108,7 @@ public class ShootToTarget : BaseState<BasePlayer> {
 
         Owner.AnimatorStMachine.SetEventCallback( BehaviourCallbacks.EVENT.ON_UPDATE, Owner.AnimatorShootAnimId, null );
         Owner.AnimatorStMachine.SetEventCallback( BehaviourCallbacks.EVENT.ON_EXIT, Owner.AnimatorShootAnimId, null );
+
+        Owner.Steering.RestoreStatus( oldState );
     }
 }
