@@ -30,6 +30,8 @@ public class ScoreItem : MonoBehaviour {
 
     void OnDestroy()
     {
+        if (spriteDemanded)
+            score.user.onLoadedImg -= User_onLoadedImg;
         // Set by ScoreMgr.Clear when this user is not in the new score list, so the texture is not
         // needed by a replacement row.
         if (CleanTexture)
