@@ -110,6 +110,20 @@ public class MenuAndSettingsTests
     }
 
     [Fact]
+    public void TheLanguageDropdownStillShowsTheChosenLanguageAfterItsOptionsAreRebuilt()
+    {
+        Boot.Run(Boot.NewDataFolder());
+        Settings settings = SettingsScreen();
+        // The prefab hands the dropdown's changes to SetLanguage.
+        settings.Language.onValueChanged.AddListener(settings.SetLanguage);
+
+        settings.Language.value = 1;
+
+        Assert.Equal("German", Object.FindObjectOfType<LocalizationMgr>().language.LanguageStr);
+        Assert.Equal(1, settings.Language.value);
+    }
+
+    [Fact]
     public void AMissingKeyGivesTheNotExistTextAndAnUnloadedLanguageGivesEnglish()
     {
         Boot.Run();

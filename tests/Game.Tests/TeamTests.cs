@@ -222,6 +222,7 @@ public class TeamTests
         StoryModeData story = Reloaded();
         Assert.Equal(SetupFiles.PlayersDataBase.data.Count, story.UnblockedPlayers.Count);
         Assert.All(SetupFiles.TeamsDataBase.teams, t => Assert.True(story.IsTeamUnblocked(t.TeamName)));
+        Assert.True(story.AllTeamsUnblocked(SetupFiles.TeamsDataBase.teams));
         Assert.Equal(3, story.LastUnblockedLevel);
         Assert.Equal(3, story.LastPlayedLevel);
     }
