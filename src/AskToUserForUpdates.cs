@@ -149,7 +149,7 @@ public class AskToUserForUpdates : SystemWindow
     {
         checkingUpdates.wait = false;
         checkingUpdates.allowUpdates = true;
-        OnHiddenEvent += QuitGame_OnHiddenEvent;
+        OnHiddenEvent += Window_OnHiddenEvent;
         Hide();
     }
 
@@ -157,14 +157,14 @@ public class AskToUserForUpdates : SystemWindow
     {
         checkingUpdates.wait = false;
         checkingUpdates.allowUpdates = false;
-        OnHiddenEvent += QuitGame_OnHiddenEvent;
+        OnHiddenEvent += Window_OnHiddenEvent;
         Hide();
     }
 
-    private void QuitGame_OnHiddenEvent(SystemWindow sw)
+    private void Window_OnHiddenEvent(SystemWindow sw)
     {
         // Unsubscribes first so the handler runs only once per answer.
-        OnHiddenEvent -= QuitGame_OnHiddenEvent;
+        OnHiddenEvent -= Window_OnHiddenEvent;
         MessageBox.SendEnumSMS(transform, ENUMSMS_TYPE.RESUME_GAME);
 
         activated = false;
