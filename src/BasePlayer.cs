@@ -217,8 +217,8 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
     {
         // Without a field, the voice line plays even if this player was the last to speak. With a
         // field, the same player is not repeated. Both cases wait for the current clip to finish.
-        bool b = MyTeam == null || (MyTeam != null && MyTeam.Field == null);
-        if ((b || (LastSoundName != name)) && !CommentaristAudio.isPlaying)
+        bool noField = MyTeam == null || (MyTeam != null && MyTeam.Field == null);
+        if ((noField || (LastSoundName != name)) && !CommentaristAudio.isPlaying)
         {
             CommentaristAudio.clip = ItsMeSound;
             CommentaristAudio.volume = 0.13f;
@@ -235,12 +235,12 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
         ItsMeSound = Resources.Load<AudioClip>(data.ItsMeSound);
         StopSound = Resources.Load<AudioClip>(data.StopSound);
 
-		string str = data.PlayerPrefab;
+		string prefabPath = data.PlayerPrefab;
 		// PlayerPrefab is expected as "folder/name"; it needs at least one '/' or indexing
-		// strArray[1] throws.
-		string[] strArray = str.Split(new char[]{'/'});
-		string assets = strArray[0].ToLower();
-		string player = strArray[1] + "_p";
+		// prefabPathParts[1] throws.
+		string[] prefabPathParts = prefabPath.Split(new char[]{'/'});
+		string assets = prefabPathParts[0].ToLower();
+		string player = prefabPathParts[1] + "_p";
 
 		assets += "_models";
 	
@@ -802,8 +802,8 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
                         // The target moves away from the side the blocker is on: a blocker on the
                         // right pushes the pass to the left.
                         bool hitOnRight = transform.InverseTransformPoint(hit.collider.transform.position).x > 0f;
-                        Vector3 vector = Position - transform.position;
-                        Position = (transform.position + vector) + ((!hitOnRight) ? (offset * transform.right) : (-offset * transform.right));
+                        Vector3 toPosition = Position - transform.position;
+                        Position = (transform.position + toPosition) + ((!hitOnRight) ? (offset * transform.right) : (-offset * transform.right));
 
                         // Recursion is capped at ten re-checks. If the path is still blocked after
                         // that, the pass falls back to the receiver's current position.

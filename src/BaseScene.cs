@@ -195,10 +195,10 @@ public class BaseScene : MonoBehaviour
         if (system == null)
             return;
 
-        // Axes 0 and 1 of the input mapping are read as vertical and horizontal; any magnitude
+        // Axes 0 and 1 of the input mapping are read as horizontal and vertical; any magnitude
         // over 0.1 counts as controller navigation.
-        float v = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[0]));
-        float h = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[1]));
+        float h = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[0]));
+        float v = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[1]));
 
         // currentButton is set only on the frame the selection changes.
         if (system.currentSelectedGameObject != null && system.currentSelectedGameObject != lastSelected)

@@ -251,10 +251,10 @@ public abstract class BaseTrainingGame : BaseGame
 
         PlayerDataBase DataBase = StoryModeData.Singleton.myPlayers;
         // Keyed by first name, so two players sharing a first name make Add throw.
-        Dictionary<string, PlayerDataJSON> list = new Dictionary<string, PlayerDataJSON>();
+        Dictionary<string, PlayerDataJSON> playersByName = new Dictionary<string, PlayerDataJSON>();
         foreach (PlayerDataJSON p in DataBase.data)
         {
-            list.Add(p.FirstName, p);
+            playersByName.Add(p.FirstName, p);
         }
         string name = string.Empty;
 
@@ -278,9 +278,9 @@ public abstract class BaseTrainingGame : BaseGame
                     {
                         if (name == dat.FirstName)
                         {
-                            if (!list.ContainsKey(name))
+                            if (!playersByName.ContainsKey(name))
                             {
-                                list.Add(name, dat);
+                                playersByName.Add(name, dat);
                             }
                             foundIt = true;
                             break;
@@ -295,7 +295,7 @@ public abstract class BaseTrainingGame : BaseGame
             name = SetupFiles.PlayersDataBase.data[MyTeam.PlayerIDs[index]].FirstName;
         }
 
-        PlayerDataJSON localData = list[name];
+        PlayerDataJSON localData = playersByName[name];
 
         string pathG = IsIA ? "Prefabs/IAGoalKeeper" : "Prefabs/PlayerGoalKeeper";
         string pathI = IsIA ? "Prefabs/IA" : "Prefabs/Player";
