@@ -298,9 +298,9 @@ public class CheckingUpdates : MonoBehaviour {
 
 
 
-	private IEnumerator GetConfigFiles(string Path)
+	private IEnumerator GetConfigFiles(string configBundleUrl)
 	{
-		WWW www = new WWW (Path);
+		WWW www = new WWW (configBundleUrl);
 		yield return www;
 
 		if (string.IsNullOrEmpty(www.error))

@@ -269,14 +269,14 @@ public class CloudPHPServerMgr
 			}
 			if (done && OnFinish != null)
 			{
-				string text = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
-				if (text == null)
+				string decryptedId = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
+				if (decryptedId == null)
 				{
 					OnFinish(false, UserData);
 				}
 				else
 				{
-					OnFinish(text == user.id.ToString(), UserData);
+					OnFinish(decryptedId == user.id.ToString(), UserData);
 				}
 			}
 			if (!done && currentTries >= MaxTries && onError != null)
@@ -324,19 +324,19 @@ public class CloudPHPServerMgr
 			}
 			if (done && OnGetSaveGameData != null)
 			{
-				string[] array = www.downloadHandler.text.Split('\n');
-				if (array.Length == 2)
+				string[] lines = www.downloadHandler.text.Split('\n');
+				if (lines.Length == 2)
 				{
-					string text = EncryptionMgr.DecrypthTripleDes(array[0], EncryptionMgr.myKey + user.name);
-					string text2 = EncryptionMgr.DecrypthTripleDes(array[1], EncryptionMgr.myKey + user.name);
-					if (text == null || text2 == null)
+					string saveGameData = EncryptionMgr.DecrypthTripleDes(lines[0], EncryptionMgr.myKey + user.name);
+					string extra = EncryptionMgr.DecrypthTripleDes(lines[1], EncryptionMgr.myKey + user.name);
+					if (saveGameData == null || extra == null)
 					{
 						done = false;
 						currentTries++;
 					}
 					else
 					{
-						OnGetSaveGameData(text, text2, UserData);
+						OnGetSaveGameData(saveGameData, extra, UserData);
 					}
 				}
 				else
@@ -390,32 +390,32 @@ public class CloudPHPServerMgr
 			}
 			if (done && ReadScoreData != null)
 			{
-				string[] array = www.downloadHandler.text.Split('\n');
-				if (array.Length >= 1)
+				string[] lines = www.downloadHandler.text.Split('\n');
+				if (lines.Length >= 1)
 				{
-					int num = array.Length / 2;
-					List<Score> list = new List<Score>(num);
-					for (int i = 0; i + 1 < array.Length; i += 2)
+					int scoreCount = lines.Length / 2;
+					List<Score> scores = new List<Score>(scoreCount);
+					for (int i = 0; i + 1 < lines.Length; i += 2)
 					{
 						Score score = new Score();
 						score.user = new User();
-						string text = array[i];
-						text = text.Replace(" ", string.Empty);
-						text = text.Replace("\t", string.Empty);
-						text = text.Replace("\n", string.Empty);
-						Debug.Log(text);
-						score.user.id = EncryptionMgr.DecrypthTripleDes(text);
-						score.score = int.Parse(array[i + 1]);
-						list.Add(score);
+						string encryptedId = lines[i];
+						encryptedId = encryptedId.Replace(" ", string.Empty);
+						encryptedId = encryptedId.Replace("\t", string.Empty);
+						encryptedId = encryptedId.Replace("\n", string.Empty);
+						Debug.Log(encryptedId);
+						score.user.id = EncryptionMgr.DecrypthTripleDes(encryptedId);
+						score.score = int.Parse(lines[i + 1]);
+						scores.Add(score);
 					}
-					if (list.Count == 0)
+					if (scores.Count == 0)
 					{
 						done = false;
 						currentTries++;
 					}
 					else
 					{
-						ReadScoreData(list, UserData);
+						ReadScoreData(scores, UserData);
 					}
 				}
 				else
@@ -473,15 +473,15 @@ public class CloudPHPServerMgr
 			}
 			if (done && OnWriteGameData != null)
 			{
-				string text = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
-				if (text == null)
+				string decryptedId = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
+				if (decryptedId == null)
 				{
 					done = false;
 					currentTries++;
 				}
 				else
 				{
-					OnWriteGameData(text == user.id.ToString(), UserData);
+					OnWriteGameData(decryptedId == user.id.ToString(), UserData);
 				}
 			}
 			if (!done && currentTries >= MaxTries && onError != null)
@@ -529,15 +529,15 @@ public class CloudPHPServerMgr
 			}
 			if (done && OnWriteScore != null)
 			{
-				string text = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
-				if (text == null)
+				string decryptedId = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
+				if (decryptedId == null)
 				{
 					done = false;
 					currentTries++;
 				}
 				else
 				{
-					OnWriteScore(text == user.id.ToString(), UserData);
+					OnWriteScore(decryptedId == user.id.ToString(), UserData);
 				}
 			}
 			if (!done && currentTries >= MaxTries && onError != null)
@@ -589,15 +589,15 @@ public class CloudPHPServerMgr
 			}
 			if (done && OnCreateUser != null)
 			{
-				string text = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
-				if (text == null)
+				string decryptedId = EncryptionMgr.DecrypthTripleDes(www.downloadHandler.text);
+				if (decryptedId == null)
 				{
 					done = false;
 					currentTries++;
 				}
 				else
 				{
-					OnCreateUser(text == user.id.ToString(), UserData);
+					OnCreateUser(decryptedId == user.id.ToString(), UserData);
 				}
 			}
 			if (!done && currentTries >= MaxTries && onError != null)

@@ -7,7 +7,7 @@ public class CreditsScr :UIScreen {
     bool exit;
     public Transform Reference;
     public bool startScroll;
-    bool Start;
+    bool shownEntered;
 	// Use this for initialization
 	protected override void Awake () {
         base.Awake();
@@ -16,7 +16,7 @@ public class CreditsScr :UIScreen {
     public override void OnShownEnter()
     {
         base.OnShownEnter();
-        Start = true;
+        shownEntered = true;
         // Z is zeroed so the pinned position only takes x and y from the reference.
         startPosition = Reference.transform.position;
         startPosition.z = 0f;
@@ -34,7 +34,7 @@ public class CreditsScr :UIScreen {
     {
         // Pins the credits to the reference position until scrolling starts, and after exit
         // freezes them where they were when exit was pressed.
-        if(!startScroll && !exit && Start)
+        if(!startScroll && !exit && shownEntered)
         {
             Root.transform.position = startPosition;
         }else if(exit)

@@ -91,7 +91,7 @@ public class CursorMgr : MonoBehaviour
             return;
         }
         float speedControl = -input.GetAxis().y;
-        float speed = Input.GetAxis(MyInputScript.InputMap.InputMapping[6]);
+        float speedAxis = Input.GetAxis(MyInputScript.InputMap.InputMapping[6]);
         if (this.speed != 0)
         {
             if (controller != null)
@@ -102,7 +102,7 @@ public class CursorMgr : MonoBehaviour
         {
             // With speedControl 1, both factors 1 and the speed axis at 0, the speed is 0.1, and
             // results are clamped to -3..3.
-            controller.Speed = speedControl * 1 * controller.AnotherFactor * controller.AnotherFactor2 * (speed > 0 ? speed : 0.1f);
+            controller.Speed = speedControl * 1 * controller.AnotherFactor * controller.AnotherFactor2 * (speedAxis > 0 ? speedAxis : 0.1f);
             controller.Speed = Mathf.Clamp(controller.Speed, -3,3);  
         }
         var oldBest = bestButton;
