@@ -113,13 +113,13 @@ public class CylinderLoader : SceneMailer
         // An empty saved world falls back to InitialCylinder; the two neighbours are then loaded
         // synchronously so the map starts with three segments.
         Cylinder current = LoadCylinderInit(string.IsNullOrEmpty(StoryModeData.Singleton.LastWorld) ? InitialCylinder : StoryModeData.Singleton.LastWorld, Quaternion.identity, true);
-        Cylinder next = LoadCylinderInit(current.PrevCylinder, Quaternion.Euler(-separationAngle, 0, 0) * current.transform.localRotation, false);
-        Cylinder prev = LoadCylinderInit(current.NextCylinder, Quaternion.Euler(separationAngle, 0, 0) * current.transform.localRotation, false);
+        Cylinder prev = LoadCylinderInit(current.PrevCylinder, Quaternion.Euler(-separationAngle, 0, 0) * current.transform.localRotation, false);
+        Cylinder next = LoadCylinderInit(current.NextCylinder, Quaternion.Euler(separationAngle, 0, 0) * current.transform.localRotation, false);
         // Names are added in previous, current, next order to match the ordering kept by
         // LoadCylinder.
-        loadedCylinderNames.Add(next.name);
-        loadedCylinderNames.Add(current.name);
         loadedCylinderNames.Add(prev.name);
+        loadedCylinderNames.Add(current.name);
+        loadedCylinderNames.Add(next.name);
 
         main = current;
     }

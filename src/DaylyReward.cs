@@ -23,15 +23,15 @@ public class DaylyReward : SystemWindow {
 	/// The first call stores the current time and grants a reward right away.
 	/// </summary>
 	public static bool IsTimeToAReward() {
-		bool flag = false;
+		bool firstReward = false;
 		if (!PlayerPrefs.HasKey ("RewardKey")) {
-			flag = true;
+			firstReward = true;
 			PlayerPrefs.SetString ("RewardKey", System.DateTime.Now.ToString ());
 		}
 		System.DateTime d = System.DateTime.Parse (PlayerPrefs.GetString ("RewardKey"));
 		// A full day, meaning 24 hours and not a date change, must pass since the last stored
 		// reward time.
-		if (System.DateTime.Now.Subtract (d).Days >= 1 || flag == true) {
+		if (System.DateTime.Now.Subtract (d).Days >= 1 || firstReward == true) {
 			OnReward ();
 			return true;
 		}

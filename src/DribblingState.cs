@@ -104,8 +104,8 @@ public class DribblingState : BaseState<IAPlayer>
     // lasts.
     if (Owner.IsThreatened && !inThreathening)
     {
-      float isPass = Random.RandomRange(0f, 1f);
-      if (isPass > 0.5f)
+      float passRoll = Random.RandomRange(0f, 1f);
+      if (passRoll > 0.5f)
         Owner.PassToBestPlayer(false);
       inThreathening = true;
     }
