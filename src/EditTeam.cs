@@ -109,7 +109,7 @@ public class EditTeam : UIScreen {
         PlayerPrefs.DeleteKey("MyPlayers");
     }
 
-    PlayerDataJSON isInList(List<PlayerDataJSON> items, string name) {
+    PlayerDataJSON FindPlayerByName(List<PlayerDataJSON> items, string name) {
         foreach (PlayerDataJSON player in items) {
             if (player.FirstName == name) {
                 return player;
@@ -158,7 +158,7 @@ public class EditTeam : UIScreen {
         // copy in myPlayers is replaced by that copy, matched by FirstName. Indexes into this list
         // therefore line up with the setup list's indexes.
         foreach (PlayerDataJSON PlayerBase in temp) {
-            PlayerDataJSON playerA = isInList(StoryModeData.Singleton.myPlayers.data, PlayerBase.FirstName);
+            PlayerDataJSON playerA = FindPlayerByName(StoryModeData.Singleton.myPlayers.data, PlayerBase.FirstName);
 
             if (playerA == null) {
                 NewPlayerDataBase.Add(PlayerBase);
@@ -530,11 +530,11 @@ public class EditTeam : UIScreen {
         // cannot attach its model after this one.
         StopAllCoroutines();
 
-        IEnumerator tmp = LoadBundle(ambient, asset, teamData, playerData, isNext); 
+        IEnumerator bundleLoad = LoadBundle(ambient, asset, teamData, playerData, isNext); 
         if (LBundle != null)
             LBundle.Stop();
         
-        LBundle = new ManagedCoroutine( tmp);
+        LBundle = new ManagedCoroutine( bundleLoad);
         
         StartCoroutine(LBundle.Start());
     }
@@ -547,11 +547,11 @@ public class EditTeam : UIScreen {
         if (bundles.IndexOf(AssetBundleLoaderMgr.bundles[ambient]) < 0)
             bundles.Add(AssetBundleLoaderMgr.bundles[ambient]);
 
-        IEnumerator tmp = LoadAsset(AssetBundleLoaderMgr.bundles[ambient], asset, teamData, playerData, isNext);
+        IEnumerator modelLoad = LoadAsset(AssetBundleLoaderMgr.bundles[ambient], asset, teamData, playerData, isNext);
         if (LModel!=null)
             LModel.Stop();
 
-        LModel = new ManagedCoroutine(tmp);
+        LModel = new ManagedCoroutine(modelLoad);
 
         StartCoroutine(LModel.Start());
 
@@ -596,12 +596,12 @@ public class EditTeam : UIScreen {
         }
         mesh.material.shader = Shader.Find("Mobile/Unlit (Supports Lightmap)");
 
-        IEnumerator tmp = Grow(go);
+        IEnumerator growth = Grow(go);
       
         if (ToBig != null)
             ToBig.Stop();
         
-        ToBig = new ManagedCoroutine(tmp);
+        ToBig = new ManagedCoroutine(growth);
         
         StartCoroutine(ToBig.Start());
 

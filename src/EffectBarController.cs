@@ -17,7 +17,7 @@ public class EffectBarController : MonoBehaviour
 	public void UpdateValue()
 	{
 		// The strength slider is usable only while one of the 3D modes is on.
-		bool enabled = (RedCyan.isOn || Carboard.isOn);
-		Bar.interactable = enabled;
+		bool stereoModeOn = (RedCyan.isOn || Carboard.isOn);
+		Bar.interactable = stereoModeOn;
 	}
 }

@@ -74,10 +74,10 @@ public class FShare : MonoBehaviour
         {
             LocalizationMgr local = FindObjectOfType<LocalizationMgr>();
             string extraText = local.GetLocalizatedKey("TitleShare");
-            string text = local.GetLocalizatedKey("TitleExtra");
-            string text2 = local.GetLocalizatedKey("TitleExtra2");
+            string titleExtra = local.GetLocalizatedKey("TitleExtra");
+            string titleExtra2 = local.GetLocalizatedKey("TitleExtra2");
             string shareText = local.GetLocalizatedKey("TitleShareCmd");
-            OnShareTextWithImage(shareText, extraText, text, text2);
+            OnShareTextWithImage(shareText, extraText, titleExtra, titleExtra2);
         }
     }
 
@@ -101,19 +101,19 @@ public class FShare : MonoBehaviour
     {
         LocalizationMgr local = FindObjectOfType<LocalizationMgr>();
         string extraText = local.GetLocalizatedKey("TitleShare");
-        string text = local.GetLocalizatedKey("TitleExtra");
-        string text2 = local.GetLocalizatedKey("TitleExtra2");
+        string titleExtra = local.GetLocalizatedKey("TitleExtra");
+        string titleExtra2 = local.GetLocalizatedKey("TitleExtra2");
         string shareText = local.GetLocalizatedKey("TitleShareCmd");
     }
 
-    public void OnShareTextWithImage(string titleWin, string text, string text2, string text3)
+    public void OnShareTextWithImage(string titleWin, string line1, string line2, string line3)
     {
         // The three text lines are joined into a single string, which becomes the intent subject.
         // The title and text extras are sent empty.
-        StartCoroutine(SaveAndShare(titleWin, text + "\n" + text2 + "\n" + text3, string.Empty, string.Empty));
+        StartCoroutine(SaveAndShare(titleWin, line1 + "\n" + line2 + "\n" + line3, string.Empty, string.Empty));
     }
 
-    IEnumerator SaveAndShare(string titleWin, string text, string text2, string text3)
+    IEnumerator SaveAndShare(string titleWin, string subject, string title, string body)
     {
         yield return new WaitForEndOfFrame();
         using (AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
@@ -127,9 +127,9 @@ public class FShare : MonoBehaviour
                         using (intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"))) { }
                         using (intent.Call<AndroidJavaObject>("setType", "image/*")) { }
                     
-                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), text)) { }
-                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), text2)) { }
-                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text3)) { }
+                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject)) { }
+                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), title)) { }
+                        using (intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), body)) { }
                         using (AndroidJavaClass fileProvider = new AndroidJavaClass("android.support.v4.content.FileProvider"))
                         {
                             using (AndroidJavaObject context = currentActivity.Call<AndroidJavaObject>("getApplicationContext"))
