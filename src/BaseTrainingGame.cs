@@ -204,7 +204,7 @@ public abstract class BaseTrainingGame : BaseGame
             }
 
             iaPlayer.SetHealthIndicator(p.Performance);
-            return humanPlayer as HumanPlayer;
+            return humanPlayer;
         }
         return null;
     }
@@ -367,7 +367,7 @@ public abstract class BaseTrainingGame : BaseGame
             }
 
             iaPlayer.SetHealthIndicator(localData.Performance);
-            return humanPlayer as HumanPlayer;
+            return humanPlayer;
         }
         return null;
     }

@@ -256,7 +256,7 @@ public class CameraMgr : SceneMailer
 
             // Distance is normalised by MaxDistance, e.g. 17 units out of 34 gives 0.5 as the
             // curve input.
-            float distance = (float)Distance / MaxDistance;
+            float distance = Distance / MaxDistance;
 
             float Prediction = this.PredictionCurve.Evaluate(distance);
             Prediction = MinPrediction + Prediction * (MaxPrediction - MinPrediction);
@@ -355,7 +355,7 @@ public class CameraMgr : SceneMailer
             Vector3 ballPosition = target.transform.position;
             float Distance = Mathf.Abs(target.transform.position.x - transform.position.x);
 
-            float distance = (float)Distance / MaxDistance;
+            float distance = Distance / MaxDistance;
 
             float Prediction = this.PredictionCurve.Evaluate(distance);
             Prediction = MinPrediction + Prediction * (MaxPrediction - MinPrediction);

@@ -35,7 +35,7 @@ public static class ComponentUtils
 		Type type = original.GetType();
 		
 		// The component is added with the original's runtime type, so subclasses are preserved.
-		var destination = go.AddComponent(type) as Component;
+		var destination = go.AddComponent(type);
 		
 		return CopyComponentValues<T>(original,destination as T,ignoreItems);
 	}	
