@@ -363,7 +363,7 @@ public class CylinderLoader : SceneMailer
 
         //ajustando la propiedad shader del mundo
         string name = obj.name;
-        obj = (GameObject)Instantiate(obj);
+        obj = Instantiate(obj);
         SetStatic(obj);
         obj.ReloadShader();
 
@@ -512,7 +512,7 @@ public class CylinderLoader : SceneMailer
             {
                 //ajustando la propiedad shader del mundo
                 string name = obj.name;
-                obj = (GameObject)Instantiate(obj);
+                obj = Instantiate(obj);
 
                 SetStatic(obj);
 

@@ -194,7 +194,7 @@ public class DontTouchTheConeGame : BaseTrainingGame
 
 		
 		//setup the new level
-		currentLevel=Instantiate(ConesPrefab) as GameObject;
+		currentLevel=Instantiate(ConesPrefab);
 		currentLevel.transform.parent=transform;
 		currentLevel.transform.position=Vector3.zero;
 		currentLevel.transform.rotation=Quaternion.identity;

@@ -9,7 +9,7 @@ public class DuplicateUI : MonoBehaviour
 	void Start ()
 	{
 		// Clones the UI camera to draw a second copy of the UI on layer UI2.
-		ExtraCamera = Instantiate(UI) as Camera;
+		ExtraCamera = Instantiate(UI);
 		ExtraCamera.gameObject.layer = LayerMask.NameToLayer("UI2");
 
 		UI.rect = new Rect(0,0,1,1);
@@ -21,7 +21,7 @@ public class DuplicateUI : MonoBehaviour
 
 		foreach(Canvas cvs in canvas)
 		{
-			Canvas newCanvas = Instantiate(cvs) as Canvas;
+			Canvas newCanvas = Instantiate(cvs);
 			newCanvas.worldCamera = ExtraCamera;
 
 			// The original canvas moves to UI2 while the clone keeps its layer.
