@@ -904,10 +904,8 @@ public class BasePlayer : MovingEntity, IComparable<BasePlayer>
     /// </summary>
     public void Shoot(Vector3 force, int index)
     {
-        bool b = MyTeam != null && MyTeam.MyGoal != null && MyTeam.MyGoal.IsInArea(transform.position) && 
-                MyTeam != null && MyTeam.Field != null && !MyTeam.Field.GameStateMachine.IsState(MyTeam.Field.penaltyState);
-
-        if (b)
+        if (MyTeam != null && MyTeam.MyGoal != null && MyTeam.MyGoal.IsInArea(transform.position) && 
+                MyTeam != null && MyTeam.Field != null && !MyTeam.Field.GameStateMachine.IsState(MyTeam.Field.penaltyState))
         {
             float angle = Vector3.Angle(MyTeam.MyGoal.transform.forward, force);
 

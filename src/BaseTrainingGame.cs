@@ -387,8 +387,7 @@ public abstract class BaseTrainingGame : BaseGame
     /// </summary>
     public override int EvaluateStars()
     {
-        int tempStars = StarsMgr.LowerFunction(timeInTrainning, StoryModeData.Singleton.LastPlayedLevel, SetupFiles.LevelsDataBase);
-        return tempStars;
+        return StarsMgr.LowerFunction(timeInTrainning, StoryModeData.Singleton.LastPlayedLevel, SetupFiles.LevelsDataBase);
     }
 
     /// <summary>

@@ -22,8 +22,7 @@ public class C_IA_Behaviour : BaseState<IAPlayer>
     {
         // Point on a horizontal circle of radius distance, offsetGrade degrees about Y from +X,
         // e.g. 90 and 7 give about (0, 0, -7).
-        Vector3 pos = (Quaternion.Euler(0,offsetGrade,0) * Vector3.right) * distance;
-        return pos;
+        return (Quaternion.Euler(0,offsetGrade,0) * Vector3.right) * distance;
     }
 
     public override void OnActivateStateMachine(IAPlayer Owner)

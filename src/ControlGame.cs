@@ -142,9 +142,7 @@ public class ControlGame : BaseTrainingGame
     /// </summary>
     public Vector3 GetPos(float offsetGrade)
     {
-        Vector3 pos = Quaternion.Euler(0, offsetGrade, 0) * Vector3.right * 7.5f;
-
-        return pos;
+        return Quaternion.Euler(0, offsetGrade, 0) * Vector3.right * 7.5f;
     }
 
     public override void OnStartGame()
