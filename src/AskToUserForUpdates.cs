@@ -66,8 +66,8 @@ public class AskToUserForUpdates : SystemWindow
             submitButton = input.submitButton;
             cancelButton = input.cancelButton;
 
-            input.submitButton = MyInputScript.InputMap.InputMapping[2];
-            input.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            input.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            input.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
             // The selection at show time is kept so focus can return to it after the prompt
             // closes.

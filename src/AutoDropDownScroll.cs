@@ -28,11 +28,11 @@ public class AutoDropDownScroll : MonoBehaviour {
             return;
         }
 
-        if(sr.vertical && Input.GetAxis(MyInputScript.InputMap.InputMapping[1]) == 0) {
+        if(sr.vertical && Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS]) == 0) {
             return;
         }
 
-        if(sr.horizontal && Input.GetAxis(MyInputScript.InputMap.InputMapping[0]) == 0) {
+        if(sr.horizontal && Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS]) == 0) {
             return;
         }
 

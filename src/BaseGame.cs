@@ -460,8 +460,8 @@ public class BaseGame : SceneMailer
         {
             // Maps submit and cancel to entries 2 and 3 of the input mapping, so the win/lose
             // window can be used with the gamepad.
-            input.submitButton = MyInputScript.InputMap.InputMapping[2];
-            input.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            input.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            input.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
         }
         // Disables this component and all input so play stops behind the window.
         enabled = false;

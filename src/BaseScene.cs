@@ -197,8 +197,8 @@ public class BaseScene : MonoBehaviour
 
         // Axes 0 and 1 of the input mapping are read as horizontal and vertical; any magnitude
         // over 0.1 counts as controller navigation.
-        float h = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[0]));
-        float v = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[1]));
+        float h = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS]));
+        float v = Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS]));
 
         // currentButton is set only on the frame the selection changes.
         if (system.currentSelectedGameObject != null && system.currentSelectedGameObject != lastSelected)
