@@ -91,7 +91,7 @@ public class CursorMgr : MonoBehaviour
             return;
         }
         float speedControl = -input.GetAxis().y;
-        float speedAxis = Input.GetAxis(MyInputScript.InputMap.InputMapping[6]);
+        float speedAxis = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_RPOWERUP]);
         if (this.speed != 0)
         {
             if (controller != null)

@@ -76,7 +76,7 @@ public class CylinderGamepadMgr : SceneMailer {
 	void Update () {
 		if (ls != null && !ls.hasExited) return;
 		if (ignore) return;
-		float f = Input.GetAxis(MyInputScript.InputMap.InputMapping[3]);
+		float f = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS]);
 		if (last == 0.0f && f > 0.0f)
 		{
 			if (stMachine.IsState(InGameState)) stMachine.SetState(InMenuState);

@@ -40,7 +40,7 @@ public class EditTeamGamePadController : SceneMailer
         EventSystem eventSystem = EventSystem.current;
         // The first two input mappings are read as axes; a dead zone of 0.1 keeps stick drift from
         // grabbing focus.
-        if (Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[0])) > 0.1F || Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[1])) > 0.1F)
+        if (Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS])) > 0.1F || Mathf.Abs(Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS])) > 0.1F)
         {
             // Only fills an empty selection, so an element the player already focused is never
             // replaced.

@@ -30,10 +30,10 @@ public class EventSystemInit : MonoBehaviour
         if (module != null)
         {
             // An "Empty" slot keeps the module's current axis or button rather than clearing it.
-            module.horizontalAxis = info.InputMapping[0] !="Empty"? info.InputMapping[0]: module.horizontalAxis;
-            module.verticalAxis= info.InputMapping[1] != "Empty" ? info.InputMapping[1] : module.verticalAxis;
-            module.submitButton= info.InputMapping[2] != "Empty" ? info.InputMapping[2] : module.submitButton;
-            module.cancelButton= info.InputMapping[3] != "Empty" ? info.InputMapping[3] : module.cancelButton;
+            module.horizontalAxis = info.InputMapping[(int)MyInputScript.ACTION.X_AXIS] !="Empty"? info.InputMapping[(int)MyInputScript.ACTION.X_AXIS]: module.horizontalAxis;
+            module.verticalAxis= info.InputMapping[(int)MyInputScript.ACTION.Y_AXIS] != "Empty" ? info.InputMapping[(int)MyInputScript.ACTION.Y_AXIS] : module.verticalAxis;
+            module.submitButton= info.InputMapping[(int)MyInputScript.ACTION.B_SHOOT] != "Empty" ? info.InputMapping[(int)MyInputScript.ACTION.B_SHOOT] : module.submitButton;
+            module.cancelButton= info.InputMapping[(int)MyInputScript.ACTION.B_PASS] != "Empty" ? info.InputMapping[(int)MyInputScript.ACTION.B_PASS] : module.cancelButton;
         }
     }
 }
