@@ -25,8 +25,6 @@ public class CursorMgr : MonoBehaviour
     float time = 0f, speed;
     public float ReferenceAngle = 5;
 
-     Quaternion q2 = Quaternion.identity, q = Quaternion.identity;
-
     void Start()
     {
         setup = FindObjectOfType<GameSetup>();
@@ -44,8 +42,6 @@ public class CursorMgr : MonoBehaviour
 
     void OnDisable()
     {
-        int c = 0;
-        c++;
     }
 
     void Update()

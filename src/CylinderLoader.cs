@@ -392,15 +392,7 @@ public class CylinderLoader : SceneMailer
         {
             controller.prevLimit = cyl.transform;
         }
-        if (activeCylinders.IndexOf(cyl) >= 0)
-        {
-            int p = 0;
-            p++;
-        }
         activeCylinders.Add(cyl);
-
-        bool continue1 = false;
-        bool continue11 = false;
 
         if (isMain)
         {
@@ -541,14 +533,7 @@ public class CylinderLoader : SceneMailer
                 {
                     controller.prevLimit = tempCyl.transform;
                 }
-                if (activeCylinders.IndexOf(tempCyl) >= 0)
-                {
-                    int p = 0;
-                    p++;
-                }
                 activeCylinders.Add(tempCyl);
-
-                bool continue1 = false;
             }
             else if (obj == null)
             {
