@@ -92,7 +92,7 @@ float lastDepth = 0;
 		UICamera.rect 								= new Rect(0, 0, 1.0f, 1.0f);
 		// The copy becomes the visible camera: it draws only the LayerString layer, where the
 		// quads live, one depth below the original.
-		UICamera2 									= (Camera)Instantiate (UICamera);
+		UICamera2 									= Instantiate (UICamera);
 		UICamera2.clearFlags 						= finalFlags;
 		FlareLayer oldFlareLayer					= UICamera2.GetComponent<FlareLayer>();
 		if (oldFlareLayer!=null)Destroy( oldFlareLayer);

@@ -177,7 +177,7 @@ public class Field : BaseGame {
 		ScreenManager m = FindObjectOfType<ScreenManager>();
 		Canvas childCanvas = m.GetComponentInChildren<Canvas> ();
 		GameObject go = Resources.Load ("Menu/ResultsMatch") as GameObject;
-		go = Instantiate (go) as GameObject;
+		go = Instantiate (go);
 		go.transform.parent = childCanvas.transform;
 		go.transform.localPosition = new Vector3 (0f, 0f, 0f);
 		shown = false;

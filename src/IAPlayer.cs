@@ -156,7 +156,7 @@ public class IAPlayer : HumanPlayer
 
 	public override void Awake()
 	{
-		mesh = GetComponentInChildren<TextMesh>() as TextMesh;
+		mesh = GetComponentInChildren<TextMesh>();
 
 		// The machine is built disabled before base.Awake so the base setup runs with the AI off;
 		// ActivateIA turns it on later.

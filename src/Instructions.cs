@@ -46,7 +46,7 @@ public class Instructions : UIScreen
                 MessageBox mess = bs.GetComponent<MessageBox>();
                 if (mess != null)
                 {
-                    mess.SendSMS(new CloseInstructions(this.transform as Transform, null));
+                    mess.SendSMS(new CloseInstructions(this.transform, null));
                 }
             }
         }

@@ -279,7 +279,7 @@ public class InviteToFriendsMgr : SystemWindow
     public static void OnServerError(string errorSMS, object data)
     {
         Debug.Log("Error con el servidor:" + errorSMS);
-        ServerFailWindow sfw = GameObject.FindObjectOfType<ServerFailWindow>() as ServerFailWindow;
+        ServerFailWindow sfw = GameObject.FindObjectOfType<ServerFailWindow>();
         sfw.Show();
     }
 
@@ -447,7 +447,7 @@ public class InviteToFriendsMgr : SystemWindow
         }
         foreach (User user in facebook.data.invitableFriends)
         {            
-            GameObject ItemObject = Instantiate(item) as GameObject;
+            GameObject ItemObject = Instantiate(item);
             ItemObject.SetActive(true);
             InviteItem Invitem = ItemObject.GetComponent<InviteItem>();
             Invitem.Toggle.onValueChanged.AddListener(delegate (bool arg0)
