@@ -38,21 +38,21 @@ public class ImageFunctions
         {
             for (j = 0; j < img.height; j++)
             {
-                img1.SetPixel((int)(pw / 2) + i, j, img.GetPixel(i, j));
+                img1.SetPixel(pw / 2 + i, j, img.GetPixel(i, j));
             }
         }
 
         // Write remaining black pixels
         for (i = 0; i < img1.height; i++)
         {
-            for (j = 0; j < (int)(pw / 2); j++)
+            for (j = 0; j < pw / 2; j++)
             {
                 img1.SetPixel(j, i, Color.black);
             }
 
             // Starts one column earlier than pw/2 would, so the last source column is blacked out
             // too.
-            for (j = img1.width - (int)(pw / 2) - 1; j < img1.width; j++)
+            for (j = img1.width - pw / 2 - 1; j < img1.width; j++)
             {
                 img1.SetPixel(j, i, Color.black);
             }
@@ -77,19 +77,19 @@ public class ImageFunctions
         {
             for (j = 0; j < img.height; j++)
             {
-                img1.SetPixel(i, (int)(ph / 2) + j, img.GetPixel(i, j));
+                img1.SetPixel(i, ph / 2 + j, img.GetPixel(i, j));
             }
         }
 
         // Write remaining black pixels
         for (i = 0; i < img1.width; i++)
         {
-            for (j = 0; j < (int)(ph / 2); j++)
+            for (j = 0; j < ph / 2; j++)
             {
                 img1.SetPixel(i, j, Color.black);
             }
 
-            for (j = img1.height - (int)(ph / 2) - 1; j < img1.height; j++)
+            for (j = img1.height - ph / 2 - 1; j < img1.height; j++)
             {
                 img1.SetPixel(i, j, Color.black);
             }
