@@ -68,8 +68,8 @@ public class IncompatiblePlatformsClient : SystemWindow
             submitButton = modu.submitButton;
             cancelButton = modu.cancelButton;
 
-            modu.submitButton = MyInputScript.InputMap.InputMapping[2];
-            modu.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            modu.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            modu.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
             // Remembers the focused object so focus can be returned to it when the window closes.
             SelectedOnShow = system.currentSelectedGameObject;

@@ -64,8 +64,8 @@ public class IncompatiblePlatformsServer : SystemWindow
             submitButton = modu.submitButton;
             cancelButton = modu.cancelButton;
 
-            modu.submitButton = MyInputScript.InputMap.InputMapping[2];
-            modu.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            modu.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            modu.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
             SelectedOnShow = system.currentSelectedGameObject;
         }

@@ -294,7 +294,7 @@ public class InputMgr : SceneMailer, IVirtualGamePad
             // On mobile with a controller and no glasses, the stick replaces the accelerometer.
             if (!glasses && hasGamePad)
             {
-                float h = Input.GetAxis(!invertOrientation ?  MyInputScript.InputMap.InputMapping[1] : MyInputScript.InputMap.InputMapping[0]);
+                float h = Input.GetAxis(!invertOrientation ?  MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS] : MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS]);
 
                 if (h > 0)
                 {
@@ -341,7 +341,7 @@ public class InputMgr : SceneMailer, IVirtualGamePad
         }
         else
         {
-            float h = Input.GetAxis(!invertOrientation ? MyInputScript.InputMap.InputMapping[1] : MyInputScript.InputMap.InputMapping[0]);
+            float h = Input.GetAxis(!invertOrientation ? MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS] : MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS]);
 
             if (h > 0)
             {
@@ -465,8 +465,8 @@ public class VirtualAxesGamePad : IVirtualGamePad
     public void Update()
     {
 
-        float h = Input.GetAxisRaw(MyInputScript.InputMap.InputMapping[0]);
-        float v = Input.GetAxisRaw(MyInputScript.InputMap.InputMapping[1]);
+        float h = Input.GetAxisRaw(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.X_AXIS]);
+        float v = Input.GetAxisRaw(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.Y_AXIS]);
 
         HasTouch = h != 0 || v != 0;
 
@@ -475,7 +475,7 @@ public class VirtualAxesGamePad : IVirtualGamePad
 
         for (int i = 0; i < 3; i++)
         {
-            float button = Input.GetAxis(MyInputScript.InputMap.InputMapping[2 + i]);
+            float button = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT + i]);
             if (button > 0)
             {
                 if (!ButtonDown[i])

@@ -55,8 +55,8 @@ public class Instructions : UIScreen
 
     private void Instructions_OnShown(UIScreen screen)
     {
-        ScreenMgr.inputModule.submitButton = MyInputScript.InputMap.InputMapping[2];
-        ScreenMgr.inputModule.cancelButton = MyInputScript.InputMap.InputMapping[3];
+        ScreenMgr.inputModule.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+        ScreenMgr.inputModule.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
         OnShown -= Instructions_OnShown;
 

@@ -93,7 +93,7 @@ public class MainGamePadController : SceneMailer
         {            
             // Only enters the group while its own button is selected, so the input is ignored
             // elsewhere.
-            if (!pressed && Input.GetAxis(InputMap.InputMapping[2]) != 0)
+            if (!pressed && Input.GetAxis(InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT]) != 0)
             {
                 if (EventSystem.current.currentSelectedGameObject == group.gameObject)
                 {
@@ -104,7 +104,7 @@ public class MainGamePadController : SceneMailer
             }
             // The pressed flag keeps enter and exit from firing again each frame while an axis is
             // held.
-            if (pressed && Input.GetAxis(InputMap.InputMapping[3]) != 0)
+            if (pressed && Input.GetAxis(InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS]) != 0)
             {
                 pressed = false;
                 group.ForceExit();
