@@ -83,13 +83,13 @@ public class HumanGoalKeeper : IAGoalKeeper
 
             // Dive codes form a 3x3 grid: 8, 5 and 2 for right, center and left, each shifted by
             // one for high or low input. Example: x 0.5 and y 0.3 give 7.
-            int typeStop = 0;
+            int typeStop = (int)STOPS.NONE;
             if (penaltyDirection.x > 0.15f)
-            { typeStop = 8; }
+            { typeStop = (int)STOPS.RIGHT; }
             else if (penaltyDirection.x < -0.15f)
-            { typeStop = 2; }
+            { typeStop = (int)STOPS.LEFT; }
             else
-            { typeStop = 5; }
+            { typeStop = (int)STOPS.CENTER; }
 
             if (penaltyDirection.y >= 0.2f)
                 typeStop--;

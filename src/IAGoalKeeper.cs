@@ -467,7 +467,7 @@ public class IAGoalKeeper: HumanFieldPlayer
         }
 
         Vector3 predi = Ball.FuturePosition(0.25f);
-        int random = 0;
+        int random = (int)STOPS.NONE;
         Vector3 localPrediPos = transform.InverseTransformPoint(predi);
         Vector3 localBallPos = transform.InverseTransformPoint(Ball.transform.position);
 
@@ -477,11 +477,11 @@ public class IAGoalKeeper: HumanFieldPlayer
         if (random2 == false & IsTackling == false)
         {
             if (localPrediPos.x > 0.35f)
-                random = 8;
+                random = (int)STOPS.RIGHT;
             else if (localPrediPos.x < -0.35f)
-                random = 2;
+                random = (int)STOPS.LEFT;
             else
-                random = 5;
+                random = (int)STOPS.CENTER;
 
             if (localPrediPos.y >= 1.3f)
                 random -= 1;
@@ -494,7 +494,7 @@ public class IAGoalKeeper: HumanFieldPlayer
             {
                 random = UnityEngine.Random.Range(1, 10);
             }
-            while (random == 5);
+            while (random == (int)STOPS.CENTER);
         }
 
         bool randomCondition = localPrediPos.z < 0.7 && localPrediPos.z > -0.5f && MyTeam.MyGoal.IsInArea(predi);
