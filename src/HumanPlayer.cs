@@ -212,7 +212,6 @@ public partial class HumanPlayer : BasePlayer
 
 	public override void OnReceiveSMS(MessageBox mail, object sms)
 	{
-		bool flag = true;
 		if (sms is StartGameSms)
 		{
 			this.Steering.ArriveOn();
@@ -229,7 +228,7 @@ public partial class HumanPlayer : BasePlayer
 			StartReplay replay = sms as StartReplay;
 			// Selection and power UI are hidden while the replay flag is true and shown again when
 			// it is false. Data must be a boxed bool, or the cast throws.
-			bool show = (bool)replay.Data == flag;
+			bool show = (bool)replay.Data;
 			if (this.SelectionUI != null)
 			{
 				this.SelectionUI.gameObject.SetActive(!show);
@@ -548,8 +547,7 @@ public partial class HumanPlayer : BasePlayer
 	{
 		// At a user team's own kick-off, button 0 or 2 on its own shows no power, but pressing
 		// button 1 together with either one still can.
-		bool flag = this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam;
-		if (flag)
+		if (this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam)
 		{
 			if (button0 || button2)
 			{
@@ -570,8 +568,7 @@ public partial class HumanPlayer : BasePlayer
 
 	protected virtual bool StatesWhereICanPressButton0()
 	{
-		bool flag = this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam;
-		if (flag)
+		if (this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam)
 		{
 			return false;
 		}
