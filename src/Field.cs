@@ -1613,8 +1613,7 @@ public class Field : BaseGame {
 		// shows as 90 minutes. With MatchTimeInMinuts = 5 and ElapsedTime = 150 s, minuts = 2.5
 		// and the clock shows (2.5 * 90 / 5) * 60 = 2700 s, which is 45:00. A MatchTimeInMinuts of
 		// zero gives an infinite clock.
-		float m_totalSeconds = (minuts * 90.0f) / MatchTimeInMinuts * 60f;
-		return m_totalSeconds;
+		return (minuts * 90.0f) / MatchTimeInMinuts * 60f;
 	}
 	void SetMatchTime ( float inMinuts )
 	{

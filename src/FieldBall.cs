@@ -535,8 +535,7 @@ public class FieldBall : MonoBehaviour {
 		Vector3 vFactor = fFactor * velocity.normalized;
 
 		Vector3 gFactor = 0.5f * Physics.gravity * time * time;
-		Vector3 pos = transform.position + deltaPos + vFactor + gFactor;
-		return pos;
+		return transform.position + deltaPos + vFactor + gFactor;
 	}
 
 	public Vector3 GetPlanarFuturePosition( float time )

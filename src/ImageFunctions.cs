@@ -15,8 +15,7 @@ public class ImageFunctions
 
     public Size getBMPSize()
     {
-        Size Out = new Size(img.width, img.height);
-        return Out;
+        return new Size(img.width, img.height);
     }
 
     /// <summary>
