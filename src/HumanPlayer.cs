@@ -457,15 +457,15 @@ public partial class HumanPlayer : BasePlayer
 		{
 			return;
 		}
-		bool flag = this.StatesWhereICanMoveDirection();
-		bool flag2 = this.StatesWhereICanPressButton0() && this.bg.Button0Activated;
-		bool flag3 = this.StatesWhereICanPressButton1() && this.bg.Button1Activated;
-		bool flag4 = this.StatesWhereICanPressButton2() && this.bg.Button2Activated;
-		if (flag && !this.Steering.ArriveIsOn())
+		bool canMove = this.StatesWhereICanMoveDirection();
+		bool canPressButton0 = this.StatesWhereICanPressButton0() && this.bg.Button0Activated;
+		bool canPressButton1 = this.StatesWhereICanPressButton1() && this.bg.Button1Activated;
+		bool canPressButton2 = this.StatesWhereICanPressButton2() && this.bg.Button2Activated;
+		if (canMove && !this.Steering.ArriveIsOn())
 		{
 			this.Steering.ArriveOn();
 		}
-		else if (!flag)
+		else if (!canMove)
 		{
 			// When movement is not allowed, the body is damped by 4% each frame and arrive
 			// steering is switched off.
@@ -480,12 +480,12 @@ public partial class HumanPlayer : BasePlayer
 		{
 			return;
 		}
-		bool button = this.input.GetButtonState(0) && this.bg.Button0Activated;
-		bool button2 = this.input.GetButtonState(1) && this.bg.Button1Activated;
-		bool button3 = this.input.GetButtonState(2) && this.bg.Button2Activated;
-		float buttonIntensity = !this.bg.Button0Activated ? 0f : this.input.GetButtonIntensity(0);
-		float buttonIntensity2 = !this.bg.Button1Activated ? 0f : this.input.GetButtonIntensity(1);
-		float buttonIntensity3 = !this.bg.Button2Activated ? 0f : this.input.GetButtonIntensity(2);
+		bool pressed0 = this.input.GetButtonState(0) && this.bg.Button0Activated;
+		bool pressed1 = this.input.GetButtonState(1) && this.bg.Button1Activated;
+		bool pressed2 = this.input.GetButtonState(2) && this.bg.Button2Activated;
+		float intensity0 = !this.bg.Button0Activated ? 0f : this.input.GetButtonIntensity(0);
+		float intensity1 = !this.bg.Button1Activated ? 0f : this.input.GetButtonIntensity(1);
+		float intensity2 = !this.bg.Button2Activated ? 0f : this.input.GetButtonIntensity(2);
 		this.movement = Vector3.zero;
 		if (this.bg.GamePadActivated && this.input.HasNonZeroInput())
 		{
@@ -494,10 +494,10 @@ public partial class HumanPlayer : BasePlayer
 			this.movement.z = -this.input.GetAxis().x;
 			this.movement.x = this.input.GetAxis().y;
 		}
-		if (this.IHaveIntensity(buttonIntensity > 0f, buttonIntensity2 > 0f, buttonIntensity3 > 0f))
+		if (this.IHaveIntensity(intensity0 > 0f, intensity1 > 0f, intensity2 > 0f))
 		{
-			float intensity = Mathf.Max(buttonIntensity, buttonIntensity2);
-			intensity = Mathf.Max(intensity, buttonIntensity3);
+			float intensity = Mathf.Max(intensity0, intensity1);
+			intensity = Mathf.Max(intensity, intensity2);
 			this.SetPowerIndicator(intensity);
 		}
 		else
@@ -506,7 +506,7 @@ public partial class HumanPlayer : BasePlayer
 		}
 		// At kick-off, any press starts the game. A networked player asks the server to restart
 		// replay recording, while a local one restarts it directly.
-		if (button || button2 || button3)
+		if (pressed0 || pressed1 || pressed2)
 		{
 			if (this.BasePlayerStateMachine.IsState(this.KickOffState))
 			{
@@ -524,17 +524,17 @@ public partial class HumanPlayer : BasePlayer
 				this.CallToStartGameWhenNotHasReceiver();
 			}
 		}
-		if (flag2 && button)
+		if (canPressButton0 && pressed0)
 		{
-			this.OnPressButton0(buttonIntensity);
+			this.OnPressButton0(intensity0);
 		}
-		if (flag3 && button2)
+		if (canPressButton1 && pressed1)
 		{
-			this.OnPressButton1(buttonIntensity2);
+			this.OnPressButton1(intensity1);
 		}
-		if (flag4 && button3)
+		if (canPressButton2 && pressed2)
 		{
-			this.OnPressButton2(buttonIntensity3);
+			this.OnPressButton2(intensity2);
 		}
 	}
 
@@ -595,10 +595,10 @@ public partial class HumanPlayer : BasePlayer
 
 	protected virtual bool StatesWhereICanPressButton2()
 	{
-		bool flag = this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam;
+		bool atOwnKickOff = this.ControllingBall && this.BasePlayerStateMachine.IsState(this.KickOffState) && this.MyTeam != null && !this.MyTeam.stupidTeam;
 		// Button 2 is allowed unless a super shoot is pending. In that case it is only allowed
 		// when shooting or in a penalty.
-		return !flag && ((this.MyTeam != null && !this.MyTeam.NextIsSuperShoot) || (this.MyTeam != null && this.MyTeam.NextIsSuperShoot && (this.CanShoot() || this.BasePlayerStateMachine.IsState(this.PenaltyState))));
+		return !atOwnKickOff && ((this.MyTeam != null && !this.MyTeam.NextIsSuperShoot) || (this.MyTeam != null && this.MyTeam.NextIsSuperShoot && (this.CanShoot() || this.BasePlayerStateMachine.IsState(this.PenaltyState))));
 	}
 
 	private void OnSwitchControl()
