@@ -1479,13 +1479,13 @@ public class Field : BaseGame {
 		// Hours are folded into minutes, so the clock can show 90:00 or 120:00 rather than
 		// wrapping. A DateTime built from ticks covers at most 24 hours, so only the minute count
 		// can grow.
-		int str1 = (date.Hour * 60 + date.Minute);
-		int str2 = date.Second;
+		int minutes = (date.Hour * 60 + date.Minute);
+		int seconds = date.Second;
 		// Zero-pads to two digits. Minutes past 99 show three digits, which happens only if the
 		// clock keeps running.
-		string str3 = str1 < 10 ? "0" + str1.ToString () : str1.ToString ();
-		string str4 = str2 < 10 ? "0" + str2.ToString () : str2.ToString ();
-		time.text = str3 + ":" + str4;
+		string minutesText = minutes < 10 ? "0" + minutes.ToString () : minutes.ToString ();
+		string secondsText = seconds < 10 ? "0" + seconds.ToString () : seconds.ToString ();
+		time.text = minutesText + ":" + secondsText;
 	}
 	void UpdateTime()
 	{
@@ -1509,10 +1509,10 @@ public class Field : BaseGame {
 		if ( GameOn )
 		{
 			ElapsedTime += Time.deltaTime;
-			float m_totalSeconds = GetMachTime ();
+			float totalSeconds = GetMachTime ();
 
 			UpdateUITime ();
-			float a = m_totalSeconds / 60.0f;
+			float minutes = totalSeconds / 60.0f;
 
 			// While the ball trail is on, no period change is checked, so a half never ends in the
 			// middle of that shot. The clock keeps running and may pass the boundary, and the
@@ -1522,21 +1522,21 @@ public class Field : BaseGame {
 			// Each boundary clamps the clock to the exact minute before changing state, so the
 			// next period starts from 45, 90, 105 or 120 and not from wherever the frame happened
 			// to overshoot.
-			if ( a > 45 &&  GameStateMachine.IsState( firstPartState ) )
+			if ( minutes > 45 &&  GameStateMachine.IsState( firstPartState ) )
 			{
 				// Clearing the last scorer makes GetKickOffTeam choose by period for the kick-off
 				// after a break, rather than giving it to the team that conceded last.
 				LastTeamWhoScored=null;
-				a = 45f;
-				SetMatchTime(a);
+				minutes = 45f;
+				SetMatchTime(minutes);
 				MatchSound.clip = FinishPartS;
 				MatchSound.Play();
 				GameStateMachine.SetState( secondPartState );
 			}
-			else if ( a > 90 && GameStateMachine.IsState( secondPartState ) )
+			else if ( minutes > 90 && GameStateMachine.IsState( secondPartState ) )
 			{
-				a = 90f;
-				SetMatchTime(a);
+				minutes = 90f;
+				SetMatchTime(minutes);
 				LastTeamWhoScored=null;
 				// Any mode not matched below, such as ONLY_PENALTIES, only clamps the clock at 90
 				// and stays in the second half.
@@ -1572,20 +1572,20 @@ public class Field : BaseGame {
 					GameStateMachine.SetState( finishMatchState );
 				}
 			}
-			else if ( a > 105 && GameStateMachine.IsState( firstProrrogeState ) )
+			else if ( minutes > 105 && GameStateMachine.IsState( firstProrrogeState ) )
 			{
 				LastTeamWhoScored=null;
-				a = 105;
-				SetMatchTime(a);
+				minutes = 105;
+				SetMatchTime(minutes);
 				GameStateMachine.SetState( secondProrrogeState );
 				MatchSound.clip = FinishPartS;
 				MatchSound.Play();
 			}
-			else if ( a > 120 && GameStateMachine.IsState( secondProrrogeState ) )
+			else if ( minutes > 120 && GameStateMachine.IsState( secondProrrogeState ) )
 			{
 				LastTeamWhoScored=null;
-				a = 120;
-				SetMatchTime(a);
+				minutes = 120;
+				SetMatchTime(minutes);
 				if ( GameMode == GAME_MODE.PRORROGUE_AND_PENALTIES )
 				{
 					if ( Teams[0].GoalsScored == Teams[1].GoalsScored )
