@@ -344,14 +344,14 @@ public class Field : BaseGame {
 	}
 	float CalculateMeters( Goal goal )
 	{
-		bool ownGoal=false;
+		bool firstTeamScored=false;
 		Team lWhoScored=null;
 		if ( !IgnoreGoals )
 		{
 			// The comparison is with Teams[0].OpponentTeam's goal, so a ball in that goal is
 			// credited to Teams[0]. Any other goal is credited to Teams[1].
-			ownGoal = Teams[0].OpponentTeam.MyGoal == goal;
-			if ( ownGoal )
+			firstTeamScored = Teams[0].OpponentTeam.MyGoal == goal;
+			if ( firstTeamScored )
 			{
 				lWhoScored=Teams[0];
 			}
@@ -390,7 +390,7 @@ public class Field : BaseGame {
 		GoalAudioSource.clip = GoalAudio[ UnityEngine.Random.Range (0, GoalAudio.Count) ];
 		GoalAudioSource.Play();
 		ChangeSide = false;
-		bool ownGoal = false;
+		bool firstTeamScored = false;
 		bool checkIfHumanPlayerHasMadeAGoal = false;
 		if ( GameStateMachine.IsState( penaltyState ) )
 		{
@@ -398,8 +398,8 @@ public class Field : BaseGame {
 		}
 		if ( !IgnoreGoals )
 		{
-			ownGoal = Teams[0].OpponentTeam.MyGoal == goal;
-			if ( ownGoal )
+			firstTeamScored = Teams[0].OpponentTeam.MyGoal == goal;
+			if ( firstTeamScored )
 			{
 				Teams[0].teamStadistics.goals++;
 				Teams[0].GoalsScored++;
