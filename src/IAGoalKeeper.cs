@@ -467,34 +467,34 @@ public class IAGoalKeeper: HumanFieldPlayer
         }
 
         Vector3 predi = Ball.FuturePosition(0.25f);
-        int random = (int)STOPS.NONE;
+        int stopCode = (int)STOPS.NONE;
         Vector3 localPrediPos = transform.InverseTransformPoint(predi);
         Vector3 localBallPos = transform.InverseTransformPoint(Ball.transform.position);
 
         float chance = UnityEngine.Random.Range(0f, 1f);
-        bool random2 = MyTeam.Field.GameStateMachine.IsState(MyTeam.Field.penaltyState) && chance > Control * 0.65f ? true : false;
+        bool randomDive = MyTeam.Field.GameStateMachine.IsState(MyTeam.Field.penaltyState) && chance > Control * 0.65f ? true : false;
 
-        if (random2 == false & IsTackling == false)
+        if (randomDive == false & IsTackling == false)
         {
             if (localPrediPos.x > 0.35f)
-                random = (int)STOPS.RIGHT;
+                stopCode = (int)STOPS.RIGHT;
             else if (localPrediPos.x < -0.35f)
-                random = (int)STOPS.LEFT;
+                stopCode = (int)STOPS.LEFT;
             else
-                random = (int)STOPS.CENTER;
+                stopCode = (int)STOPS.CENTER;
 
             if (localPrediPos.y >= 1.3f)
-                random -= 1;
+                stopCode -= 1;
             else if (localPrediPos.y < 0.57f)
-                random += 1;
+                stopCode += 1;
         }
         else if (IsTackling == false)
         {
             do
             {
-                random = UnityEngine.Random.Range(1, 10);
+                stopCode = UnityEngine.Random.Range(1, 10);
             }
-            while (random == (int)STOPS.CENTER);
+            while (stopCode == (int)STOPS.CENTER);
         }
 
         bool randomCondition = localPrediPos.z < 0.7 && localPrediPos.z > -0.5f && MyTeam.MyGoal.IsInArea(predi);
@@ -506,9 +506,9 @@ public class IAGoalKeeper: HumanFieldPlayer
                 if (!launchFirstTime)
                 {
                     Vector3 targetToSteer = new Vector3(randomCondition ? predi.x : Ball.transform.position.x, transform.position.y, transform.position.z);
-                    if (random2)
+                    if (randomDive)
                     {
-                        switch ((STOPS)random)
+                        switch ((STOPS)stopCode)
                         {
                             case STOPS.LEFT_UP:
                             case STOPS.LEFT:
@@ -531,10 +531,10 @@ public class IAGoalKeeper: HumanFieldPlayer
 
                     ActivateBody(true);
 
-                    stop = (STOPS)random;
+                    stop = (STOPS)stopCode;
                     Animator.speed = 1;
 
-                    Animator.SetInteger("StopDirection", random);
+                    Animator.SetInteger("StopDirection", stopCode);
                 }
             }
         }

@@ -345,8 +345,8 @@ public class IAPlayer : HumanPlayer
 			if( PlayerTochange != null && (PlayerTochange.transform.position -  transform.position).sqrMagnitude > PassDistanceSQRTo || IsInArea)
 			{
 				ToPassPosition = IsInArea ? PlayerTochange.transform.position : ToPassPosition;
-				float SqrtDist = (ToPassPosition - transform.position).sqrMagnitude;
-				if(SqrtDist > PassDistanceSQRTo || IsInArea)
+				float sqrDist = (ToPassPosition - transform.position).sqrMagnitude;
+				if(sqrDist > PassDistanceSQRTo || IsInArea)
 				{
 					// A squared distance over 200, about 14 units, uses a lofted HIGH pass.
 					PassToTarget.PASS_TYPE t =  (ToPassPosition - transform.position).sqrMagnitude > 200 ?  PassToTarget.PASS_TYPE.HIGH :  PassToTarget.PASS_TYPE.LOW;

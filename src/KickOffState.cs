@@ -48,16 +48,16 @@ public class KickOffState : BaseState<BasePlayer> {
         // the ball; executed keeps it to a single pass per kick-off.
         if ( Owner.Ball.Owner != null && Owner.Ball.Owner == Owner && Owner.MyTeam.Field.PreparedForKickOff ) {
 
-            IAFieldPlayer _auxIA = Owner.MyTeam.Field.Ball.Owner as IAFieldPlayer;
+            IAFieldPlayer iaKicker = Owner.MyTeam.Field.Ball.Owner as IAFieldPlayer;
 
-            if ( _auxIA != null && _auxIA.control == HumanPlayer.CONTROL_TYPE.IA && _auxIA.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_IA ) {
+            if ( iaKicker != null && iaKicker.control == HumanPlayer.CONTROL_TYPE.IA && iaKicker.MyTeam.TeamControl == Team.TEAM_CONTROL.TC_IA ) {
 
-                BasePlayer _recevingManegaer = _auxIA.MyTeam.Players[Random.Range( 0, _auxIA.MyTeam.Players.Count )];
+                BasePlayer _recevingManegaer = iaKicker.MyTeam.Players[Random.Range( 0, iaKicker.MyTeam.Players.Count )];
 
                 // Re-rolls until the receiver differs from the kicker; with a one-player team this
                 // loop never ends.
                 while ( _recevingManegaer == Owner ) {
-                    _recevingManegaer = _auxIA.MyTeam.Players[Random.Range( 0, _auxIA.MyTeam.Players.Count )];
+                    _recevingManegaer = iaKicker.MyTeam.Players[Random.Range( 0, iaKicker.MyTeam.Players.Count )];
                 }
 
                 if ( !executed ) {
@@ -70,10 +70,10 @@ public class KickOffState : BaseState<BasePlayer> {
                     if ( Owner.IsNetPlayer( ) ) {
                         Owner.NetPlayer.CmdPassTo( _recevingManegaer.NetWorkIdentity.netId, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
                     } else {
-                        _auxIA.PassTo( _recevingManegaer, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
+                        iaKicker.PassTo( _recevingManegaer, _recevingManegaer.transform.position, PassToTarget.PASS_TYPE.LOW, true );
                     }
 
-                    _auxIA.CallToStartGameWhenNotHasReceiver( );
+                    iaKicker.CallToStartGameWhenNotHasReceiver( );
 
                     executed = true;
                 }
