@@ -68,8 +68,8 @@ public class IAFieldPlayer : IAPlayer
         }
         else if (sms is PassMeSMS && this.ControllingBall && CanPass())
         {
-            PassMeSMS pass = sms as PassMeSMS;
-            BasePlayer player = pass.Data as BasePlayer;
+            PassMeSMS passRequest = sms as PassMeSMS;
+            BasePlayer player = passRequest.Data as BasePlayer;
             Vector3 to = player.transform.position;
             PassToTarget.PASS_TYPE passTypo = (to - transform.position).sqrMagnitude > 200f ? PassToTarget.PASS_TYPE.HIGH : PassToTarget.PASS_TYPE.LOW;
             // The pass aims at where the requester will be; the lead factor runs from 1.5 at

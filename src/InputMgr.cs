@@ -199,9 +199,9 @@ public class InputMgr : SceneMailer, IVirtualGamePad
         }
 
 
-        bool hasGamePad = (Input.GetJoystickNames().Length > 0 && !string.IsNullOrEmpty(Input.GetJoystickNames()[0]) || Input.GetJoystickNames().Length > 1);
+        bool hasGamePadNow = (Input.GetJoystickNames().Length > 0 && !string.IsNullOrEmpty(Input.GetJoystickNames()[0]) || Input.GetJoystickNames().Length > 1);
 
-        if (hasGamePad || setup.data.glassesMode == StereoscopicVision.STEREOSCOPIC_TYPE.eye_magic)
+        if (hasGamePadNow || setup.data.glassesMode == StereoscopicVision.STEREOSCOPIC_TYPE.eye_magic)
         {
             PadShow = false;
             ButtonsShow = false;
@@ -275,14 +275,14 @@ public class InputMgr : SceneMailer, IVirtualGamePad
 
         // Only a change in controller presence triggers a reconnect, not every frame with a
         // controller.
-        if (hasGamePad != this.hasGamePad)
-            UpdateReconnectGamePad(hasGamePad);
+        if (hasGamePadNow != this.hasGamePad)
+            UpdateReconnectGamePad(hasGamePadNow);
 
         UpdateOrientation();
 
         // Stored after UpdateOrientation, so UpdateOrientation still sees the previous frame's
         // controller state.
-        this.hasGamePad = hasGamePad;
+        this.hasGamePad = hasGamePadNow;
     }
 
     void UpdateOrientation()

@@ -130,19 +130,19 @@ public class InventoryMgr : MonoBehaviour
     {
 
 
-        GameObject gameObject = new GameObject();
+        GameObject buttonObject = new GameObject();
         GameObject textgameO = new GameObject();
 
-        textgameO.transform.parent = gameObject.transform;
+        textgameO.transform.parent = buttonObject.transform;
         textgameO.transform.localPosition = Vector3.zero;
         textgameO.transform.localScale = Vector3.one;
         textgameO.transform.localRotation = Quaternion.identity;
 
-        gameObject.name=name;
-        gameObject.transform.parent=panel;
+        buttonObject.name=name;
+        buttonObject.transform.parent=panel;
 
-        RectTransform rectT=gameObject.AddComponent<RectTransform>();
-        Button button=gameObject.AddComponent<Button>();
+        RectTransform rectT=buttonObject.AddComponent<RectTransform>();
+        Button button=buttonObject.AddComponent<Button>();
 
         if(!item.Unique)
         {
@@ -159,17 +159,17 @@ public class InventoryMgr : MonoBehaviour
 
         button.colors = colors;
 
-        Image image = gameObject.AddComponent<Image>();
+        Image image = buttonObject.AddComponent<Image>();
         button.image = image;
 
-        gameObject.GetComponent<RectTransform>().anchorMin = new Vector2(0, 1);
-        gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(0, 1);
-        gameObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
-        gameObject.GetComponent<RectTransform>().sizeDelta = size;
-        gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
+        buttonObject.GetComponent<RectTransform>().anchorMin = new Vector2(0, 1);
+        buttonObject.GetComponent<RectTransform>().anchorMax = new Vector2(0, 1);
+        buttonObject.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
+        buttonObject.GetComponent<RectTransform>().sizeDelta = size;
+        buttonObject.GetComponent<RectTransform>().localScale = Vector3.one;
 
-        gameObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { OnClickShopItem(gameObject.GetComponent<UnityEngine.UI.Button>(),item); });
-        gameObject.transform.localPosition = position;
+        buttonObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { OnClickShopItem(buttonObject.GetComponent<UnityEngine.UI.Button>(),item); });
+        buttonObject.transform.localPosition = position;
         return button;
    }
 

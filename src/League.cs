@@ -194,8 +194,8 @@ public class League {
 	/// <summary>
 	/// True if either team of the match already appears in the list, in any role.
 	/// </summary>
-	private bool HasPlayedSomeOneBefore(List<MatchDataLeague> LeagueMatches, MatchDataLeague match) {
-		foreach(MatchDataLeague ldm in LeagueMatches) {
+	private bool HasPlayedSomeOneBefore(List<MatchDataLeague> matches, MatchDataLeague match) {
+		foreach(MatchDataLeague ldm in matches) {
 			bool normai = ldm.HomeTeamIndex == match.HomeTeamIndex;
 			bool normav = ldm.VisitorTeamIndex == match.VisitorTeamIndex;
 			bool againsti = ldm.HomeTeamIndex == match.VisitorTeamIndex;
