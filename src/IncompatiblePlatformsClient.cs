@@ -150,13 +150,13 @@ public class IncompatiblePlatformsClient : SystemWindow
     {
         // The handler removes itself on the first hidden event, so calling this repeatedly does
         // not stack handlers.
-        OnHiddenEvent += QuitGame_OnHiddenEvent;
+        OnHiddenEvent += Window_OnHiddenEvent;
         Hide();
     }
 
-    void QuitGame_OnHiddenEvent(SystemWindow sw)
+    void Window_OnHiddenEvent(SystemWindow sw)
     {
-        OnHiddenEvent -= QuitGame_OnHiddenEvent;
+        OnHiddenEvent -= Window_OnHiddenEvent;
         MessageBox.SendEnumSMS(this.transform, ENUMSMS_TYPE.RESUME_GAME);
 
         activated = false;

@@ -138,13 +138,13 @@ public class IncompatiblePlatformsServer : SystemWindow
     public void ManualHide()
     {
         // Resuming runs only once the hide animation raises the hidden event.
-        OnHiddenEvent += QuitGame_OnHiddenEvent;
+        OnHiddenEvent += Window_OnHiddenEvent;
         Hide();
     }
 
-    void QuitGame_OnHiddenEvent(SystemWindow sw)
+    void Window_OnHiddenEvent(SystemWindow sw)
     {
-        OnHiddenEvent -= QuitGame_OnHiddenEvent;
+        OnHiddenEvent -= Window_OnHiddenEvent;
         MessageBox.SendEnumSMS(this.transform, ENUMSMS_TYPE.RESUME_GAME);
 
         activated = false;
