@@ -19,10 +19,10 @@ public class ImageFunctions
     }
 
     /// <summary>
-    /// img1 must already be wider than the source by pw. The source is centred horizontally, with
+    /// padded must already be wider than the source by pw. The source is centred horizontally, with
     /// black bars filling the sides.
     /// </summary>
-    public void padWidth(Texture2D img1)
+    public void padWidth(Texture2D padded)
     {
 
         int pw;
@@ -37,31 +37,31 @@ public class ImageFunctions
         {
             for (j = 0; j < img.height; j++)
             {
-                img1.SetPixel(pw / 2 + i, j, img.GetPixel(i, j));
+                padded.SetPixel(pw / 2 + i, j, img.GetPixel(i, j));
             }
         }
 
         // Write remaining black pixels
-        for (i = 0; i < img1.height; i++)
+        for (i = 0; i < padded.height; i++)
         {
             for (j = 0; j < pw / 2; j++)
             {
-                img1.SetPixel(j, i, Color.black);
+                padded.SetPixel(j, i, Color.black);
             }
 
             // Starts one column earlier than pw/2 would, so the last source column is blacked out
             // too.
-            for (j = img1.width - pw / 2 - 1; j < img1.width; j++)
+            for (j = padded.width - pw / 2 - 1; j < padded.width; j++)
             {
-                img1.SetPixel(j, i, Color.black);
+                padded.SetPixel(j, i, Color.black);
             }
         }
     }
 
     /// <summary>
-    /// Same as padWidth but vertical; img1 must be taller than the source by ph.
+    /// Same as padWidth but vertical; padded must be taller than the source by ph.
     /// </summary>
-    public void padHeight(Texture2D img1)
+    public void padHeight(Texture2D padded)
     {
 
         int ph;
@@ -76,21 +76,21 @@ public class ImageFunctions
         {
             for (j = 0; j < img.height; j++)
             {
-                img1.SetPixel(i, ph / 2 + j, img.GetPixel(i, j));
+                padded.SetPixel(i, ph / 2 + j, img.GetPixel(i, j));
             }
         }
 
         // Write remaining black pixels
-        for (i = 0; i < img1.width; i++)
+        for (i = 0; i < padded.width; i++)
         {
             for (j = 0; j < ph / 2; j++)
             {
-                img1.SetPixel(i, j, Color.black);
+                padded.SetPixel(i, j, Color.black);
             }
 
-            for (j = img1.height - ph / 2 - 1; j < img1.height; j++)
+            for (j = padded.height - ph / 2 - 1; j < padded.height; j++)
             {
-                img1.SetPixel(i, j, Color.black);
+                padded.SetPixel(i, j, Color.black);
             }
         }
     }

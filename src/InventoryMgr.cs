@@ -25,7 +25,7 @@ public class InventoryMgr : MonoBehaviour
     private float currentX;
     private float currentY;
     private int index = 0;
-    private int index2 = 0;
+    private int rowIndex = 0;
 
     public Dictionary<string, Button> InventaryItem = new Dictionary<string, Button>();
     private List<Button> buttons = new List<Button>();
@@ -50,7 +50,7 @@ public class InventoryMgr : MonoBehaviour
         currentX = 0;
         currentY = 0;
         index = 0;
-        index2 = 0;
+        rowIndex = 0;
 
         foreach (Button b in buttons)
         {
@@ -102,7 +102,7 @@ public class InventoryMgr : MonoBehaviour
 
         currentX =initialOffset.x+ index * buttonSize.x;
 
-        Button button = CreateButton(index.ToString() + "_" + index2.ToString(), content, new Vector3(currentX, currentY, 0), new Vector2(buttonSize.x * 0.95f, buttonSize.y * 0.95f), null, item);
+        Button button = CreateButton(index.ToString() + "_" + rowIndex.ToString(), content, new Vector3(currentX, currentY, 0), new Vector2(buttonSize.x * 0.95f, buttonSize.y * 0.95f), null, item);
         InventaryItem.Add(item.Name, button);
         buttons.Add(button);
         LoadImageFromUrl urlLoader = button.gameObject.AddComponent<LoadImageFromUrl>();
@@ -117,7 +117,7 @@ public class InventoryMgr : MonoBehaviour
         {
 
             index = 0;
-            index2 += 1;
+            rowIndex += 1;
             currentY -= buttonSize.y;
         }
 

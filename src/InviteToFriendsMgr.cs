@@ -450,7 +450,7 @@ public class InviteToFriendsMgr : SystemWindow
             GameObject ItemObject = Instantiate(item);
             ItemObject.SetActive(true);
             InviteItem Invitem = ItemObject.GetComponent<InviteItem>();
-            Invitem.Toggle.onValueChanged.AddListener(delegate (bool arg0)
+            Invitem.Toggle.onValueChanged.AddListener(delegate (bool isOn)
             {
                 if(Invitem.Toggle.isOn)
                 {

@@ -218,11 +218,11 @@ public class LoadingScreen:MonoBehaviour
             numTip = initialHelpTip;
         }
 
-        string ssf = "Tip";
+        string tipKey = "Tip";
 
         if (scene == "Match" || scene == "Training")
         {
-            ssf = System.IO.Path.GetFileNameWithoutExtension(GameSetup.Map);
+            tipKey = System.IO.Path.GetFileNameWithoutExtension(GameSetup.Map);
             TipsTitle.text = localization.GetLocalizatedKey("Doyouknow");
         }
         else
@@ -230,14 +230,14 @@ public class LoadingScreen:MonoBehaviour
             TipsTitle.text = localization.GetLocalizatedKey("Tip");
         }
 
-        string beforecomplete = ssf + numTip;
+        string beforecomplete = tipKey + numTip;
         TipsContent.text = localization.GetLocalizatedKey(beforecomplete);
 
         if (TipsContent.text == "Not exist in Localization")
         {
             TipsTitle.text = localization.GetLocalizatedKey("Tip");
-            ssf = "Tip" + numTip;
-            TipsContent.text = localization.GetLocalizatedKey(ssf);
+            tipKey = "Tip" + numTip;
+            TipsContent.text = localization.GetLocalizatedKey(tipKey);
         }
     }
 
