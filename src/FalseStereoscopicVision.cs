@@ -219,7 +219,7 @@ float lastDepth = 0;
 	void AdjustPlaneToCamera(Camera cam, GameObject Plane)
 	{
 		//SECURITY VARIABLES
-		Vector3 pos = cam.transform.rotation.eulerAngles;
+		Vector3 savedEulerAngles = cam.transform.rotation.eulerAngles;
 		// The rotation is zeroed while measuring so the viewport corners give the world size along
 		// the camera's own axes, then restored.
 		cam.transform.rotation = Quaternion.Euler (Vector3.zero);
@@ -233,7 +233,7 @@ float lastDepth = 0;
 		Plane.transform.localScale = ScreenScale;
 		//Adjust the plane in front of the camera
 		Plane.transform.localPosition = new Vector3 (0, 0, cam.nearClipPlane + 0.001f);
-		cam.transform.rotation = Quaternion.Euler (pos);
+		cam.transform.rotation = Quaternion.Euler (savedEulerAngles);
 	}
 
 }

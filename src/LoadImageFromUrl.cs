@@ -38,13 +38,13 @@ public class LoadImageFromUrl : MonoBehaviour
     {
         Vector3[] corners = new Vector3[4];
         rect.GetWorldCorners(corners);
-        var TopLeft = corners[0];
-        var UpRight = corners[1];
-        var DownRight = corners[3];
-        var DownLeft = corners[2];
+        var bottomLeft = corners[0];
+        var topLeft = corners[1];
+        var bottomRight = corners[3];
+        var topRight = corners[2];
         // Builds a rect from the top-left corner with a negative height extending downwards; the
         // color is not used.
-        return new Rect(new Vector2(UpRight.x, UpRight.y), new Vector2(DownRight.x - UpRight.x, -Mathf.Abs(DownRight.y - UpRight.y)));
+        return new Rect(new Vector2(topLeft.x, topLeft.y), new Vector2(bottomRight.x - topLeft.x, -Mathf.Abs(bottomRight.y - topLeft.y)));
     }
 
     IEnumerator MyUpdate()
