@@ -461,7 +461,6 @@ public class VirtualAxesGamePad : IVirtualGamePad
 
     float time;
 
-    Vector2 temp = Vector2.zero;
     public void Update()
     {
 
