@@ -52,8 +52,8 @@ public class MoreLives : MonoBehaviour
             tired = false;
         }
 
-        bool pass = SystemWindow.GetCurrentWindowNumber() == 0 && ((!IgnoreScreens &&UIScreen.GetCurrentWindowNumber() == 0 ) ||IgnoreScreens);
-        if (pass)
+        bool noWindowOpen = SystemWindow.GetCurrentWindowNumber() == 0 && ((!IgnoreScreens &&UIScreen.GetCurrentWindowNumber() == 0 ) ||IgnoreScreens);
+        if (noWindowOpen)
         {
             if (start)
             {

@@ -61,12 +61,12 @@ public class MoreMoney : MonoBehaviour
 		}
 
 
-		bool InWindow = SystemWindow.GetCurrentWindowNumber() == 0;
+		bool noWindowOpen = SystemWindow.GetCurrentWindowNumber() == 0;
 
 		// With IgnoreScreens set, open UI screens do not suppress the pulse; only system windows
 		// do.
-		InWindow = InWindow && ((!IgnoreScreens && UIScreen.GetCurrentWindowNumber() == 0) || IgnoreScreens);
-		if (InWindow)
+		noWindowOpen = noWindowOpen && ((!IgnoreScreens && UIScreen.GetCurrentWindowNumber() == 0) || IgnoreScreens);
+		if (noWindowOpen)
 		{
 			if (start)
 			{
