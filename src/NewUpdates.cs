@@ -145,7 +145,7 @@ public class NewUpdates : SystemWindow
     public void OnPressYes()
     {
         singletons.setupFiles.AllowDownloads = true;
-        OnHiddenEvent += new Callback(QuitGame_OnHiddenEvent);
+        OnHiddenEvent += new Callback(Window_OnHiddenEvent);
         singletons.enabled = true;
         Hide();
     }
@@ -153,7 +153,7 @@ public class NewUpdates : SystemWindow
     public void OnPressNo()
     {
         singletons.setupFiles.AllowDownloads = false;
-        OnHiddenEvent += new Callback(QuitGame_OnHiddenEvent);
+        OnHiddenEvent += new Callback(Window_OnHiddenEvent);
         singletons.enabled = true;
         Hide();
     }
@@ -161,9 +161,9 @@ public class NewUpdates : SystemWindow
     /// <summary>
     /// Unsubscribes itself so each Yes or No press resumes the game only once.
     /// </summary>
-    void QuitGame_OnHiddenEvent(SystemWindow sw)
+    void Window_OnHiddenEvent(SystemWindow sw)
     {
-        OnHiddenEvent -= QuitGame_OnHiddenEvent;
+        OnHiddenEvent -= Window_OnHiddenEvent;
         MessageBox.SendEnumSMS(transform, ENUMSMS_TYPE.RESUME_GAME);
         activated = false;
         Reactivate();

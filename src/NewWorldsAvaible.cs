@@ -124,7 +124,7 @@ public class NewWorldsAvaible : SystemWindow
 
     public void OnPressYes()
     {
-        OnHiddenEvent += new Callback(QuitGame_OnHiddenEvent);
+        OnHiddenEvent += new Callback(Window_OnHiddenEvent);
         yes = true;
         Hide();
     }
@@ -132,13 +132,13 @@ public class NewWorldsAvaible : SystemWindow
     public void OnPressNo()
     {
         yes = false;
-        OnHiddenEvent += new Callback(QuitGame_OnHiddenEvent);
+        OnHiddenEvent += new Callback(Window_OnHiddenEvent);
         Hide();
     }
 
-    void QuitGame_OnHiddenEvent(SystemWindow sw)
+    void Window_OnHiddenEvent(SystemWindow sw)
     {
-        OnHiddenEvent -= QuitGame_OnHiddenEvent;
+        OnHiddenEvent -= Window_OnHiddenEvent;
         MessageBox.SendEnumSMS(transform, ENUMSMS_TYPE.RESUME_GAME);
         activated = false;
         Reactivate();
