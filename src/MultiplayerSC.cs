@@ -357,31 +357,31 @@ public class MultiplayerSC : UIScreen
             server.transform.parent = null;
             DontDestroyOnLoad(server);
 
-            NetMatchInfo m_match_info = new NetMatchInfo();
-            m_match_info.Map = GameSetup.Map;
-            m_match_info.gameMode = setup.data.MatchInfo.gameMode;
-            m_match_info.GameTime = setup.data.MatchInfo.GameTime;
-            m_match_info.PlayAtHome = setup.data.MatchInfo.PlayAtHome;
+            NetMatchInfo matchInfo = new NetMatchInfo();
+            matchInfo.Map = GameSetup.Map;
+            matchInfo.gameMode = setup.data.MatchInfo.gameMode;
+            matchInfo.GameTime = setup.data.MatchInfo.GameTime;
+            matchInfo.PlayAtHome = setup.data.MatchInfo.PlayAtHome;
 
             // Only the local team's side is filled in, as JSON plus tactic. The other side stays
             // unset here.
-            if (m_match_info.PlayAtHome)
+            if (matchInfo.PlayAtHome)
             {
-                m_match_info.HomeTeam = JsonUtility.ToJson(StoryModeData.Singleton.MyTeam);
-                m_match_info.HomeTactic = StoryModeData.Singleton.SelectedTactic;
+                matchInfo.HomeTeam = JsonUtility.ToJson(StoryModeData.Singleton.MyTeam);
+                matchInfo.HomeTactic = StoryModeData.Singleton.SelectedTactic;
             }
             else
             {
-                m_match_info.VisitorTeam = JsonUtility.ToJson(StoryModeData.Singleton.MyTeam);
+                matchInfo.VisitorTeam = JsonUtility.ToJson(StoryModeData.Singleton.MyTeam);
 
-                m_match_info.VisitorTactic = StoryModeData.Singleton.SelectedTactic;
+                matchInfo.VisitorTactic = StoryModeData.Singleton.SelectedTactic;
             }
 
             var serverInfo = FindObjectOfType<NetworkInLobbyPlayer>();
 
             if (serverInfo != null)
             {
-                serverInfo.CmdStartGame(m_match_info); 
+                serverInfo.CmdStartGame(matchInfo); 
             }
             
             // All clients are marked not ready after the start command, ready for the scene
@@ -390,7 +390,7 @@ public class MultiplayerSC : UIScreen
         }
     }
 
-    void Sender_OnAsk_For_Map(bool arg0, string path)
+    void Sender_OnAsk_For_Map(bool hasFile, string path)
     {
         if (sender != null)
             sender.OnAsk -= Sender_OnAsk_For_Map;
@@ -399,8 +399,8 @@ public class MultiplayerSC : UIScreen
         // the screen has gone.
         if (this != null)
         {
-            Debug.Log("Tienen el mapa:" + arg0);
-            if (arg0)
+            Debug.Log("Tienen el mapa:" + hasFile);
+            if (hasFile)
             {
                 currentPlayer = 0;
                 AskForPlayer(currentPlayer);
@@ -427,10 +427,10 @@ public class MultiplayerSC : UIScreen
             // Slot i must exist in myPlayers and its Id must be in the players database, or this
             // throws.
             PlayerDataJSON playerData = SetupFiles.PlayersDataBase.data[Singletons.singletons.personalData.myPlayers.data[i].Id];
-            var scenes = playerData.PlayerPrefab.Split('/');
+            var prefabParts = playerData.PlayerPrefab.Split('/');
             // The model bundle name is the part of PlayerPrefab before the first '/', lower-cased,
             // with "_models" added.
-            string url = "AssetBundles/" + scenes[0].ToLower() + "_models";
+            string url = "AssetBundles/" + prefabParts[0].ToLower() + "_models";
             string path = (Application.persistentDataPath + "/" + url);
 
             float time = 0.0f;
@@ -447,12 +447,12 @@ public class MultiplayerSC : UIScreen
     }
 
 
-    void Sender_OnAskForPlayer(bool arg0, string arg1)
+    void Sender_OnAskForPlayer(bool hasFile, string url)
     {
         sender.OnAsk -= Sender_OnAskForPlayer;
         if (this != null)
         {
-            if (arg0)
+            if (hasFile)
             {
                 // The guest already has this pack, so the chain moves on to the next slot without
                 // a transfer.
@@ -461,7 +461,7 @@ public class MultiplayerSC : UIScreen
             }
             else
             {
-                TransfermFile(arg1, Sender_OnReceivedPlayerFromClient);
+                TransfermFile(url, Sender_OnReceivedPlayerFromClient);
             }
         }
     }
@@ -482,11 +482,11 @@ public class MultiplayerSC : UIScreen
             {
                 Debug.Log("Init Transfer");
 
-                byte[] imageBytes = System.IO.File.ReadAllBytes(path);
+                byte[] fileBytes = System.IO.File.ReadAllBytes(path);
 
                 sender.OnReceivedDataFromClient += OnReceivedDataFromClient;
                 // The whole file is read into memory and sent in one go.
-                sender.SendBytesToClients(0, imageBytes);
+                sender.SendBytesToClients(0, fileBytes);
             }
             else
             {

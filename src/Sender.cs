@@ -26,13 +26,13 @@ public class Sender : MonoBehaviour {
         }
     }
 
-    private void Transmiter_OnDataFragmentReceived(int arg0, byte[] arg1) {
+    private void Transmiter_OnDataFragmentReceived(int transmissionId, byte[] data) {
         Debug.Log("Fragment");
     }
-    private void Transmiter_OnDataCompletelyReceived(int arg0, byte[] arg1) {
+    private void Transmiter_OnDataCompletelyReceived(int transmissionId, byte[] data) {
         Debug.Log("Data Received");
     }
-    private void Transmiter_OnDataComepletelySent(int arg0, byte[] arg1) {
+    private void Transmiter_OnDataComepletelySent(int transmissionId, byte[] data) {
         Debug.Log("All Data Send");
     }
 
