@@ -344,7 +344,7 @@ public class MyNetworkManager : NetworkManager
     {
         if (extraMessageReader != null)
         {
-            LobbySMS reader = extraMessageReader.ReadMessage<LobbySMS>();
+            LobbySMS message = extraMessageReader.ReadMessage<LobbySMS>();
         }
 
         GameObject prefab = null;
@@ -368,10 +368,10 @@ public class MyNetworkManager : NetworkManager
             return;
         }
 
-        SMS reader = extraMessageReader.ReadMessage<SMS>();
-        if (reader == null ||
-            !System.Enum.IsDefined(typeof(TeamTactics.TEAM_SIDE), reader.TeamSide) ||
-            !System.Enum.IsDefined(typeof(TeamTactics.TACTICS), reader.SelectedTactic))
+        SMS message = extraMessageReader.ReadMessage<SMS>();
+        if (message == null ||
+            !System.Enum.IsDefined(typeof(TeamTactics.TEAM_SIDE), message.TeamSide) ||
+            !System.Enum.IsDefined(typeof(TeamTactics.TACTICS), message.SelectedTactic))
         {
             return;
         }
@@ -379,7 +379,7 @@ public class MyNetworkManager : NetworkManager
         GameObject prefab = null;
         for (int i = 0; i < playerCharacterPrefabs.Count; i++)
         {
-            if (playerCharacterPrefabs[i].name == reader.Prefab)
+            if (playerCharacterPrefabs[i].name == message.Prefab)
             {
                 prefab = playerCharacterPrefabs[i];
                 break;
@@ -388,11 +388,11 @@ public class MyNetworkManager : NetworkManager
 
         if (prefab == null)
         {
-            Debug.Log("Unknown player prefab requested: " + reader.Prefab);
+            Debug.Log("Unknown player prefab requested: " + message.Prefab);
             return;
         }
 
-        var teampositions = TeamTactics.GetTactic(reader.TeamSide, reader.SelectedTactic, null);
+        var teampositions = TeamTactics.GetTactic(message.TeamSide, message.SelectedTactic, null);
         System.Collections.ICollection positionsCollection = teampositions as System.Collections.ICollection;
         if (positionsCollection == null || playerControllerId < 0 || playerControllerId >= positionsCollection.Count)
         {
@@ -417,8 +417,8 @@ public class MyNetworkManager : NetworkManager
         NetworkPlayer pjn = pj.GetComponent<NetworkPlayer>();
         pjn.Nettrans.SendData();
 
-        pjn.CmdSpawnPlayer(playerControllerId, reader.SelectedTactic, reader.teamIndex, reader.TeamSide,
-           reader.PlayerData, reader.TeamData);
+        pjn.CmdSpawnPlayer(playerControllerId, message.SelectedTactic, message.teamIndex, message.TeamSide,
+           message.PlayerData, message.TeamData);
     }
 
     public short GetNextIndex()

@@ -66,10 +66,10 @@ public class OverriddenNetworkDiscovery : NetworkDiscoveryMine
 
     private void NAT_OnInitialized()
     {
-        string m_PublicIP = string.Empty;
-        if (UPnP.NAT.GetExternalIP(out m_PublicIP))
+        string publicIp = string.Empty;
+        if (UPnP.NAT.GetExternalIP(out publicIp))
         {
-            myPublicIp = m_PublicIP;
+            myPublicIp = publicIp;
             RefreshIp();
         }
         UPnP.NAT.SpecificMapEntryResponse response = new UPnP.NAT.SpecificMapEntryResponse();
