@@ -187,7 +187,7 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
             Clear(AllScores);
 
             int i = 1;
-            bool flag = false;
+            bool friendsRequested = false;
 
             // Sorted highest score first, so i gives the rank starting at 1.
             AllScores.Sort(OrderByPoints);
@@ -198,16 +198,16 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
                 obj.SetActive(true);
 
-                ScoreItem item1 = obj.GetComponentInChildren<ScoreItem>();
+                ScoreItem scoreItem = obj.GetComponentInChildren<ScoreItem>();
 
                 // The first score with no resolved user triggers a single friend-list refresh.
                 // Every skipped score's instantiated object stays active and is never parented
                 // under ScrollContent.
                 if(score.user == null)
                 {
-                    if (!flag)
+                    if (!friendsRequested)
                     {
-                        flag = true;
+                        friendsRequested = true;
                         facebook.GetAppFriends();
                     }
                     continue;
@@ -228,21 +228,21 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
                 if (score.user == null)
                 {
-                    if (!flag)
+                    if (!friendsRequested)
                     {
-                        flag = true;
+                        friendsRequested = true;
                         facebook.GetAppFriends();
                     }
                     continue;
                 }
 
-                item1.ParentTransform = ScrollContent.parent.GetComponent<RectTransform>();
+                scoreItem.ParentTransform = ScrollContent.parent.GetComponent<RectTransform>();
                 obj.transform.SetParent(ScrollContent);
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localRotation = Quaternion.identity;
 
-                item1.SetInfo(isUser, i.ToString(), score);
+                scoreItem.SetInfo(isUser, i.ToString(), score);
                 i++;
             }
         }
