@@ -49,23 +49,23 @@ public class ReplayImpactRecord : MonoBehaviour, RRecord
 		{
 			if (rr != null)
 			{
-				ImpactFrame f = new ImpactFrame(position, normal);
+				ImpactFrame impact = new ImpactFrame(position, normal);
 				// Takes the second-to-last recorded frame, or the last when only one exists; for
 				// example, a count of 5 gives index 3, 1 gives 0, and 0 gives -1, which is
 				// skipped.
 				int index = (rr.frames.Count - 2) < 0 ? rr.frames.Count - 1 : rr.frames.Count - 2;
 				if (index >= 0 && index < rr.frames.Count)
 				{
-					Frame ff = rr.frames[index];
-					if (frames.ContainsKey(ff))
+					Frame frame = rr.frames[index];
+					if (frames.ContainsKey(frame))
 					{
 						// Only one impact is kept per frame, so a later impact on the same frame
 						// replaces the earlier one.
-						frames[ff] = f;
+						frames[frame] = impact;
 					}
 					else
 					{
-						frames.Add(ff, f);
+						frames.Add(frame, impact);
 					}
 				}
 			}
@@ -82,12 +82,12 @@ public class ReplayImpactRecord : MonoBehaviour, RRecord
 	{
 		if (rr.GetFrame() >= rr.frames.Count)
 			return;
-		Frame f = this.rr.frames[rr.GetFrame()];
+		Frame frame = this.rr.frames[rr.GetFrame()];
 		// Frame 0 resets the replay timer to that frame's timestamp, and later calls add the
 		// elapsed time.
 		if (rr.GetFrame() == 0)
 		{
-			timeR = f.TimeStamp;
+			timeR = frame.TimeStamp;
 		}
 		else
 			timeR += time;
@@ -95,10 +95,10 @@ public class ReplayImpactRecord : MonoBehaviour, RRecord
 
 		// Forced calls never fire impacts; otherwise an impact fires once the timer passes the
 		// frame's timestamp.
-		if (!forced && frames.ContainsKey(f) && timeR > f.TimeStamp)
+		if (!forced && frames.ContainsKey(frame) && timeR > frame.TimeStamp)
 		{
-			ImpactFrame ff = frames[this.rr.frames[rr.GetFrame()]];
-			this.mgr.DoImpact(ff.Position, ff.Normal);
+			ImpactFrame impact = frames[this.rr.frames[rr.GetFrame()]];
+			this.mgr.DoImpact(impact.Position, impact.Normal);
 		}
 	}
 

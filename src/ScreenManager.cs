@@ -73,8 +73,8 @@ public class ScreenManager : SceneMailer {
 					// null, which LoadScreen then ignores.
 					IEnumerator e = Screens.Keys.GetEnumerator ();
 					e.MoveNext ();
-					string name = e.Current as string;
-					LoadScreen (name);
+					string screenName = e.Current as string;
+					LoadScreen (screenName);
 				}
 				
 			}
