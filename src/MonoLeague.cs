@@ -114,7 +114,7 @@ public class MonoLeague : MonoBehaviour {
     private void PrepareMenu()
     {
         TeamClassification temp = First;
-        TeamClassification last = First;
+        TeamClassification lastRow = First;
 
         List<TeamDataLeague> Classification = MyLeague.GetClassification();
 
@@ -130,7 +130,7 @@ public class MonoLeague : MonoBehaviour {
                 temp.name = "TablePosition " + i;
                 temp.transform.parent = (First.transform.parent);
                 temp.transform.localScale = First.transform.localScale;
-                temp.transform.parent = last.NextNode;
+                temp.transform.parent = lastRow.NextNode;
                 temp.transform.localPosition = Vector3.zero;
                 temp.transform.localRotation = Quaternion.identity;
                 temp.transform.transform.parent=(First.transform.parent);
@@ -141,14 +141,14 @@ public class MonoLeague : MonoBehaviour {
                 Classification[i].TeamIndex = 0;
             }
             temp.SetTeamData(Classification[i]);
-            last = temp;
+            lastRow = temp;
         }
-        // The local last hides the field this.last; this places the end marker after the last row.
-        if(this.last!=null&&last!=null)
+        // This places the end marker, the field last, after lastRow, the last table row.
+        if(this.last!=null&&lastRow!=null)
         {
             this.last.transform.parent = (First.transform.parent);
             this.last.transform.localScale = First.transform.localScale;
-            this.last.transform.parent = last.NextNode;
+            this.last.transform.parent = lastRow.NextNode;
             this.last.transform.localPosition = Vector3.zero;
             this.last.transform.localRotation = Quaternion.identity;
         }

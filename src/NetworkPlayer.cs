@@ -224,14 +224,14 @@ public class NetworkPlayer : NetworkBehaviour {
 
 		var assetBundle = new List<AssetBundle>();
 
-		Field goal = FindObjectOfType<Field>();
+		Field matchField = FindObjectOfType<Field>();
 
 		PlayerPositionData[] pData = TeamTactics.GetTactic(TeamSide, SelectedTactic, null);
 
 		int rindex = pData[playerIndex].HomeRegionIndex;
-		Transform region = goal.GetRegionTransform(rindex);
+		Transform region = matchField.GetRegionTransform(rindex);
 
-		Team team = goal.Teams[teamIndex];
+		Team team = matchField.Teams[teamIndex];
 		transform.parent = team.transform;
 
 		BasePlayer player = GetComponent<BasePlayer>();
