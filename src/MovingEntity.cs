@@ -197,8 +197,8 @@ public class MovingEntity : MonoBehaviour
 			}
             
 			Quaternion Rotation = PhysicGO.transform.rotation;
-            Quaternion rotateX = Quaternion.Euler(new Vector3(0, SideComponent, 0));
-            Rotation *= rotateX;
+            Quaternion rotateY = Quaternion.Euler(new Vector3(0, SideComponent, 0));
+            Rotation *= rotateY;
 
 
             OnRotatePhysiqueNode(Rotation);

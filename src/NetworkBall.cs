@@ -80,12 +80,12 @@ public class NetworkBall : NetworkBehaviour {
 	void UpdatePlayer(){
 		// The machine whose local player holds the ball, or last held it while it is loose, drives
 		// the ball's state.
-		bool notNull = ball.owner != null && ball.owner.NetPlayer.isLocalPlayer;
-		bool nulled =  ball.owner == null && ball.LastOwner != null && ball.LastOwner.NetPlayer.isLocalPlayer;
+		bool localHasBall = ball.owner != null && ball.owner.NetPlayer.isLocalPlayer;
+		bool localHadLooseBall =  ball.owner == null && ball.LastOwner != null && ball.LastOwner.NetPlayer.isLocalPlayer;
 		NetworkPlayer np = null;
-		if(notNull){
+		if(localHasBall){
 			np = ball.owner.NetPlayer;
-		}else if(nulled){
+		}else if(localHadLooseBall){
 			np = ball.LastOwner.NetPlayer;
 		}
 

@@ -95,10 +95,10 @@ public class PassToTarget : BaseState<BasePlayer> {
             // Lower PassPrecision weakens the pass: precision 0 gives intensity 0.2, so a low pass
             // scales by 0.65 and a high one by 0.75; precision 1 gives 0.85 and 0.95.
             float fIntensity = (1f - PassPrecision) * 0.2f;
-            float passtype = type == PASS_TYPE.LOW ? 0.85f - fIntensity : 0.95f - fIntensity;
+            float passScale = type == PASS_TYPE.LOW ? 0.85f - fIntensity : 0.95f - fIntensity;
 
             if ( IsKickOff ) {
-                passtype = 1f;
+                passScale = 1f;
             }
 
             Vector3 distance = Owner.transform.position - PassPosition;
@@ -109,7 +109,7 @@ public class PassToTarget : BaseState<BasePlayer> {
             // except hand passes.
             if ( distance.sqrMagnitude < 36f && !isHandPassAnim ) {
                 auxKickIntensity = 0.5f;
-                passtype = 1f;
+                passScale = 1f;
             }
 
             float multiply = Owner.MyTeam.stupidTeam ? 40f : Owner.MyTeam.Field.DistanceBetweenGoals;
@@ -125,7 +125,7 @@ public class PassToTarget : BaseState<BasePlayer> {
                     Owner.Ball.transform.position,
                     ref _randomValue,
                     PassPosition,
-                    type == PASS_TYPE.LOW ? auxKickIntensity : dist ) * passtype;
+                    type == PASS_TYPE.LOW ? auxKickIntensity : dist ) * passScale;
 
             // The ball goes to its free state and its velocity is cleared before the impulse, so
             // the force is the whole outgoing velocity.
