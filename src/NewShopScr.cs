@@ -323,8 +323,8 @@ public class NewShopScr : UIScreen {
 			SelectionManaged.Stop ();
 			SelectionManaged = null;
 		}
-		IEnumerator Enum = SetSelectionIn (position);
-		SelectionManaged = new ManagedCoroutine (Enum);
+		IEnumerator routine = SetSelectionIn (position);
+		SelectionManaged = new ManagedCoroutine (routine);
 		StartCoroutine (SelectionManaged.Start ());
 	}
 
@@ -333,65 +333,65 @@ public class NewShopScr : UIScreen {
 	/// The same stop-and-restart rule applies to every Set* helper below, each owning its own
 	/// coroutine field.
 	/// </summary>
-	private void SetItemAvaible( string name )
+	private void SetItemAvaible( string newText )
 	{
 		if( null != SetItemAvaibleCoroutine)
 		{
 			SetItemAvaibleCoroutine.Stop ();
 			SetItemAvaibleCoroutine = null;
 		}
-		IEnumerator Enum = ChangeText (ItemAvaible, name);
-		SetItemAvaibleCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = ChangeText (ItemAvaible, newText);
+		SetItemAvaibleCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetItemAvaibleCoroutine.Start ());
 	}
 
-	private void SetItemPrize( string name, Text textitem )
+	private void SetItemPrize( string newText, Text textitem )
 	{
 		if( null != SetItemPrizeCoroutine)
 		{
 			SetItemPrizeCoroutine.Stop ();
 			SetItemPrizeCoroutine = null;
 		}
-		IEnumerator Enum = ChangeText (textitem, name);
-		SetItemPrizeCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = ChangeText (textitem, newText);
+		SetItemPrizeCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetItemPrizeCoroutine.Start ());
 	}
 
-	private void SetItemQuantity( string name )
+	private void SetItemQuantity( string newText )
 	{
 		if( null != SetItemQuantityCoroutine)
 		{
 			SetItemQuantityCoroutine.Stop ();
 			SetItemQuantityCoroutine = null;
 		}
-		IEnumerator Enum = ChangeText (Quantity, name);
-		SetItemQuantityCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = ChangeText (Quantity, newText);
+		SetItemQuantityCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetItemQuantityCoroutine.Start ());
 	}
 
 	
-	private void SetItemDescription( string name )
+	private void SetItemDescription( string newText )
 	{
 		if( null != SetItemDescriptionCoroutine)
 		{
 			SetItemDescriptionCoroutine.Stop ();
 			SetItemDescriptionCoroutine = null;
 		}
-		IEnumerator Enum = ChangeText (ItemDescription, name);
-		SetItemDescriptionCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = ChangeText (ItemDescription, newText);
+		SetItemDescriptionCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetItemDescriptionCoroutine.Start ());
 	}
 
 	
-	private void SetItemName( string name )
+	private void SetItemName( string newText )
 	{
 		if( null != SetItemNameCoroutine)
 		{
 			SetItemNameCoroutine.Stop ();
 			SetItemNameCoroutine = null;
 		}
-		IEnumerator Enum = ChangeText (ItemName, name);
-		SetItemNameCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = ChangeText (ItemName, newText);
+		SetItemNameCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetItemNameCoroutine.Start ());
 	}
 
@@ -491,8 +491,8 @@ public class NewShopScr : UIScreen {
 			SetIconCoroutine.Stop ();
 			SetIconCoroutine = null;
 		}
-		IEnumerator Enum = SetIconEnum (sprite);
-		SetIconCoroutine = new ManagedCoroutine (Enum);
+		IEnumerator routine = SetIconEnum (sprite);
+		SetIconCoroutine = new ManagedCoroutine (routine);
 		StartCoroutine (SetIconCoroutine.Start ());
 	}
 
@@ -500,9 +500,9 @@ public class NewShopScr : UIScreen {
 	{
 		// This uses the same fade-out, swap, fade-in pattern for the item picture, timed by
 		// SelectionSpeed.
-		Image selection = ItemPhoto ;
+		Image photo = ItemPhoto ;
 		
-		Color initialColor = selection.color;
+		Color initialColor = photo.color;
 		Color finalColor = initialColor;
 		finalColor.a = 0;
 		float time = 0;
@@ -510,17 +510,17 @@ public class NewShopScr : UIScreen {
 		{
 			time += SelectionSpeed * Time.deltaTime;
 			time = Mathf.Clamp (time, 0, 1);
-			selection.color = Color.Lerp (initialColor, finalColor, time);
+			photo.color = Color.Lerp (initialColor, finalColor, time);
 			yield return new WaitForEndOfFrame ();
 		}
 		while(time<1);
 		
 		
-		selection.sprite = sprite;
+		photo.sprite = sprite;
 		
 		
 		
-		initialColor = selection.color;
+		initialColor = photo.color;
 		finalColor = initialColor;
 		finalColor.a = 1;
 		
@@ -529,7 +529,7 @@ public class NewShopScr : UIScreen {
 		{
 			time += SelectionSpeed * Time.deltaTime;
 			time = Mathf.Clamp (time, 0, 1);
-			selection.color = Color.Lerp (initialColor, finalColor, time);
+			photo.color = Color.Lerp (initialColor, finalColor, time);
 			yield return new WaitForEndOfFrame ();
 		}
 		while(time<1);

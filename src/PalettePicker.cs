@@ -113,11 +113,11 @@ public class PalettePicker : MonoBehaviour, IPointerClickHandler
         rect.GetWorldCorners(coord);
 
         Vector3 one = coord[0];
-        Vector3 two = coord[1];
-        Vector3 three = coord[3];
+        Vector3 topLeft = coord[1];
+        Vector3 bottomRight = coord[3];
         Vector3 four = coord[2];
 
-        return new Rect(new Vector2(two.x, two.y), new Vector2(three.x - two.x, -Mathf.Abs(three.y - two.y)));
+        return new Rect(new Vector2(topLeft.x, topLeft.y), new Vector2(bottomRight.x - topLeft.x, -Mathf.Abs(bottomRight.y - topLeft.y)));
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -135,12 +135,12 @@ public class PalettePicker : MonoBehaviour, IPointerClickHandler
             // Example: a click a quarter of the way down gives y = 0.75.
             float y = 1 - (point.y - rect.y) / rect.height;
 
-            Color colora = texture.GetPixel((int)(x * texture.width), (int)(y * texture.height));
+            Color pixelColor = texture.GetPixel((int)(x * texture.width), (int)(y * texture.height));
             // Only fully opaque palette pixels are accepted, so clicks on transparent padding are
             // ignored.
-            if (colora.a == 1)
+            if (pixelColor.a == 1)
             {
-                SetColor(colora);
+                SetColor(pixelColor);
             }
         }
     }
