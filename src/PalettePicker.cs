@@ -112,10 +112,8 @@ public class PalettePicker : MonoBehaviour, IPointerClickHandler
         Vector3[] coord = new Vector3[4];
         rect.GetWorldCorners(coord);
 
-        Vector3 one = coord[0];
         Vector3 topLeft = coord[1];
         Vector3 bottomRight = coord[3];
-        Vector3 four = coord[2];
 
         return new Rect(new Vector2(topLeft.x, topLeft.y), new Vector2(bottomRight.x - topLeft.x, -Mathf.Abs(bottomRight.y - topLeft.y)));
     }
