@@ -126,7 +126,7 @@ public class MonoLeague : MonoBehaviour {
             // previous row's NextNode.
             if (i > 0)
             {
-                temp = Instantiate(First) as TeamClassification;
+                temp = Instantiate(First);
                 temp.name = "TablePosition " + i;
                 temp.transform.parent = (First.transform.parent);
                 temp.transform.localScale = First.transform.localScale;

@@ -111,14 +111,14 @@ public class MovingEntity : MonoBehaviour
         
 		// Expects at least two capsule colliders in children when the fields are unset: index 0 is
 		// the body, index 1 the feet.
-		CapsuleCollider[] Colliders = GetComponentsInChildren<CapsuleCollider>() as CapsuleCollider[];
+		CapsuleCollider[] Colliders = GetComponentsInChildren<CapsuleCollider>();
         if (Collider == null)
         {
-            Collider = Colliders[0] as CapsuleCollider;
+            Collider = Colliders[0];
         }
 		if (FeetsCollider == null)
 		{
-			FeetsCollider = Colliders[1] as CapsuleCollider;
+			FeetsCollider = Colliders[1];
 		}
 
         // Child holding the steering heading; velocity follows its forward while the visible

@@ -152,7 +152,7 @@ public class MyNetworkManager : NetworkManager
         Debug.Log("Map Loaded");
         screen.OnFinish -= new LoadingScreen.OnFinishLoading(Loading_OnFinish);
 
-        NetworkInLobbyPlayer[] players = (NetworkInLobbyPlayer[])FindObjectsOfType<NetworkInLobbyPlayer>();
+        NetworkInLobbyPlayer[] players = FindObjectsOfType<NetworkInLobbyPlayer>();
         if (players == null || players.Length == 0)
             return;
 
@@ -227,7 +227,7 @@ public class MyNetworkManager : NetworkManager
             }
         }
 
-        FieldHelper helper = (FieldHelper)FindObjectOfType<FieldHelper>();
+        FieldHelper helper = FindObjectOfType<FieldHelper>();
         helper.field.enabled = true;
         helper.cameramgr.enabled = true;
     }
@@ -351,7 +351,7 @@ public class MyNetworkManager : NetworkManager
         prefab = playerCharacterPrefabs[0];
 
 
-        GameObject pj = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject pj = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         pj.transform.parent = transform;
 
         NetworkServer.Spawn(pj);
@@ -408,7 +408,7 @@ public class MyNetworkManager : NetworkManager
 
 
         GameObject pj = GameObject.Instantiate(prefab, spawnTransform.transform.position,
-                Quaternion.identity) as GameObject;
+                Quaternion.identity);
         Debug.Log(playerControllerId + " Prefab.nanme:"+ prefab.name + " position:" + spawnTransform.transform.position);
 
         NetworkServer.Spawn(pj);

@@ -220,7 +220,7 @@ public class MyNetworkTransform : NetworkBehaviour {
 
 		// x goes in the high 16 bits and z in the low 16, e.g. x = 1.5, z = -2 gives 1500 << 16 |
 		// (0x8000 | 2000).
-		return (uint)((uint)newFx << 16) | (uint)newFz;
+		return ((uint)newFx << 16) | (uint)newFz;
 	}
 
 	//Decode a Vector2 from an unsigned int of 32 bits

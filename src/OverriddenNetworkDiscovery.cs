@@ -77,7 +77,7 @@ public class OverriddenNetworkDiscovery : NetworkDiscoveryMine
         // add a duplicate entry.
         if (!UPnP.NAT.GetSpecificMapEntry(port, ProtocolType.Udp, out response))
         {
-            bool success = UPnP.NAT.ForwardPort(Network.player.ipAddress.ToString(), port, ProtocolType.Udp, "Paradox Soccer");
+            bool success = UPnP.NAT.ForwardPort(Network.player.ipAddress, port, ProtocolType.Udp, "Paradox Soccer");
             if (success)
                 Debug.Log("Added Forward Port:" + port);
         }
