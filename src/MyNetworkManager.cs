@@ -423,8 +423,7 @@ public class MyNetworkManager : NetworkManager
 
     public short GetNextIndex()
     {
-        short index = (short)ClientScene.localPlayers.Count;
-        return index;
+        return (short)ClientScene.localPlayers.Count;
     }
 
    

@@ -38,8 +38,7 @@ public class SSTB_IA_Behaviour : BaseState<IAPlayer>
 
 	public Vector3 GetPos()
 	{
-		Vector3 target = Quaternion.Euler (0, offsetGrade, 0) * Vector3.right * distance;
-		return target;
+		return Quaternion.Euler (0, offsetGrade, 0) * Vector3.right * distance;
 	}
 
 	public override void OnActivateStateMachine(IAPlayer Owner)

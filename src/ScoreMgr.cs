@@ -64,9 +64,7 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	}
     public bool IsActive()
     {
-        bool a = true;
-
-        return animator.GetBool("Activate") && animator.GetBool("Enter") == a;
+        return animator.GetBool("Activate") && animator.GetBool("Enter");
     }
     void OnDestroy()
     {
