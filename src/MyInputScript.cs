@@ -101,14 +101,14 @@ public class MyInputScript : MonoBehaviour
             }
         }
 
-        InputMap.InputMapping[0] = "Horizontal";
-        InputMap.InputMapping[1] = "Vertical";
-        InputMap.InputMapping[2] = "Fire1";
-        InputMap.InputMapping[3] = "Fire2";
-        InputMap.InputMapping[4] = "Fire3";
-        InputMap.InputMapping[5] = "Fire6";
-        InputMap.InputMapping[6] = "Fire7";
-        InputMap.InputMapping[7] = "Submit";
+        InputMap.InputMapping[(int)ACTION.X_AXIS] = "Horizontal";
+        InputMap.InputMapping[(int)ACTION.Y_AXIS] = "Vertical";
+        InputMap.InputMapping[(int)ACTION.B_SHOOT] = "Fire1";
+        InputMap.InputMapping[(int)ACTION.B_PASS] = "Fire2";
+        InputMap.InputMapping[(int)ACTION.B_POWERUP] = "Fire3";
+        InputMap.InputMapping[(int)ACTION.B_LPOWERUP] = "Fire6";
+        InputMap.InputMapping[(int)ACTION.B_RPOWERUP] = "Fire7";
+        InputMap.InputMapping[(int)ACTION.B_SETTINGS] = "Submit";
 
     }
 
@@ -311,10 +311,10 @@ public class MyInputScript : MonoBehaviour
     void UpdateInput()
     {
         var m = this.system.GetComponent<StandaloneInputModule>();
-        m.horizontalAxis = InputMap.InputMapping[0]!="Empty"?InputMap.InputMapping[0]:m.horizontalAxis;
-        m.verticalAxis = InputMap.InputMapping[1] != "Empty" ? InputMap.InputMapping[1] : m.verticalAxis;
-        m.submitButton = InputMap.InputMapping[2] != "Empty" ? InputMap.InputMapping[2] : m.submitButton;
-        m.cancelButton = InputMap.InputMapping[3] != "Empty" ? InputMap.InputMapping[3] : m.cancelButton;
+        m.horizontalAxis = InputMap.InputMapping[(int)ACTION.X_AXIS]!="Empty"?InputMap.InputMapping[(int)ACTION.X_AXIS]:m.horizontalAxis;
+        m.verticalAxis = InputMap.InputMapping[(int)ACTION.Y_AXIS] != "Empty" ? InputMap.InputMapping[(int)ACTION.Y_AXIS] : m.verticalAxis;
+        m.submitButton = InputMap.InputMapping[(int)ACTION.B_SHOOT] != "Empty" ? InputMap.InputMapping[(int)ACTION.B_SHOOT] : m.submitButton;
+        m.cancelButton = InputMap.InputMapping[(int)ACTION.B_PASS] != "Empty" ? InputMap.InputMapping[(int)ACTION.B_PASS] : m.cancelButton;
     }
 
     void Update()
