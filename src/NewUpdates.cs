@@ -64,8 +64,8 @@ public class NewUpdates : SystemWindow
             // The original axis names are kept so Reactivate can put them back.
             submitButton = module.submitButton;
             cancelButton = module.cancelButton;
-            module.submitButton = MyInputScript.InputMap.InputMapping[2];
-            module.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            module.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            module.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
             SelectedOnShow = sys.currentSelectedGameObject;
         }
 

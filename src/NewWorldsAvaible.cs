@@ -59,8 +59,8 @@ public class NewWorldsAvaible : SystemWindow
             StandaloneInputModule module = sys.GetComponent<StandaloneInputModule>();
             submitButton = module.submitButton;
             cancelButton = module.cancelButton;
-            module.submitButton = MyInputScript.InputMap.InputMapping[2];
-            module.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            module.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            module.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
             SelectedOnShow = sys.currentSelectedGameObject;
         }
 

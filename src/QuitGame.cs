@@ -77,8 +77,8 @@ public class QuitGame :  SystemWindow
             submitButton = alternativeInput.submitButton;
             cancelButton = alternativeInput.cancelButton;
 
-            alternativeInput.submitButton = MyInputScript.InputMap.InputMapping[2];
-            alternativeInput.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            alternativeInput.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            alternativeInput.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
             // Remembers the focused object so focus can return to it after closing.
             SelectedOnShow = mySystem.currentSelectedGameObject;
