@@ -54,7 +54,7 @@ public class MouseRotator : MonoBehaviour {
             dragging = false;
         }
 
-        if (Input.GetAxis(MyInputScript.InputMap.InputMapping[6]) != 0)
+        if (Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_RPOWERUP]) != 0)
         {
             // Gamepad input adds to force and cancels dragging, so the spin then coasts and
             // decays.
@@ -62,7 +62,7 @@ public class MouseRotator : MonoBehaviour {
             force = Mathf.Clamp(force, -maxForce, maxForce);
             dragging = false;
         }
-        else if (Input.GetAxis(MyInputScript.InputMap.InputMapping[5]) != 0)
+        else if (Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_LPOWERUP]) != 0)
         {
             force -= speed * GamePadAccel * Time.deltaTime;
             force = Mathf.Clamp(force, -maxForce, maxForce);

@@ -299,7 +299,7 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         // axis leaves 0, not while it is held.
         if (SystemWindow.GetCurrentWindowNumber() == 0 && UIScreen.GetCurrentWindowNumber() == 0)
         {
-            if (lastInput == 0 && Input.GetAxis(MyInputScript.InputMap.InputMapping[7]) != 0)
+            if (lastInput == 0 && Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SETTINGS]) != 0)
             {
                 Show();
             }
@@ -308,7 +308,7 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         if (closed)
         {
             controller.AnotherFactor2 = 1;
-            lastInput = Input.GetAxis(MyInputScript.InputMap.InputMapping[7]);
+            lastInput = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SETTINGS]);
             return;
         }
 
@@ -324,6 +324,6 @@ public class ScoreMgr : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
        controller.AnotherFactor2 = !pressed && !enter ? 1 : 0;
 
-        lastInput = Input.GetAxis(MyInputScript.InputMap.InputMapping[7]);
+        lastInput = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SETTINGS]);
     }
 }
