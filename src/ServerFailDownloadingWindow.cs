@@ -74,8 +74,8 @@ public class ServerFailDownloadingWindow : SystemWindow
             submitButton = alternativeInput.submitButton;
             cancelButton = alternativeInput.cancelButton;
 
-            alternativeInput.submitButton = MyInputScript.InputMap.InputMapping[2];
-            alternativeInput.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            alternativeInput.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            alternativeInput.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
 
             SelectedOnShow = mySystem.currentSelectedGameObject;
         }

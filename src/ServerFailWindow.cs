@@ -92,8 +92,8 @@ public class ServerFailWindow : SystemWindow
             // twice without a Hide would overwrite them with this window's own mapping.
             this.submitButton = component.submitButton;
             this.cancelButton = component.cancelButton;
-            component.submitButton = MyInputScript.InputMap.InputMapping[2];
-            component.cancelButton = MyInputScript.InputMap.InputMapping[3];
+            component.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            component.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
             this.SelectedOnShow = eventSystem.currentSelectedGameObject;
         }
         if (this.SelectedOnShow != null)

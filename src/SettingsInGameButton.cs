@@ -39,14 +39,14 @@ public class SettingsInGameButton : MonoBehaviour
     {
         if (LastnotPressed)
         {
-            if ((Input.GetAxis(MyInputScript.InputMap.InputMapping[7]) != 0) &&  mgr.currentScreen == null && Game.Game_Mode != Game.Game_Modes.NotInGame
+            if ((Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SETTINGS]) != 0) &&  mgr.currentScreen == null && Game.Game_Mode != Game.Game_Modes.NotInGame
                                                                 && Game.Game_Mode != Game.Game_Modes.WaitingToReplay && SystemWindow.GetCurrentWindowNumber() == 0 && camera.Activated)
             {
                 OnPress();
             }
         }
 
-        LastnotPressed = Input.GetAxis(MyInputScript.InputMap.InputMapping[7]) == 0;
+        LastnotPressed = Input.GetAxis(MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SETTINGS]) == 0;
 
     }
 
