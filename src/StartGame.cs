@@ -74,7 +74,7 @@ public class StartGame : UIScreen {
 
         // Only every third TACTICS value is offered, so dropdown index i maps to tactic 3*i;
         // SetTacticTeam1/2 invert this, and both must change together.
-        for (int i = 0; i < 12; i += 3)
+        for (int i = 0; i < (int)TeamTactics.TACTICS.T_COUNT; i += 3)
         {
             string s = ((TeamTactics.TACTICS)i).ToString();
             Classification.Add(LocalizationMgr.GetLocalizatedKey(s));

@@ -75,8 +75,8 @@ public class StrategyMgr : MonoBehaviour
     {
         int t = (int)StoryModeData.Singleton.SelectedTactic;
         t += 3;
-        if (t >= 12)
-            t -= 12;
+        if (t >= (int)TeamTactics.TACTICS.T_COUNT)
+            t -= (int)TeamTactics.TACTICS.T_COUNT;
 
         StoryModeData.Singleton.SelectedTactic = (TeamTactics.TACTICS)t;
         SetStrategy((TeamTactics.TACTICS)t);
@@ -91,7 +91,7 @@ public class StrategyMgr : MonoBehaviour
         int t = (int)StoryModeData.Singleton.SelectedTactic;
         t -= 3;
         if (t < 0)
-            t = 12 + t;
+            t = (int)TeamTactics.TACTICS.T_COUNT + t;
 
         StoryModeData.Singleton.SelectedTactic = (TeamTactics.TACTICS)t;
         SetStrategy((TeamTactics.TACTICS)t);

@@ -357,7 +357,7 @@ public class Team : MonoBehaviour {
             // Picks one of the first four tactics in steps of three: Random.Range(0, 4) gives
             // 0..3, times 3 gives 0, 3, 6 or 9. This assumes TACTICS has at least ten entries laid
             // out in groups of three.
-            int size = 12;
+            int size = (int)TeamTactics.TACTICS.T_COUNT;
             int part = size / 3;
             TeamTactics.TACTICS tactic = (TeamTactics.TACTICS)(Random.Range(0, part) * 3);
             SelectedTactic = tactic;
