@@ -115,7 +115,7 @@ public class ShopMgr : MonoBehaviour {
 		foreach (ShopItem info in items) 
         {   
 			//No mostrar plugins que ya han sido comprados
-			if (info.GetType () == ShopItem.ITEM_TYPE.APPLICATION_PLUGIN && inventory.HasItem(info as ShopItem))
+			if (info.GetType () == ShopItem.ITEM_TYPE.APPLICATION_PLUGIN && inventory.HasItem(info))
 				continue;
 
 			//Posición en el contenedor
@@ -294,7 +294,7 @@ public class ShopMgr : MonoBehaviour {
 			}
 
 			//Copia para no hacer shadow de la original
-			textureCopy = Instantiate (lastImage.sprite.texture) as Texture2D;
+			textureCopy = Instantiate (lastImage.sprite.texture);
 			image.sprite = Sprite.Create (textureCopy, new Rect (0, 0, textureCopy.width, textureCopy.height), Vector2.zero);
 			
 			lastImage = null;

@@ -259,7 +259,7 @@ public class SkeetShooting : BaseTrainingGame
 			}
 
 		
-			currentLevel = Instantiate( LevelPrefab ) as GameObject;
+			currentLevel = Instantiate( LevelPrefab );
 			currentLevel.transform.parent = transform;
 			currentLevel.transform.position = Vector3.zero;
 			currentLevel.transform.rotation = Quaternion.identity;

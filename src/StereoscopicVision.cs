@@ -196,7 +196,7 @@ public class StereoscopicVision : MonoBehaviour
 						UICamera.rect = new Rect (0f, 0f, 1f, 1f);
 						// The copy renders the planes on layer "UI2", while the original renders
 						// into a texture shown on two of those planes.
-						UICamera2 = Instantiate (UICamera) as Camera;
+						UICamera2 = Instantiate (UICamera);
 						UICamera.enabled = false;
 						UICamera2.depth = UICamera.depth - 1;
 						UICamera2.enabled = true;
@@ -306,7 +306,7 @@ public class StereoscopicVision : MonoBehaviour
 								// The extra camera is itself a child, so it is skipped to avoid
 								// copying it into itself.
 								if (go.name != "VR_VISION") {
-										GameObject go2 = Instantiate (go) as GameObject;
+										GameObject go2 = Instantiate (go);
 										go2.transform.parent = ExtraCamera.transform;
 										go2.transform.localPosition = go.transform.localPosition;
 										go2.transform.localRotation = go.transform.localRotation;

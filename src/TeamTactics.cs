@@ -313,7 +313,7 @@ public static class TeamTactics
     {
         // A null state selects the base tactic. An empty string yields a name ending in "_", which
         // matches no member.
-        string name = tactic.ToString() + (state != null ? "_" + state.ToString() : string.Empty);
+        string name = tactic.ToString() + (state != null ? "_" + state : string.Empty);
         // Enum.Parse throws ArgumentException for any state other than those with a matching
         // member, such as "A" or "D". Passing a suffixed tactic plus a state, such as T_CONTROL_A
         // with "A", also fails.

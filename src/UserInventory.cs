@@ -56,7 +56,7 @@ public class UserInventory : MonoBehaviour {
         // Local save happens first, so it persists even when there is no Facebook object or no
         // login.
         PlayerPrefs.SetString(key, EncryptionMgr.EncryptTripleDes(JsonUtility.ToJson(InventoryData) ) );
-        FacebookAPI facebook = GameObject.FindObjectOfType<FacebookAPI>() as FacebookAPI;
+        FacebookAPI facebook = GameObject.FindObjectOfType<FacebookAPI>();
         if (facebook != null)
         {
             if (facebook.logged)
