@@ -748,7 +748,6 @@ public class STB_IAInteractionState : BaseState<StealTheBallGame>
     }
     public override void OnUpdate(StealTheBallGame Game)
     {
-        bool logic = true;
         if (!Game.GameOver)
         {
             if (Game.currentgameTime >= Game.InTime)
@@ -762,7 +761,7 @@ public class STB_IAInteractionState : BaseState<StealTheBallGame>
             {
                 Game.GameOver = true;
                 // In the non-speed variant, a steal counts only if it was made by sliding.
-                Game.CorrectlyStealed = (Game.player.BasePlayerStateMachine.IsState(Game.player.SlidingState) == logic);
+                Game.CorrectlyStealed = (Game.player.BasePlayerStateMachine.IsState(Game.player.SlidingState));
                 if (Game.CorrectlyStealed)
                 {
                     Game.OnOK();
