@@ -64,11 +64,6 @@ public class StereoscopicVision : MonoBehaviour
 				Update ();
 		}
 
-		private void SetQ ()
-		{
-
-		}
-
 		void OnEnable ()
 		{
 				immediate = true;

@@ -431,7 +431,6 @@ public class Team : MonoBehaviour {
         
         PlayerPositionData[] data = TeamTactics.GetTactic(TeamSide, SelectedTactic);
 
-        Singletons sdb = FindObjectOfType<Singletons>();
         PlayerDataBase playerDB;
         // In multiplayer, the team data is always replaced with the local user's own team.
         if (GameSetup.GameMode == GameSetup.GAME_MODE.MULTIPLAYER_MATCH)
@@ -448,7 +447,6 @@ public class Team : MonoBehaviour {
             playerDB = SetupFiles.PlayersDataBase;
         }
         Dictionary<string, PlayerDataJSON> dict = new Dictionary<string, PlayerDataJSON>();
-        int j = 0;
         foreach (PlayerDataJSON p in playerDB.data)
         {
             // Names must be unique. A duplicate FirstName makes Add throw.
@@ -456,7 +454,6 @@ public class Team : MonoBehaviour {
             {
             }
             dict.Add(p.FirstName, p);
-            j++;
         }
       
         for (int i = 0; i < data.Length; ++i)

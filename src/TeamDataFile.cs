@@ -259,15 +259,6 @@ public static class TeamUtils
 					generator.SetColor ( "mshocks", teamData.SocksColor );
 					generator.SetColor ( "meyes", playerData.EyesColor );
 
-                    Color32 t = generator.GetColor("mshirt1");
-                    t = generator.GetColor("mshirt2");
-                    t = generator.GetColor("mpant");
-                    t = generator.GetColor("mshocks");
-                    t = generator.GetColor("mshoes");
-                    t = generator.GetColor("meyes");
-                    t = generator.GetColor("mhair");
-                    t = generator.GetColor("mskin");
-
                     // The temporary render texture is released and the generator material
                     // destroyed once pixels are read back.
                     RenderTexture generatedTexture = RenderTexture.GetTemporary ( texture.width, texture.height );
