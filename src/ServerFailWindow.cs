@@ -87,13 +87,13 @@ public class ServerFailWindow : SystemWindow
         Time.timeScale = 0f;
         if (eventSystem != null)
         {
-            UnityEngine.EventSystems.StandaloneInputModule component = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            UnityEngine.EventSystems.StandaloneInputModule inputModule = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             // The original button names are kept so Reactivate can put them back. Calling Init
             // twice without a Hide would overwrite them with this window's own mapping.
-            this.submitButton = component.submitButton;
-            this.cancelButton = component.cancelButton;
-            component.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
-            component.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
+            this.submitButton = inputModule.submitButton;
+            this.cancelButton = inputModule.cancelButton;
+            inputModule.submitButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_SHOOT];
+            inputModule.cancelButton = MyInputScript.InputMap.InputMapping[(int)MyInputScript.ACTION.B_PASS];
             this.SelectedOnShow = eventSystem.currentSelectedGameObject;
         }
         if (this.SelectedOnShow != null)
@@ -152,9 +152,9 @@ public class ServerFailWindow : SystemWindow
         }
         if (eventSystem != null)
         {
-            UnityEngine.EventSystems.StandaloneInputModule component = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
-            component.submitButton = this.submitButton;
-            component.cancelButton = this.cancelButton;
+            UnityEngine.EventSystems.StandaloneInputModule inputModule = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            inputModule.submitButton = this.submitButton;
+            inputModule.cancelButton = this.cancelButton;
         }
         if (this.SelectedOnShow != null && !this.MyOwnSystem.gameObject.activeInHierarchy && eventSystem != null)
         {
@@ -167,13 +167,13 @@ public class ServerFailWindow : SystemWindow
             bool enabled = eventSystem.enabled;
             eventSystem.enabled = true;
             eventSystem.SetSelectedGameObject(this.SelectedOnShow);
-            UnityEngine.UI.Button component2 = this.SelectedOnShow.GetComponent<UnityEngine.UI.Button>();
-            if (component2 != null)
+            UnityEngine.UI.Button button = this.SelectedOnShow.GetComponent<UnityEngine.UI.Button>();
+            if (button != null)
             {
-                component2.Select();
+                button.Select();
                 // OnSelect is invoked directly so the highlight state is shown even when the
                 // button was already selected.
-                component2.OnSelect(null);
+                button.OnSelect(null);
             }
             eventSystem.enabled = enabled;
         }

@@ -19,16 +19,16 @@ public class SetAnimationOnAwake : MonoBehaviour
 		{
 			yield return null;
 		}
-		Animation component = Camera.main.GetComponent<Animation>();
-		if (component != null)
+		Animation cameraAnimation = Camera.main.GetComponent<Animation>();
+		if (cameraAnimation != null)
 		{
-			component.clip = this.TravelAnimation;
-			component.AddClip(this.TravelAnimation, this.TravelAnimation.name);
+			cameraAnimation.clip = this.TravelAnimation;
+			cameraAnimation.AddClip(this.TravelAnimation, this.TravelAnimation.name);
 			// Play, Sample and Stop apply the clip's first-frame pose to the camera without
 			// leaving the animation running.
-			component.Play();
-			component.Sample();
-			component.Stop();
+			cameraAnimation.Play();
+			cameraAnimation.Sample();
+			cameraAnimation.Stop();
 		}
 		yield break;
 	}

@@ -19,7 +19,7 @@ public class SetStars : MonoBehaviour
 	}
 
 	/// <summary>
-	/// value is a 0 to 1 rating across five stars. For example, 0.35 gives num 3.5 and num2 = 1.
+	/// value is a 0 to 1 rating across five stars. For example, 0.35 gives halfStars 3.5 and partialStar = 1.
 	/// Star 1 is filled to |(2 - 3.5) / 2| = 0.75, star 0 turns fully opaque, and the rest fade
 	/// out.
 	/// </summary>
@@ -29,41 +29,41 @@ public class SetStars : MonoBehaviour
 		{
 			base.StopAllCoroutines();
 		}
-		float num = value * 10f;
-		float num2 = (float)((int)(num * 0.5f));
-		float num3 = (float)((int)(num * 0.5f) * 2);
-		num3 = Mathf.Clamp(num3, 0f, 10f);
-		float num4 = (num3 - num) * 0.5f;
-		float num5 = Mathf.Abs(num4);
-		num = Mathf.Round(num * 0.5f);
-		Color white = Color.white;
-		Color color = white;
-		color.a = 0f;
+		float halfStars = value * 10f;
+		float partialStar = (float)((int)(halfStars * 0.5f));
+		float partialStarStart = (float)((int)(halfStars * 0.5f) * 2);
+		partialStarStart = Mathf.Clamp(partialStarStart, 0f, 10f);
+		float signedFill = (partialStarStart - halfStars) * 0.5f;
+		float fill = Mathf.Abs(signedFill);
+		halfStars = Mathf.Round(halfStars * 0.5f);
+		Color opaque = Color.white;
+		Color transparent = opaque;
+		transparent.a = 0f;
 		for (int i = 0; i < this.gold.Count; i++)
 		{
 			if (this.gold[i] != null)
 			{
-				Image component = this.gold[i].GetComponent<Image>();
-				Color color2 = component.color;
-				white = color2;
-				white.a = 1f;
-				color = color2;
-				color.a = 0f;
-				if ((float)i == num2)
+				Image image = this.gold[i].GetComponent<Image>();
+				Color starColor = image.color;
+				opaque = starColor;
+				opaque.a = 1f;
+				transparent = starColor;
+				transparent.a = 0f;
+				if ((float)i == partialStar)
 				{
-					component.type = Image.Type.Filled;
-					component.fillMethod = Image.FillMethod.Horizontal;
-					component.fillAmount = num5;
+					image.type = Image.Type.Filled;
+					image.fillMethod = Image.FillMethod.Horizontal;
+					image.fillAmount = fill;
 				}
 				else
 				{
-					component.type = Image.Type.Simple;
+					image.type = Image.Type.Simple;
 				}
 				// Stars start transparent so every change fades in from zero alpha.
-				Image component2 = this.gold[i].GetComponent<Image>();
-				component2.color = color;
-				bool flag = (float)i <= num2;
-				base.StartCoroutine(this.ToAlpha(this.gold[i], (!flag) ? color : white));
+				Image starImage = this.gold[i].GetComponent<Image>();
+				starImage.color = transparent;
+				bool lit = (float)i <= partialStar;
+				base.StartCoroutine(this.ToAlpha(this.gold[i], (!lit) ? transparent : opaque));
 			}
 		}
 	}

@@ -17,8 +17,8 @@ public class StarsMgr : MonoBehaviour
 	public void Start()
 	{
 		this.LevelsData = SetupFiles.LevelsDataBase;
-		BillBoard[] componentsInChildren = base.GetComponentsInChildren<BillBoard>();
-		foreach (BillBoard billBoard in componentsInChildren)
+		BillBoard[] billBoards = base.GetComponentsInChildren<BillBoard>();
+		foreach (BillBoard billBoard in billBoards)
 		{
 			billBoard.axis = BillBoard.Axis.target;
 			billBoard.target = base.transform.parent;
@@ -34,10 +34,10 @@ public class StarsMgr : MonoBehaviour
 	{
 		if (level < StoryModeData.Singleton.LevelStars.Count)
 		{
-			int num = StoryModeData.Singleton.LevelStars[level];
+			int starsWon = StoryModeData.Singleton.LevelStars[level];
 			for (int i = 0; i < 3; i++)
 			{
-				this.stars[i].gameObject.SetActive(num > i);
+				this.stars[i].gameObject.SetActive(starsWon > i);
 			}
 		}
 		else
@@ -79,18 +79,18 @@ public class StarsMgr : MonoBehaviour
 
 	public static int ManagePointsPerStarInMatch(int level, int myGoals, int anotherGoals)
 	{
-		int num = myGoals - anotherGoals;
-		StoryModeData.Singleton.LastStarsWon = StarsMgr.SaveValue((float)num, level, new StarsMgr.EvaluateFunction(StarsMgr.BiggerFunction));
+		int goalDifference = myGoals - anotherGoals;
+		StoryModeData.Singleton.LastStarsWon = StarsMgr.SaveValue((float)goalDifference, level, new StarsMgr.EvaluateFunction(StarsMgr.BiggerFunction));
 		Singletons.LogEvent("Stars", "(Friend Match)" + "Stars Won At level:" + level, StoryModeData.Singleton.LastStarsWon.ToString(), 1L);
 		return StoryModeData.Singleton.LastStarsWon;
 	}
 
 	public static int ManagePointsPerStarInPenalty(int level, int myGoals, int anotherGoals)
 	{
-		int num = myGoals - anotherGoals;
+		int goalDifference = myGoals - anotherGoals;
 		// Penalties only rate the goals scored when the match is won. A draw or a loss records
 		// zero.
-		if ((float)num > 0f)
+		if ((float)goalDifference > 0f)
 		{
 			StoryModeData.Singleton.LastStarsWon = StarsMgr.SaveValue((float)myGoals, level, new StarsMgr.EvaluateFunction(StarsMgr.BiggerFunction));
 		}
@@ -172,7 +172,7 @@ public class StarsMgr : MonoBehaviour
 	/// </summary>
 	public static int SaveValue(float ToCompareValue, int level, StarsMgr.EvaluateFunction function)
 	{
-		int num = function(ToCompareValue, level, SetupFiles.LevelsDataBase);
+		int rating = function(ToCompareValue, level, SetupFiles.LevelsDataBase);
 		if (level >= StoryModeData.Singleton.LevelStars.Count)
 		{
 			// Starting at Count - 1 pads the list with one extra slot beyond the level. For
@@ -183,17 +183,17 @@ public class StarsMgr : MonoBehaviour
 				StoryModeData.Singleton.LevelStars.Add(0);
 			}
 		}
-		int num2 = StoryModeData.Singleton.LevelStars[level];
-		StoryModeData.Singleton.LevelStars[level] = Mathf.Max(num, StoryModeData.Singleton.LevelStars[level]);
-		int num3 = StoryModeData.Singleton.LevelStars[level];
+		int previousBest = StoryModeData.Singleton.LevelStars[level];
+		StoryModeData.Singleton.LevelStars[level] = Mathf.Max(rating, StoryModeData.Singleton.LevelStars[level]);
+		int newBest = StoryModeData.Singleton.LevelStars[level];
 		StoryModeData.Singleton.IncrementedStars = false;
-		if (num3 > num2)
+		if (newBest > previousBest)
 		{
 			StoryModeData.Singleton.IncrementedStars = true;
 		}
 		// Every rating persists immediately, and it also triggers the online sync when a user is
 		// signed in.
 		StoryModeData.Singleton.Save();
-		return num;
+		return rating;
 	}
 }
