@@ -249,14 +249,14 @@ public class Settings : UIScreen
         int selected = Language.value;
         Language.ClearOptions();
 
-        List<string> Wro = new List<string>();
-        Wro.Add("Español");
-        Wro.Add("Deutsch");
-        Wro.Add("Italiano");
-        Wro.Add("English");
-        Wro.Add("Française");
+        List<string> languageNames = new List<string>();
+        languageNames.Add("Español");
+        languageNames.Add("Deutsch");
+        languageNames.Add("Italiano");
+        languageNames.Add("English");
+        languageNames.Add("Française");
 
-        Language.AddOptions(Wro);
+        Language.AddOptions(languageNames);
         updatingLang = true;
         Language.value = selected;
         updatingLang = false;

@@ -164,9 +164,9 @@ public class SettingsInGame : UIScreen
 		ScreenMgr.inputModule.submitButton = OnSubmit;
 		ScreenMgr.inputModule.cancelButton = OnCancel;
 		OnHidden -= new UIScreen.OnEventDelegate(SettingsInGame_OnHidden);
-		foreach (GraphicRaycaster Graphic in RayCasters) {
-			if (Graphic != null) {
-				Graphic.enabled = true;
+		foreach (GraphicRaycaster raycaster in RayCasters) {
+			if (raycaster != null) {
+				raycaster.enabled = true;
 			}
 		}
 
@@ -286,14 +286,14 @@ public class SettingsInGame : UIScreen
         int selected = Language.value;
         Language.ClearOptions();
 
-        List<string> Wro = new List<string>();
-        Wro.Add("Español");
-        Wro.Add("Deutsch");
-        Wro.Add("Italiano");
-        Wro.Add("English");
-        Wro.Add("Française");
+        List<string> languageNames = new List<string>();
+        languageNames.Add("Español");
+        languageNames.Add("Deutsch");
+        languageNames.Add("Italiano");
+        languageNames.Add("English");
+        languageNames.Add("Française");
 
-        Language.AddOptions(Wro);
+        Language.AddOptions(languageNames);
         updatingLang = true;
         Language.value = selected;
         updatingLang = false;

@@ -116,11 +116,11 @@ public class SetupFiles : MonoBehaviour {
 
         if (AllowDownloads)
         {
-            UnityWebRequest Ping = UnityWebRequest.Get(server + PlatformFolder + key + ".Version");
-            Ping.timeout = 10;
-            yield return Ping.Send();
+            UnityWebRequest ping = UnityWebRequest.Get(server + PlatformFolder + key + ".Version");
+            ping.timeout = 10;
+            yield return ping.Send();
 
-            if (!string.IsNullOrEmpty(Ping.error))
+            if (!string.IsNullOrEmpty(ping.error))
                 FailConnectionWithServer = true;
 
         }
@@ -351,44 +351,44 @@ public class SetupFiles : MonoBehaviour {
 
 
                     AssetBundleData data=JsonUtility.FromJson<AssetBundleData>(FilesSetupData);
-                    foreach (string file2 in data.AssetBundleFiles)
+                    foreach (string filePath in data.AssetBundleFiles)
                     {
-                        VersionFile filedata1 = new VersionFile();
-                        filedata1.FilePath = file2;
-                        filedata1.type = VersionFile.TYPE.ASSETBUNDLES;
-                        string extension = Path.GetExtension(filedata1.FilePath);
-                        string key2 = filedata1.FilePath;
+                        VersionFile versionFile = new VersionFile();
+                        versionFile.FilePath = filePath;
+                        versionFile.type = VersionFile.TYPE.ASSETBUNDLES;
+                        string extension = Path.GetExtension(versionFile.FilePath);
+                        string versionKey = versionFile.FilePath;
                         if (!string.IsNullOrEmpty(extension))
-                            key2 = key2.Replace(extension, string.Empty);
+                            versionKey = versionKey.Replace(extension, string.Empty);
 
-                        if (PlayerPrefs.HasKey(key2))
+                        if (PlayerPrefs.HasKey(versionKey))
                         {
-                            filedata1.Version = PlayerPrefs.GetFloat(key2);
+                            versionFile.Version = PlayerPrefs.GetFloat(versionKey);
                         }
                         else
-                            filedata1.Version = 0.0f;
+                            versionFile.Version = 0.0f;
 
-                        mgr.files.Add(filedata1);
+                        mgr.files.Add(versionFile);
                     }
 
-                    foreach (string file2 in data.LoadingVideos)
+                    foreach (string filePath in data.LoadingVideos)
                     {
-                        VersionFile filedata1 = new VersionFile();
-                        filedata1.FilePath = file2;
-                        filedata1.type = VersionFile.TYPE.VIDEO;
-                        string extension = Path.GetExtension(filedata1.FilePath);
-                        string key2 = filedata1.FilePath;
+                        VersionFile versionFile = new VersionFile();
+                        versionFile.FilePath = filePath;
+                        versionFile.type = VersionFile.TYPE.VIDEO;
+                        string extension = Path.GetExtension(versionFile.FilePath);
+                        string versionKey = versionFile.FilePath;
                         if (!string.IsNullOrEmpty(extension))
-                            key2 = key2.Replace(extension, string.Empty);
+                            versionKey = versionKey.Replace(extension, string.Empty);
 
-                        if (PlayerPrefs.HasKey(key2))
+                        if (PlayerPrefs.HasKey(versionKey))
                         {
-                            filedata1.Version = PlayerPrefs.GetFloat(key2);
+                            versionFile.Version = PlayerPrefs.GetFloat(versionKey);
                         }
                         else
-                            filedata1.Version = 0.0f;
+                            versionFile.Version = 0.0f;
 
-                        mgr.files.Add(filedata1);
+                        mgr.files.Add(versionFile);
                     }
                 }
                 
@@ -421,9 +421,9 @@ public class SetupFiles : MonoBehaviour {
         else
         {
             path = Application.streamingAssetsPath + "/AssetBundles/localization";
-            byte[] myLoadedAssetBundle = File.ReadAllBytes(path);
+            byte[] bundleBytes = File.ReadAllBytes(path);
 
-            LocalizationAssetBundle = AssetBundle.LoadFromMemory(myLoadedAssetBundle);
+            LocalizationAssetBundle = AssetBundle.LoadFromMemory(bundleBytes);
         }
 
     }

@@ -343,10 +343,10 @@ public class UnityAdsTest : MonoBehaviour
         // With no UserInventory in the scene, the reward is logged but no coins are granted.
         if (inv != null)
         {
-            UnityShop Shop = FindObjectOfType<UnityShop>();
+            UnityShop unityShop = FindObjectOfType<UnityShop>();
             // Coins per video come from the shop item "onShowVideo" when the shop lists it;
             // otherwise 1 coin is given. For example, an item Number of 5 adds 5 coins.
-            ShopItem MiProducto = Shop.MyShopInventary.HasSomeOne(new ShopItem("onShowVideo", "CONSUMABLE", 0, string.Empty, string.Empty, 0, false));
+            ShopItem MiProducto = unityShop.MyShopInventary.HasSomeOne(new ShopItem("onShowVideo", "CONSUMABLE", 0, string.Empty, string.Empty, 0, false));
             if (MiProducto != null)
             {
                 inv.InventoryData.VirtualMoney += (MiProducto.Number);
@@ -470,14 +470,14 @@ public class UnityAdsTest : MonoBehaviour
     /// </summary>
     public static bool UseFenvilinAds()
     {
-        UnityShop Shop = FindObjectOfType<UnityShop>();
-        ShopItem AdPriority = Shop.MyShopInventary.HasSomeOne(new ShopItem("FenvilinAdPriority", "APPLICATION_SETTING", 0, string.Empty, string.Empty, 0, false));
-        if (AdPriority != null)
+        UnityShop unityShop = FindObjectOfType<UnityShop>();
+        ShopItem adPriorityItem = unityShop.MyShopInventary.HasSomeOne(new ShopItem("FenvilinAdPriority", "APPLICATION_SETTING", 0, string.Empty, string.Empty, 0, false));
+        if (adPriorityItem != null)
         {
             if (AdsInstance.FenvilinAds != null)
             {
-                float Random1 = Random.Range(0.0f, 1.0f);
-                bool CanShow = Random1 < AdPriority.Prize;
+                float roll = Random.Range(0.0f, 1.0f);
+                bool CanShow = roll < adPriorityItem.Prize;
                 if (CanShow)
                 {
                     bool justStart = false;
@@ -527,15 +527,15 @@ public class UnityAdsTest : MonoBehaviour
     {
         // A request that fails or takes more than 10 seconds ends the coroutine, so no ad is tried
         // while offline.
-        UnityWebRequest Ping = UnityWebRequest.Get("www.google.es");
-        Ping.timeout = 10;
-        yield return Ping.Send();
-        if (!string.IsNullOrEmpty(Ping.error))
+        UnityWebRequest ping = UnityWebRequest.Get("www.google.es");
+        ping.timeout = 10;
+        yield return ping.Send();
+        if (!string.IsNullOrEmpty(ping.error))
         {
-            Ping.Dispose();
+            ping.Dispose();
             yield break;
         }
-        Ping.Dispose();
+        ping.Dispose();
         // Reloads the remote priority before each choice, so a changed setting applies to the next
         // ad without a restart.
         yield return AdsInstance.StartCoroutine(AdsInstance.LoadSettings());
@@ -610,15 +610,15 @@ public class UnityAdsTest : MonoBehaviour
     public static IEnumerator ShowAdsEn()
     {
         GameSetup setup = FindObjectOfType<GameSetup>();
-        UnityWebRequest Ping = UnityWebRequest.Get("www.google.es");
-        Ping.timeout = 10;
-        yield return Ping.Send();
-        if (!string.IsNullOrEmpty(Ping.error))
+        UnityWebRequest ping = UnityWebRequest.Get("www.google.es");
+        ping.timeout = 10;
+        yield return ping.Send();
+        if (!string.IsNullOrEmpty(ping.error))
         {
-            Ping.Dispose();
+            ping.Dispose();
             yield break;
         }
-        Ping.Dispose();
+        ping.Dispose();
         yield return AdsInstance.StartCoroutine(AdsInstance.LoadSettings());
         // The in-house interstitial also needs advertismentActivate, but UseFenvilinAds runs first
         // and still updates its daily counters when ads are off.
