@@ -106,8 +106,8 @@ public class ShopMgr : MonoBehaviour {
 		// y starts at the offset and only moves downward, so -y at the end is the total content
 		// height.
 		float y = initialOffset.y;
-		int r = 0;
-		int c = 0;
+		int column = 0;
+		int row = 0;
 		// Only the first item that is shown gets selected, so the detail panel never starts empty
 		// when there is at least one item.
 		bool cont = true;
@@ -119,10 +119,10 @@ public class ShopMgr : MonoBehaviour {
 				continue;
 
 			//Posición en el contenedor
-			x = initialOffset.x + r * buttonSize.x;
+			x = initialOffset.x + column * buttonSize.x;
 			
 			//Construcción del botón
-			Button bt = CreateButton(r.ToString() + "_" + c.ToString(), content, new Vector3(x, y, 0), new Vector2(buttonSize.x * 0.95f, buttonSize.y * 0.95f), null, info);					
+			Button bt = CreateButton(column.ToString() + "_" + row.ToString(), content, new Vector3(x, y, 0), new Vector2(buttonSize.x * 0.95f, buttonSize.y * 0.95f), null, info);					
 			buttons.Add (bt);
 
 			//Inicializar la información como activa
@@ -139,17 +139,17 @@ public class ShopMgr : MonoBehaviour {
 			li.Begin(ScrollView.gameObject.GetComponent<RectTransform>(), bt.gameObject.GetComponent<RectTransform>());
 
 			//Siguiente posición
-			if (r < atomWidth)
-				r++;
+			if (column < atomWidth)
+				column++;
 
-			if (r >= atomWidth) 
+			if (column >= atomWidth) 
             {
-				r = 0;
-				c++;
+				column = 0;
+				row++;
 				y -= buttonSize.y;
 			}
 		}
-		if (r > 0)
+		if (column > 0)
 			y -= buttonSize.y;
 		//Ajustar el tamaño del contenedor a los elementos
 		content.sizeDelta = new Vector2 (ScrollView.rect.width - 10 * initialOffset.x - scrollbarSize, -y);

@@ -250,9 +250,9 @@ public class SkeetShooting : BaseTrainingGame
 			if ( currentLevel != null )
 			{
 
-				foreach( ColliderCallbacks col2 in Cones )
+				foreach( ColliderCallbacks cone in Cones )
 				{
-					col2.OnCollisionEnterEvt -= OnCollideWithCone;
+					cone.OnCollisionEnterEvt -= OnCollideWithCone;
 				}
 
 				DestroyImmediate( currentLevel );
@@ -275,9 +275,9 @@ public class SkeetShooting : BaseTrainingGame
 					Cones.Add( item );
 			}
 
-			foreach( ColliderCallbacks col2 in Cones )
+			foreach( ColliderCallbacks cone in Cones )
 			{
-				col2.OnCollisionEnterEvt += OnCollideWithCone;
+				cone.OnCollisionEnterEvt += OnCollideWithCone;
 			}
 
 			allBodies.Clear ();

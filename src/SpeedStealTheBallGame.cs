@@ -163,11 +163,11 @@ public class SpeedStealTheBallGame :  BaseTrainingGame
         if (UI)
         {
             Canvas canvas = FindObjectOfType<BaseScene>().GetComponentInChildren<Canvas>();
-            GameObject instanceParticle = UI;
-            instanceParticle.transform.parent = canvas.transform;
-            instanceParticle.transform.localPosition = Vector3.zero;
-            instanceParticle.transform.localRotation = Quaternion.identity;
-            instanceParticle.transform.localScale = Vector3.one;
+            GameObject UIinst = UI;
+            UIinst.transform.parent = canvas.transform;
+            UIinst.transform.localPosition = Vector3.zero;
+            UIinst.transform.localRotation = Quaternion.identity;
+            UIinst.transform.localScale = Vector3.one;
         }
         ResetGame();
         // UI is dereferenced here without the null check used above, so the UI object must be
@@ -180,10 +180,10 @@ public class SpeedStealTheBallGame :  BaseTrainingGame
     {
         // Random.Range with int bounds excludes the maximum, so any of the four opponents can
         // start with the ball.
-        int num = UnityEngine.Random.Range(0, OpponentTeam.Players.Count);
-        BasePlayer player = OpponentTeam.Players[num];
-        Ball.transform.position = player.transform.position;
-        Ball.SetOwner(player);
+        int randomChoice = UnityEngine.Random.Range(0, OpponentTeam.Players.Count);
+        BasePlayer selectedPlayer = OpponentTeam.Players[randomChoice];
+        Ball.transform.position = selectedPlayer.transform.position;
+        Ball.SetOwner(selectedPlayer);
 
     }
 
@@ -203,35 +203,35 @@ public class SpeedStealTheBallGame :  BaseTrainingGame
 
 
         // Each opponent's steering group is the other three plus the player, never itself.
-        List<MovingEntity> entities = new List<MovingEntity>();
-        entities.Add(P2);
-        entities.Add(P3);
-        entities.Add(P4);
-        entities.Add(player);
-        P1.Steering.SetMembers(entities);
+        List<MovingEntity> p1Members = new List<MovingEntity>();
+        p1Members.Add(P2);
+        p1Members.Add(P3);
+        p1Members.Add(P4);
+        p1Members.Add(player);
+        P1.Steering.SetMembers(p1Members);
 
-        List<MovingEntity> entities1 = new List<MovingEntity>();
-        entities1.Add(P1);
-        entities1.Add(P3);
-        entities1.Add(P4);
-        entities1.Add(player);
-        P2.Steering.SetMembers(entities1);
+        List<MovingEntity> p2Members = new List<MovingEntity>();
+        p2Members.Add(P1);
+        p2Members.Add(P3);
+        p2Members.Add(P4);
+        p2Members.Add(player);
+        P2.Steering.SetMembers(p2Members);
 
 
 
-        List<MovingEntity> entities2 = new List<MovingEntity>();
-        entities2.Add(P1);
-        entities2.Add(P2);
-        entities2.Add(P4);
-        entities2.Add(player);
-        P3.Steering.SetMembers(entities2);
+        List<MovingEntity> p3Members = new List<MovingEntity>();
+        p3Members.Add(P1);
+        p3Members.Add(P2);
+        p3Members.Add(P4);
+        p3Members.Add(player);
+        P3.Steering.SetMembers(p3Members);
 
-        List<MovingEntity> entities3 = new List<MovingEntity>();
-        entities3.Add(P1);
-        entities3.Add(P2);
-        entities3.Add(P3);
-        entities3.Add(player);
-        P4.Steering.SetMembers(entities3);
+        List<MovingEntity> p4Members = new List<MovingEntity>();
+        p4Members.Add(P1);
+        p4Members.Add(P2);
+        p4Members.Add(P3);
+        p4Members.Add(player);
+        P4.Steering.SetMembers(p4Members);
 
         P1.ResetAnimation();
         P2.ResetAnimation();
@@ -499,9 +499,9 @@ public class SpeedStealTheBallGame :  BaseTrainingGame
                     if (localTargetPos.z > 0 && localTargetPos.z < 0.5f)
                     {
                        
-                        HumanFieldPlayer player1 = player as HumanFieldPlayer;
+                        HumanFieldPlayer fieldPlayer = player as HumanFieldPlayer;
 
-                        player1.Slide(10, Ball.GetPlanarFuturePosition(0.1f));
+                        fieldPlayer.Slide(10, Ball.GetPlanarFuturePosition(0.1f));
 
                     }
 

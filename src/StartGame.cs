@@ -70,18 +70,18 @@ public class StartGame : UIScreen {
         TacticTeam1.ClearOptions();
         TacticTeam2.ClearOptions();
 
-        List<string> Classification = new List<string>();
+        List<string> options = new List<string>();
 
         // Only every third TACTICS value is offered, so dropdown index i maps to tactic 3*i;
         // SetTacticTeam1/2 invert this, and both must change together.
         for (int i = 0; i < (int)TeamTactics.TACTICS.T_COUNT; i += 3)
         {
             string s = ((TeamTactics.TACTICS)i).ToString();
-            Classification.Add(LocalizationMgr.GetLocalizatedKey(s));
+            options.Add(LocalizationMgr.GetLocalizatedKey(s));
         }
 
-        TacticTeam1.AddOptions(Classification);
-        TacticTeam2.AddOptions(Classification);
+        TacticTeam1.AddOptions(options);
+        TacticTeam2.AddOptions(options);
     }
 
     private void UpdateGameTime()
@@ -100,13 +100,13 @@ public class StartGame : UIScreen {
         // ClearOptions resets the dropdown, so a language change rebuilds the list and the option
         // order must still match SetGameTime.
         GameTime.ClearOptions();
-        List<string> Classification = new List<string>();
-        Classification.Add(LocalizationMgr.GetLocalizatedKey("ONE MINUT"));
-        Classification.Add(LocalizationMgr.GetLocalizatedKey("FIVE MINUTS"));
-        Classification.Add(LocalizationMgr.GetLocalizatedKey("TEN MINUTS"));
-        Classification.Add(LocalizationMgr.GetLocalizatedKey("FIFTEEN MINUTS"));
+        List<string> options = new List<string>();
+        options.Add(LocalizationMgr.GetLocalizatedKey("ONE MINUT"));
+        options.Add(LocalizationMgr.GetLocalizatedKey("FIVE MINUTS"));
+        options.Add(LocalizationMgr.GetLocalizatedKey("TEN MINUTS"));
+        options.Add(LocalizationMgr.GetLocalizatedKey("FIFTEEN MINUTS"));
 
-        GameTime.AddOptions(Classification);
+        GameTime.AddOptions(options);
     }
 
     private void UpdateGameMode()
@@ -121,16 +121,16 @@ public class StartGame : UIScreen {
         }
 
         GameMode.ClearOptions();
-        List<string> Classification = new List<string>();
+        List<string> options = new List<string>();
         // Shows the first four GAME_MODE values in enum order, so the dropdown index casts
         // straight to GAME_MODE in SetGameType.
         for (int i = 0; i < 4; i++)
         {
             string s = ((Field.GAME_MODE)i).ToString();
-            Classification.Add(LocalizationMgr.GetLocalizatedKey(s));
+            options.Add(LocalizationMgr.GetLocalizatedKey(s));
         }
 
-        GameMode.AddOptions(Classification);
+        GameMode.AddOptions(options);
     }
 
     public void GoBack()
