@@ -229,17 +229,17 @@ public class SteeringBehaviours : MonoBehaviour
         return SteeringForce;
     }
 
-    Vector3 Interpose(Transform Object, Vector3 target, float DistFromTarget)
+    Vector3 Interpose(Transform agent, Vector3 target, float DistFromTarget)
     {
         target.y = m_pPlayer.PhysicGO.transform.position.y;
 
         // first we need the position of the two target vehicles
-        Vector3 HP = target - Object.transform.position;
+        Vector3 HP = target - agent.transform.position;
         HP.y = 0;
 
-        // DistFromTarget is a fraction along the line from Object to target. 0.5 aims at the
+        // DistFromTarget is a fraction along the line from agent to target. 0.5 aims at the
         // midpoint and 1 at target.
-        return Arrive(Object.transform.position + HP * DistFromTarget, Deceleration.normal);
+        return Arrive(agent.transform.position + HP * DistFromTarget, Deceleration.normal);
     }
 
     void FindNeighbours()
@@ -737,10 +737,10 @@ public class SteeringBehaviours : MonoBehaviour
         return m_pPlayer.PhysicGO.transform.TransformVector(SteeringForce);
     }
 
-    bool LineIntersection2D(Transform Object, Vector3 Sensor, Transform Wall, ref float dist, ref Vector3 force)
+    bool LineIntersection2D(Transform body, Vector3 Sensor, Transform Wall, ref float dist, ref Vector3 force)
     {
         // Adaptation from http://www.gamedev.net/community/forums/topic.asp?topic_id=497110
-        Vector3 from = Object.position;
+        Vector3 from = body.position;
         Vector3 to = Sensor;
         from.y = 0;
         to.y = 0;

@@ -275,10 +275,10 @@ public class StereoscopicVision : MonoBehaviour
 				Materials [0].mainTexture = RenderTextures [0];
 				GamePlayCamera.targetTexture = RenderTextures [0];
 
-				GameObject Plane = GameObject.CreatePrimitive (PrimitiveType.Quad);
-				Collider c = Plane.GetComponent<Collider> ();
+				GameObject plane = GameObject.CreatePrimitive (PrimitiveType.Quad);
+				Collider c = plane.GetComponent<Collider> ();
 				Destroy (c);
-				RenderPlanes.Add (Plane);
+				RenderPlanes.Add (plane);
 				AdjustPlaneToCamera (UICamera, RenderPlanes [0]);
 				RenderPlanes [0].GetComponent<Renderer> ().material = Materials [0];
 				RenderPlanes [0].layer = UICamera.gameObject.layer;
@@ -301,11 +301,11 @@ public class StereoscopicVision : MonoBehaviour
 								// The extra camera is itself a child, so it is skipped to avoid
 								// copying it into itself.
 								if (go.name != "VR_VISION") {
-										GameObject go2 = Instantiate (go);
-										go2.transform.parent = ExtraCamera.transform;
-										go2.transform.localPosition = go.transform.localPosition;
-										go2.transform.localRotation = go.transform.localRotation;
-										go2.transform.localScale = go.transform.localScale;
+										GameObject childCopy = Instantiate (go);
+										childCopy.transform.parent = ExtraCamera.transform;
+										childCopy.transform.localPosition = go.transform.localPosition;
+										childCopy.transform.localRotation = go.transform.localRotation;
+										childCopy.transform.localScale = go.transform.localScale;
 								}
 						}
 
@@ -373,10 +373,10 @@ public class StereoscopicVision : MonoBehaviour
 								Materials [index].mainTexture = RenderTextures [i];
 						}
 			
-						GameObject Plane = GameObject.CreatePrimitive (PrimitiveType.Quad);
-						Collider c = Plane.GetComponent<Collider> ();
+						GameObject plane = GameObject.CreatePrimitive (PrimitiveType.Quad);
+						Collider c = plane.GetComponent<Collider> ();
 						Destroy (c);
-						RenderPlanes.Add (Plane);
+						RenderPlanes.Add (plane);
 						AdjustPlaneToCamera (UICamera2, RenderPlanes [index]);
 						RenderPlanes [index].name = "EYE_MAGIC";
 						RenderPlanes [index].GetComponent<Renderer> ().material = Materials [index];
@@ -489,7 +489,7 @@ public class StereoscopicVision : MonoBehaviour
 		/// The camera is briefly set to zero rotation so the viewport corners give an axis-aligned
 		/// size, and its rotation is put back afterwards.
 		/// </summary>
-		void AdjustPlaneToCamera (Camera cam, GameObject Plane)
+		void AdjustPlaneToCamera (Camera cam, GameObject plane)
 		{
 				Vector3 CameraRotation = cam.transform.rotation.eulerAngles;
 				cam.transform.rotation = Quaternion.Euler (Vector3.zero);
@@ -497,11 +497,11 @@ public class StereoscopicVision : MonoBehaviour
 				Vector3 RightUp = cam.ViewportToWorldPoint (new Vector3 (1f, 1f, cam.nearClipPlane));
 				Vector3 QuadScale = RightUp - LeftDown;
 				QuadScale.z = 1f;
-				Plane.transform.parent = cam.transform;
-				Plane.transform.localScale = QuadScale;
+				plane.transform.parent = cam.transform;
+				plane.transform.localScale = QuadScale;
 				// Placed just beyond the near clip plane so the quad is not clipped yet fills the
 				// view.
-				Plane.transform.localPosition = new Vector3 (0, 0, cam.nearClipPlane + 0.001f);
+				plane.transform.localPosition = new Vector3 (0, 0, cam.nearClipPlane + 0.001f);
 				cam.transform.rotation = Quaternion.Euler (CameraRotation);
 		}
 

@@ -76,11 +76,11 @@ public class StoryModeData
 
 	public PerformanceData GetPlayerPerformance(int id)
 	{
-		foreach (PerformanceData current in this.PlayersPerformance)
+		foreach (PerformanceData entry in this.PlayersPerformance)
 		{
-			if (current.playerId == id)
+			if (entry.playerId == id)
 			{
-				return current;
+				return entry;
 			}
 		}
 		return null;
@@ -92,13 +92,13 @@ public class StoryModeData
 	/// </summary>
 	public void IncreaseNotPlayingPlayers(List<int> playerWhoPlay, float value)
 	{
-		foreach (PerformanceData current in this.PlayersPerformance)
+		foreach (PerformanceData entry in this.PlayersPerformance)
 		{
-			if (playerWhoPlay.IndexOf(current.playerId) < 0)
+			if (playerWhoPlay.IndexOf(entry.playerId) < 0)
 			{
-				current.Performance += value;
-				current.Performance = Mathf.Clamp(current.Performance, 0f, 1f);
-				Debug.Log("The player:" + current.playerId + " not played at match.INCREASE Performance:" + current.Performance);
+				entry.Performance += value;
+				entry.Performance = Mathf.Clamp(entry.Performance, 0f, 1f);
+				Debug.Log("The player:" + entry.playerId + " not played at match.INCREASE Performance:" + entry.Performance);
 			}
 		}
 	}
@@ -109,18 +109,18 @@ public class StoryModeData
 	/// </summary>
 	public bool SomePlayerTired()
 	{
-		foreach (PerformanceData current in this.PlayersPerformance)
+		foreach (PerformanceData entry in this.PlayersPerformance)
 		{
-			PlayerDataJSON playerDataJSON = null;
-			foreach (PlayerDataJSON current2 in this.myPlayers.data)
+			PlayerDataJSON ownedPlayer = null;
+			foreach (PlayerDataJSON player in this.myPlayers.data)
 			{
-				if (current.playerId == current2.Id)
+				if (entry.playerId == player.Id)
 				{
-					playerDataJSON = current2;
+					ownedPlayer = player;
 					break;
 				}
 			}
-			if (playerDataJSON != null && current.Performance < 0.5f)
+			if (ownedPlayer != null && entry.Performance < 0.5f)
 			{
 				return true;
 			}
@@ -152,25 +152,25 @@ public class StoryModeData
 
 	/// <summary>
 	/// Lazy loader. The first access decrypts the saved data or creates fresh data. Teams 0 and 1
-	/// are unlocked only when the team database is loaded. When that database is missing, the flag
+	/// are unlocked only when the team database is loaded. When that database is missing, the justLoaded flag
 	/// is lost and the unlock never happens for this instance.
 	/// </summary>
 	public static StoryModeData Singleton
 	{
 		get
 		{
-			bool flag = false;
+			bool justLoaded = false;
 			if (StoryModeData.data == null && PlayerPrefs.HasKey(StoryModeData.GetPlayerPrefKey()))
 			{
 				StoryModeData.data = JsonUtility.FromJson<StoryModeData>(EncryptionMgr.DecrypthTripleDes(PlayerPrefs.GetString(StoryModeData.GetPlayerPrefKey()), null));
-				flag = true;
+				justLoaded = true;
 			}
 			if (StoryModeData.data == null)
 			{
 				StoryModeData.data = new StoryModeData();
-				flag = true;
+				justLoaded = true;
 			}
-			if (flag && SetupFiles.TeamsDataBase != null)
+			if (justLoaded && SetupFiles.TeamsDataBase != null)
 			{
 				StoryModeData.data.MarkAsUnblockedTeam(0);
 				StoryModeData.data.MarkAsUnblockedTeam(1);
@@ -232,14 +232,14 @@ public class StoryModeData
 		PlayerDataBase playerDataBase = new PlayerDataBase();
 		// Each ID is resolved through its first name to the first player with that name in the
 		// database.
-		foreach (int current in SetupFiles.TeamsDataBase.teams[0].PlayerIDs)
+		foreach (int playerId in SetupFiles.TeamsDataBase.teams[0].PlayerIDs)
 		{
-			string firstName = SetupFiles.PlayersDataBase.data[current].FirstName;
-			foreach (PlayerDataJSON current2 in SetupFiles.PlayersDataBase.data)
+			string firstName = SetupFiles.PlayersDataBase.data[playerId].FirstName;
+			foreach (PlayerDataJSON player in SetupFiles.PlayersDataBase.data)
 			{
-				if (current2.FirstName == firstName)
+				if (player.FirstName == firstName)
 				{
-					playerDataBase.data.Add(current2);
+					playerDataBase.data.Add(player);
 					break;
 				}
 			}
@@ -288,17 +288,17 @@ public class StoryModeData
 
 	public int RemainingTeams(List<TeamDataJSON> teams)
 	{
-		int num = 0;
+		int unblockedCount = 0;
 		for (int i = 1; i < teams.Count; i++)
 		{
 			if (this.UnblockedTeams.IndexOf(i) >= 0)
 			{
-				num++;
+				unblockedCount++;
 			}
 		}
 		// The minus one assumes one team (index 0) is never counted as remaining. Unlocked IDs
 		// outside the list's range are ignored.
-		return teams.Count - 1 - num;
+		return teams.Count - 1 - unblockedCount;
 	}
 
 	public bool AllTeamsUnblocked(List<TeamDataJSON> teams)

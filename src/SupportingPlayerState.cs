@@ -78,20 +78,20 @@ public class SupportingPlayerState : BaseState<IAPlayer>
         else time = 0;
 
         Vector3 a = Vector3.zero;
-        // t1: the ball owner has a shot of its own, so no pass is asked for.
-        bool t1 = Owner.Ball.Owner != null && Owner.Ball.Owner.MyTeam.CanShootToGoal(Owner.Ball.Owner.transform.position, .5f, ref a);
-        // t2: already at the support spot and the owner cannot shoot.
-        bool t2 = Owner.Ball.Owner != null && Owner.Steering.AtTarget() && !t1;
-        // t3: this player has a shot and both it and the owner have no enemy within 2 units;
+        // ownerCanShoot: the ball owner has a shot of its own, so no pass is asked for.
+        bool ownerCanShoot = Owner.Ball.Owner != null && Owner.Ball.Owner.MyTeam.CanShootToGoal(Owner.Ball.Owner.transform.position, .5f, ref a);
+        // waitingAtSpot: already at the support spot and the owner cannot shoot.
+        bool waitingAtSpot = Owner.Ball.Owner != null && Owner.Steering.AtTarget() && !ownerCanShoot;
+        // hasOpenShot: this player has a shot and both it and the owner have no enemy within 2 units;
         // Owner.EnemiesByDistance is indexed without a count check.
-        bool t3 = Owner.Ball.Owner != null && !t1 && Owner.MyTeam.CanShootToGoal(Owner.transform.position, .5f, ref a) && !Owner.IsThreatened && Owner.Ball.Owner.EnemiesByDistance.Count > 0 && Owner.Ball.Owner.EnemiesByDistance[0].distance > 2 && Owner.EnemiesByDistance[0].distance > 2;
+        bool hasOpenShot = Owner.Ball.Owner != null && !ownerCanShoot && Owner.MyTeam.CanShootToGoal(Owner.transform.position, .5f, ref a) && !Owner.IsThreatened && Owner.Ball.Owner.EnemiesByDistance.Count > 0 && Owner.Ball.Owner.EnemiesByDistance[0].distance > 2 && Owner.EnemiesByDistance[0].distance > 2;
 
         // Own colliders are switched off during the pass checks and switched back on on every path
         // afterwards.
         Owner.Collider.enabled = false;
         Owner.FeetsCollider.enabled = false;
 
-        if (t2 || t3)
+        if (waitingAtSpot || hasOpenShot)
         {
             if (Owner.MyTeam.CanPass(Owner.Ball.Owner.transform.position, Owner.WhereIWillStay(Owner.PassPrediction, Owner.Ball.Owner),
                 Owner.RadiusRayToPass, Owner.EnemyDistanceInPassPosition
