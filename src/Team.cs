@@ -183,7 +183,7 @@ public class Team : MonoBehaviour {
             {
                 Transform HomeRegion = Field.GetRegionTransform(TacticToApply[idx].HomeRegionIndex);
                 IAPlayer iaPlayer = player as IAPlayer;
-                ParticleSystem[] t = iaPlayer.GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] particles = iaPlayer.GetComponentsInChildren<ParticleSystem>();
 
                 iaPlayer.HomeRegion = HomeRegion;
                 iaPlayer.transform.position = iaPlayer.HomeRegion.transform.position;
@@ -202,7 +202,7 @@ public class Team : MonoBehaviour {
                 }
                 else
                 {
-                    foreach (ParticleSystem s in t)
+                    foreach (ParticleSystem s in particles)
                     {
                         s.Stop();
                         s.Play();
@@ -254,9 +254,9 @@ public class Team : MonoBehaviour {
                 }
                 Vector3 distance3DVector = BestSupportSpot.transform.position - player.transform.position;
 
-                float distanceFromSpot2 = distance3DVector.magnitude;
+                float distanceFromSpot = distance3DVector.magnitude;
 
-                if (distanceFromSpot2 < nearestDistanceSoFar && !player.IsGoalKeeper)
+                if (distanceFromSpot < nearestDistanceSoFar && !player.IsGoalKeeper)
                 {
                     // This never fires, because SupportingPlayer is null inside this block.
                     if(SupportingPlayer != null && player != ControllingPlayer)
@@ -264,7 +264,7 @@ public class Team : MonoBehaviour {
                         NotSupportingPlayer = SupportingPlayer;
                     }
 
-                    nearestDistanceSoFar = distanceFromSpot2;
+                    nearestDistanceSoFar = distanceFromSpot;
                     SupportingPlayer = player;
                 }
                 else if (player != ControllingPlayer && !player.IsGoalKeeper)
@@ -275,13 +275,13 @@ public class Team : MonoBehaviour {
         }
 
         // The cast yields null if the supporter is not an IAFieldPlayer. The null check that
-        // follows guards only SupportingPlayer, so t must be non-null whenever a supporter exists.
-        IAFieldPlayer t = (SupportingPlayer as IAFieldPlayer);
-        if (SupportingPlayer != null && t.control == HumanPlayer.CONTROL_TYPE.IA &&
-                !t.IA_ST_Machine.IsState(t.supportingPlayerState))
+        // follows guards only SupportingPlayer, so supporter must be non-null whenever a supporter exists.
+        IAFieldPlayer supporter = (SupportingPlayer as IAFieldPlayer);
+        if (SupportingPlayer != null && supporter.control == HumanPlayer.CONTROL_TYPE.IA &&
+                !supporter.IA_ST_Machine.IsState(supporter.supportingPlayerState))
         {
             
-            t.IA_ST_Machine.SetState(t.supportingPlayerState);
+            supporter.IA_ST_Machine.SetState(supporter.supportingPlayerState);
         }
     }
 
@@ -509,10 +509,10 @@ public class Team : MonoBehaviour {
                 Transform homeRegion = Field.GetRegionTransform(regionIndex);
 
                 // Right-side teams face 0 degrees and left-side teams are turned 180 degrees on y.
-                GameObject temp = Instantiate(prefabToInstantiate, homeRegion.transform.position + 0 * Vector3.up,
+                GameObject playerObject = Instantiate(prefabToInstantiate, homeRegion.transform.position + 0 * Vector3.up,
                    TeamSide == TeamTactics.TEAM_SIDE.TS_RIGHT ? Quaternion.Euler(0, 0, 0) : Quaternion.Euler(0, 180, 0), transform);
 
-                BasePlayer player = temp.GetComponent<BasePlayer>();
+                BasePlayer player = playerObject.GetComponent<BasePlayer>();
                 IAPlayer ia = (player as IAPlayer);
                 ia.IAIndexForUpdate = i;
                 player.Category = playerData.Category;
@@ -549,15 +549,15 @@ public class Team : MonoBehaviour {
                 ia.SetupVelocity(TeamControl == TEAM_CONTROL.TC_IA ? IAVelocity : IAVelocity + 0.2f);
                 ia.SetupShootPotency(TeamControl == TEAM_CONTROL.TC_IA ? IAShootPotency : IAShootPotency + 0.2f);
 
-                SkinnedMeshRenderer r = temp.GetComponentInChildren<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer r = playerObject.GetComponentInChildren<SkinnedMeshRenderer>();
                 player.HomeRegion = homeRegion;
                 player.MyTeam = this;
-                temp.name = playerData.FirstName;
+                playerObject.name = playerData.FirstName;
 
                 TextMesh[] textMeshes = player.GetComponentsInChildren<TextMesh>();
-                foreach(TextMesh t2 in textMeshes)
+                foreach(TextMesh textMesh in textMeshes)
                 {
-                    t2.text = temp.name;
+                    textMesh.text = playerObject.name;
                 }
 
                 Animator animator = player.Animator;
@@ -573,10 +573,10 @@ public class Team : MonoBehaviour {
 
         if (!networkManager)
         {
-            ButtonFunctionMgr ss = FindObjectOfType<ButtonFunctionMgr>();
-            if (ss != null && TeamControl == TEAM_CONTROL.TC_USER)
+            ButtonFunctionMgr buttonMgr = FindObjectOfType<ButtonFunctionMgr>();
+            if (buttonMgr != null && TeamControl == TEAM_CONTROL.TC_USER)
             {
-                ss.playerTeam = this;
+                buttonMgr.playerTeam = this;
             }
 
             // The goalkeeper is left out of the distance list, so it is never picked as the
@@ -609,8 +609,8 @@ public class Team : MonoBehaviour {
 
         if (GoalKeeper.IsALocalNetPlayer())
         {
-            ButtonFunctionMgr ss = FindObjectOfType<ButtonFunctionMgr>();
-            ss.playerTeam = this;
+            ButtonFunctionMgr buttonMgr = FindObjectOfType<ButtonFunctionMgr>();
+            buttonMgr.playerTeam = this;
         }
 
         PlayersPerDistanceToBall.Remove(Players[0]);
@@ -631,16 +631,16 @@ public class Team : MonoBehaviour {
         foreach (BasePlayer player in Players)
         {
             allPlayers.Remove(player);
-            BasePlayer[] state = allPlayers.ToArray();
+            BasePlayer[] others = allPlayers.ToArray();
 
-            List<MovingEntity> colls = new List<MovingEntity>();
+            List<MovingEntity> members = new List<MovingEntity>();
 
-            for (int i = 0; i < state.Length; ++i)
+            for (int i = 0; i < others.Length; ++i)
             {
-                colls.Add(state[i]);
+                members.Add(others[i]);
             }
 
-            player.Steering.SetMembers(colls);
+            player.Steering.SetMembers(members);
             player.Steering.SetWalls(walls);
             allPlayers.Add(player);
 
@@ -773,17 +773,17 @@ public class Team : MonoBehaviour {
 
         // Starts from the post on the shooter's side of x=0 and steps toward the other post. The
         // first clear line is taken, so aims nearer the starting post are preferred.
-        Vector3 ShootPosition0 = shootPosition.x < 0 ? OpponentTeam.MyGoal.PostRight.transform.position :
+        Vector3 aimPosition = shootPosition.x < 0 ? OpponentTeam.MyGoal.PostRight.transform.position :
           OpponentTeam.MyGoal.PostLeft.transform.position;
         float extra = shootPosition.x < 0 ? 1 : -1;
         for (int i = 1; i <= numAttemps; ++i)
         {
-            ShootPosition0 += extra * dist * dist_per_step;
+            aimPosition += extra * dist * dist_per_step;
 
 
-            if (!CollideWidthSomeOne(shootPosition, ShootPosition0, radius, 0, false, false))
+            if (!CollideWidthSomeOne(shootPosition, aimPosition, radius, 0, false, false))
             {
-                pos = ShootPosition0;
+                pos = aimPosition;
                 ok = true;
                 break;
             }
@@ -833,15 +833,15 @@ public class Team : MonoBehaviour {
     {
         int points = 0;
 
-        Vector3 distance = ControllingPlayer.transform.position;
+        Vector3 controllerPos = ControllingPlayer.transform.position;
         Vector3 sPos = spot.transform.position;
 
         // Both points are flattened to height 0.5 so the cast runs at player height, whatever the
         // transforms' y.
-        distance.y = sPos.y = 0.5f;
+        controllerPos.y = sPos.y = 0.5f;
 
         // Adds the pass points when the sphere cast finds no opponent on the way to the spot.
-        if (!CollideWidthSomeOne(distance, sPos, 2, 1, false, true))
+        if (!CollideWidthSomeOne(controllerPos, sPos, 2, 1, false, true))
         {
             points += Field.PointsIfYouCanPassToSpot;
         }

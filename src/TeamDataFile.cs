@@ -212,7 +212,7 @@ public static class TeamUtils
 			if ( material != null )
 			{
                 // Goalkeepers get the GK shirt and pants colours; socks are shared by all players.
-                bool myPlayer = playerData.Category == PlayerDataJSON.CATEGORY.GOALKEEPER;
+                bool isGoalKeeper = playerData.Category == PlayerDataJSON.CATEGORY.GOALKEEPER;
                 string mName = mesh.sharedMaterial.mainTexture.name;
                 // The first segment of PlayerPrefab picks the bundle, e.g. "Foo/Bar" loads
                 // "foo_models".
@@ -251,11 +251,11 @@ public static class TeamUtils
 					generator.SetTexture ( "_MainTex", material.mainTexture );
 					generator.SetTexture ( "_SecTex", maskTexture );
 					generator.SetColor ( "mskin", playerData.SkinColor );
-					generator.SetColor ( "mshirt1", myPlayer ? teamData.ShirtGKColor1 : teamData.ShirtColor1 );
-					generator.SetColor ( "mpant", myPlayer ? teamData.PantsGKColor : teamData.PantsColor );
+					generator.SetColor ( "mshirt1", isGoalKeeper ? teamData.ShirtGKColor1 : teamData.ShirtColor1 );
+					generator.SetColor ( "mpant", isGoalKeeper ? teamData.PantsGKColor : teamData.PantsColor );
 					generator.SetColor ( "mshoes", playerData.BootsColor );
 					generator.SetColor ( "mhair", playerData.HairColor );
-					generator.SetColor ( "mshirt2", myPlayer ? teamData.ShirtGKColor2 : teamData.ShirtColor2 );
+					generator.SetColor ( "mshirt2", isGoalKeeper ? teamData.ShirtGKColor2 : teamData.ShirtColor2 );
 					generator.SetColor ( "mshocks", teamData.SocksColor );
 					generator.SetColor ( "meyes", playerData.EyesColor );
 

@@ -12,9 +12,9 @@ public class TeamSpeed_PowerUp : BasePowerUp
         {
             currentTime = duration;
             speed = 1;
-            foreach (BasePlayer t in reference.MyTeam.Players)
+            foreach (BasePlayer player in reference.MyTeam.Players)
             {
-                GameObject part = AddParticlesToItem(t.PowerUpTransform.transform, false);
+                GameObject part = AddParticlesToItem(player.PowerUpTransform.transform, false);
                 part.transform.localPosition = new Vector3(0, 0.807f, 0);
                 part.transform.localRotation = Quaternion.Euler(new Vector3(90f, 0f, 90f));
                 part.transform.localScale = Vector3.one;

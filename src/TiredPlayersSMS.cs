@@ -35,10 +35,10 @@ public class TiredPlayersSMS : MonoBehaviour {
 			}
 		}
 		
-		bool InWindow = SystemWindow.GetCurrentWindowNumber() == 0;
+		bool noWindowOpen = SystemWindow.GetCurrentWindowNumber() == 0;
 		
-		InWindow = InWindow && ((!IgnoreScreens && UIScreen.GetCurrentWindowNumber() == 0) || IgnoreScreens);
-		if (InWindow)
+		noWindowOpen = noWindowOpen && ((!IgnoreScreens && UIScreen.GetCurrentWindowNumber() == 0) || IgnoreScreens);
+		if (noWindowOpen)
 		{
 			animator.SetBool("Activate", tired);
 		}

@@ -23,7 +23,7 @@ public class WinLoseWindow : SystemWindow {
     public AudioClip Won;
     public AudioClip Lost;
     public AudioSource WinLoseAudio;
-    static int number = 0;
+    static int hideCount = 0;
     
     protected override void Awake()
     {
@@ -143,11 +143,11 @@ public class WinLoseWindow : SystemWindow {
     {
         // This count is static, so it carries across windows and scenes; an ad is shown on every
         // second Hide.
-        number += 1;
-        if (number == 2)
+        hideCount += 1;
+        if (hideCount == 2)
         {
             UnityAdsTest.ShowAds();
-            number = 0;
+            hideCount = 0;
         }
         animator.SetBool("show", false);
     }

@@ -26,7 +26,7 @@ public class Disactivated : BaseState<CanvasActivationMgr>
     {
     }
 
-    public override void OnFixedUpdate(CanvasActivationMgr field)
+    public override void OnFixedUpdate(CanvasActivationMgr canvasActivation)
     {
     }
 
