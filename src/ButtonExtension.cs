@@ -36,7 +36,6 @@ public class ButtonExtension : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		isPressed = false;
 		if(!button.IsInteractable())
 			return;
-		isPressed = false;        		
 		pad.OnPressButton(id, Intensity);
     }
 
@@ -54,9 +53,6 @@ public class ButtonExtension : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerExit(PointerEventData eventData)
     {
-		isPressed = false;
-		if(!button.IsInteractable())
-			return;
 		isPressed = false;
     }
 	

@@ -107,9 +107,9 @@ public class NewUpdates : SystemWindow
 
         if (sys != null)
         {
-            StandaloneInputModule restoreModule = sys.GetComponent<StandaloneInputModule>();
-            restoreModule.submitButton = submitButton;
-            restoreModule.cancelButton = cancelButton;
+            StandaloneInputModule module = sys.GetComponent<StandaloneInputModule>();
+            module.submitButton = submitButton;
+            module.cancelButton = cancelButton;
         }
 
         if (SelectedOnShow != null && !MyOwnSystem.gameObject.activeInHierarchy && sys!=null)
@@ -120,9 +120,6 @@ public class NewUpdates : SystemWindow
                 EventSystem.current = sys;
             }
 
-            StandaloneInputModule module = sys.GetComponent<StandaloneInputModule>();
-            module.submitButton = submitButton;
-            module.cancelButton = cancelButton;
             // The system is briefly enabled so selection takes effect, then returned to its
             // earlier state.
             bool state = sys.enabled;
