@@ -589,9 +589,9 @@ public class CylinderLoader : SceneMailer
     {
         // Without a mailer the message is kept in type and resent from Update once SceneMail
         // exists.
+        type = sms;
         if (SceneMail != null)
         {
-            type = sms;
             SceneMail.SendSMS(new EnumSMSExtra(transform, type, speed));
             pendient = false;
         }
