@@ -27,8 +27,6 @@ private Resolution Resolution = new Resolution();
 float lastDepth = 0;
 	private void Start()
 	{
-		// The original depth is stored so OnDisable can restore it after OnEnable lowers it.
-		lastDepth = UICamera.depth;
             this.setup = FindObjectOfType<GameSetup>();
             // Disabling here triggers OnDisable, which restores the camera and frees the resources
             // made in OnEnable.
@@ -87,6 +85,8 @@ float lastDepth = 0;
 	void OnEnable()
 	{
 		oldFlags = UICamera.clearFlags;
+		// The original depth is stored so OnDisable can restore it after this lowers it.
+		lastDepth = UICamera.depth;
 		Resolution = Screen.currentResolution;
 
 		UICamera.rect 								= new Rect(0, 0, 1.0f, 1.0f);

@@ -49,9 +49,7 @@ public class ImageFunctions
                 padded.SetPixel(j, i, Color.black);
             }
 
-            // Starts one column earlier than pw/2 would, so the last source column is blacked out
-            // too.
-            for (j = padded.width - pw / 2 - 1; j < padded.width; j++)
+            for (j = pw / 2 + img.width; j < padded.width; j++)
             {
                 padded.SetPixel(j, i, Color.black);
             }
@@ -88,7 +86,7 @@ public class ImageFunctions
                 padded.SetPixel(i, j, Color.black);
             }
 
-            for (j = padded.height - ph / 2 - 1; j < padded.height; j++)
+            for (j = ph / 2 + img.height; j < padded.height; j++)
             {
                 padded.SetPixel(i, j, Color.black);
             }

@@ -230,12 +230,32 @@ public class HostJobTests
         Assert.Equal(1f, Time.timeScale);
     }
 
+    /// <summary>ImageFunctions, which no screen calls yet: the source stays whole between the black bars.</summary>
+    [Fact]
+    public void PaddingAnImageToAWidthOfSixteenKeepsEverySourceColumn()
+    {
+        var source = new Texture2D(12, 1);
+        for (int x = 0; x < 12; x++)
+            source.SetPixel(x, 0, Color.white);
+        var padded = new Texture2D(16, 1);
+        var functions = new ImageFunctions();
+        functions.setImage(source);
+
+        functions.padWidth(padded);
+
+        Assert.Equal(Color.black, padded.GetPixel(1, 0));
+        Assert.Equal(Color.white, padded.GetPixel(2, 0));
+        Assert.Equal(Color.white, padded.GetPixel(13, 0));
+        Assert.Equal(Color.black, padded.GetPixel(14, 0));
+    }
+
     [Fact]
     public void WithTheEyeMagicGlassesALoadShowsTheSideBySideCopyOfTheLoadingCamera()
     {
         Boot.Run();
         var loading = Object.FindObjectOfType<LoadingScreen>();
         Object.FindObjectOfType<GameSetup>().data.glassesMode = StereoscopicVision.STEREOSCOPIC_TYPE.eye_magic;
+        float depth = loading.cam.depth;
 
         NoException(() => loading.Load("MainMenu", false));
         Frames(30);
@@ -244,5 +264,10 @@ public class HostJobTests
         Camera copy = loading.GetComponentInChildren<FalseStereoscopicVision>().UICamera2;
         Assert.True(copy.enabled);
         Assert.Equal(0.5f, loading.cam.rect.width);
+
+        // Hidden, the loading camera gets back the depth it had.
+        Enter(loading.anim, "OnHidden");
+        Frames(1);
+        Assert.Equal(depth, loading.cam.depth);
     }
 }
