@@ -27,14 +27,14 @@ public class PalettePicker : MonoBehaviour, IPointerClickHandler
 
     public void Awake()
     {
+        image = GetComponent<Image>();
+
         if (sprite != null)
         {
             // The palette texture comes from the sprite so that GetPixel has pixels to sample.
             texture = SpriteExtensions.ConvertToTexture2D(sprite);
             image.sprite = sprite;
         }
-
-        image = GetComponent<Image>();
 
         R.onValueChanged.AddListener(OnChange);
         G.onValueChanged.AddListener(OnChange);

@@ -14,8 +14,8 @@ public class TeamButton : MonoBehaviour
     {
         if (blockImg != null)
         {
-            // The block image is shown when IsTeamUnblocked returns true.
-            blockImg.gameObject.SetActive(StoryModeData.Singleton.IsTeamUnblocked(ReferenceTeam));
+            // The block image is shown while the team is still locked.
+            blockImg.gameObject.SetActive(!StoryModeData.Singleton.IsTeamUnblocked(ReferenceTeam));
         }
 	}
 

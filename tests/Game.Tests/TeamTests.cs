@@ -62,6 +62,7 @@ public class TeamTests
 
         PalettePicker picker = Child<PalettePicker>(go, "Palette");
         picker.gameObject.AddComponent<Image>();
+        picker.sprite = Icon();
         picker.MySelectedColor = Child<Image>(picker.gameObject, "Selected");
         picker.R = Child<Slider>(picker.gameObject, "R");
         picker.G = Child<Slider>(picker.gameObject, "G");
@@ -126,6 +127,24 @@ public class TeamTests
         Assert.Equal(new List<int> { 0, 1, 2, 3 }, story.MyTeam.PlayerIDs);
         Assert.Equal(new[] { "Bruno", "Carlos", "Dario", "Elias" }, story.myPlayers.data.ConvertAll(p => p.FirstName));
         Assert.Equal(new Color32(255, 90, 200, 255), story.MyTeam.ShirtColor1);
+        // The palette's sprite, set in the inspector, is shown by the picker's own image.
+        Assert.Same(edit.picker.sprite, edit.picker.GetComponent<Image>().sprite);
+    }
+
+    [Fact]
+    public void ATeamButtonShowsItsLockOnlyOnALockedTeam()
+    {
+        Boot.Run();
+        TeamButton unlocked = new GameObject("Unlocked").AddComponent<TeamButton>();
+        unlocked.ReferenceTeam = SetupFiles.TeamsDataBase.teams[1].TeamName;
+        unlocked.blockImg = Child<Image>(unlocked.gameObject, "Lock");
+        TeamButton locked = new GameObject("Locked").AddComponent<TeamButton>();
+        locked.ReferenceTeam = SetupFiles.TeamsDataBase.teams[2].TeamName;
+        locked.blockImg = Child<Image>(locked.gameObject, "Lock");
+        StandInLoop.RunFrames(1);
+
+        Assert.False(unlocked.blockImg.gameObject.activeSelf);
+        Assert.True(locked.blockImg.gameObject.activeSelf);
     }
 
     [Fact]
