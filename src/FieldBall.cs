@@ -122,8 +122,7 @@ public class FieldBall : MonoBehaviour {
 		Body = GetComponent<Rigidbody> ();
 		radius = (Collider as SphereCollider).radius;
 
-		// Height is frozen, so the ball only moves on the pitch plane and FuturePosition's gravity
-		// term never matches the body's actual motion.
+		// Height is frozen until FreeState, entered below, frees it and turns gravity on.
 		Body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY;
 
 		// The state machine must exist before SetMode or any collision callback, since both read
@@ -535,7 +534,7 @@ public class FieldBall : MonoBehaviour {
 		Vector3 vFactor = fFactor * velocity.normalized;
 
 		Vector3 gFactor = 0.5f * Physics.gravity * time * time;
-		return transform.position + deltaPos + vFactor + gFactor;
+		return transform.position + deltaPos - vFactor + gFactor;
 	}
 
 	public Vector3 GetPlanarFuturePosition( float time )

@@ -95,6 +95,22 @@ public class MatchAndNetworkTests
         Game.Game_Mode = Game.Game_Modes.Waiting;
     }
 
+    [Fact]
+    public void FloorFrictionShortensWhereTheBallIsForeseen()
+    {
+        StandInLoop.Reset();
+        var go = new GameObject("Ball");
+        go.SetActive(false);
+        go.AddComponent<SphereCollider>();
+        go.AddComponent<Rigidbody>();
+        FieldBall ball = go.AddComponent<FieldBall>();
+        ball.trail = Child<TrailRenderer>(go, "Trail");
+        go.SetActive(true);
+        ball.Body.velocity = new Vector3(10, 0, 0);
+
+        Assert.InRange(ball.FuturePosition(1f).x, 0f, 9.99f);
+    }
+
     // ---- 22: training launch ----
 
     [Fact]
